@@ -1,0 +1,208 @@
+using System;
+using System.Net.Http;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Calvatro.myViewCells;
+using System.Linq;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+namespace Calvatro.IxteZo
+{
+    /// <summary>
+    /// Lists every user as a joint person for a call on a doctor in a city. Picking one reopens
+    /// Add_Other_Call with the doctor and city passed in.
+    /// </summary>
+    public class select_employee_all2 : ContentPage
+    {
+        Entry entSearch;
+        ScrollView scr;
+        ListView lv_List;
+      
+        string city_name;
+        string doc;
+        string doc_id;
+
+        public class list_data
+        {
+            public string Id { get; set; }
+            public string Test { get; set; }
+        }
+        List<list_data> lst_data_main = new List<list_data>();
+        public select_employee_all2(string City_id, string city, string docname, string docid)
+        {
+            
+            
+            // Runs up to its first await before the lines below run. The Title below replaces its
+            // "Wait". The code after the await uses lv_List and entSearch, which are assigned
+            // later in this constructor.
+            Test_Cond(City_id);
+            city_name = city;
+            doc = docname;
+            doc_id = docid;
+            Title = "Joint Person";
+            BackgroundColor = Color.FromHex("#efeeed");
+            this.Padding = new Thickness(10, 10, 10, 10);
+          
+            DataTemplate bindableTemplate = new DataTemplate(typeof(select_city_cell));
+
+            lv_List = new ListView
+            {
+                ItemsSource = Get_Data(""),
+                ItemTemplate = bindableTemplate,
+                SeparatorColor = Color.FromHex("#ddd"),
+                HasUnevenRows = true
+            };
+
+            entSearch = new Entry
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                TextColor = Color.FromHex("#0076be"),
+                BackgroundColor = Color.White,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Placeholder = "Search by name",
+                PlaceholderColor = Color.Gray
+            };
+
+            entSearch.TextChanged += EntSearch_TextChanged;
+
+            lv_List.ItemSelected += (sender, e) =>
+            {
+                
+                // Clearing SelectedItem after navigating raises this event again with null.
+                if (e.SelectedItem == null)
+                {
+
+                    return;
+                }
+                var s_emp = (list_data)e.SelectedItem;
+                // Same argument order as select_doc2, except the chosen person's name fills the
+                // last slot that select_doc2 leaves empty.
+                Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new Add_Other_Call(doc,city_name, City_id, doc_id, s_emp.Test));
+                ((ListView)sender).SelectedItem = null;//Now Selected Item is removed
+
+            }; 
+
+        }
+        private void EntSearch_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            // The search ignores case and filters the list from the most recent Get_Data call.
+            this.lv_List.ItemsSource = lst_data_main.Where(x => x.Test.ToLower().Contains(entSearch.Text.ToLower()));
+        }
+        private async void Test_Cond(string city_id)
+        {
+            ActivityIndicator ai = new ActivityIndicator
+            {
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                Color = Color.Black,
+                IsVisible = true,
+                IsRunning = true
+            };
+            ActivityIndicator ai2 = ai;
+            this.Content = ai2;
+            Title = "Wait";
+            // This query takes no city, so the list holds every user.
+            string abc = "Tb_User_ffs_Select_All_App";
+            clWebService abc1 = new clWebService();
+            Task<string> abc2 = abc1.GetRest_Async_Main("GetData_novar", abc);
+            string abc3 = "";
+            abc3 = await abc2;
+
+            string title;
+            string msg;
+            // Needs at least 3 characters. "IE" means an internet error, "Fa" means a failure,
+            // "$$$$" means data, and anything else means no records.
+            string abc5 = abc3.Substring(1, 2);
+            int value5 = (abc5 == "IE" ? 1 : (abc5 == "Fa" ? 2 : (abc3.Contains("$$$$") ? 3 : 0)));
+            if (value5 == 1)
+            {
+                // The exception message follows the first '~'. A cancelled task is shown as an
+                // internet problem.
+                if (abc3.Split('~')[1] == "A task was canceled.") {
+                    title = "Internet Error";
+                    msg = "Please try after some time. Make sure that you have active internet";
+                    await DisplayAlert(title, msg, "Ok");
+                }
+                else {
+                    title = "Error";
+                    msg = "Please try after some time";
+                    await DisplayAlert(title, msg, "Ok");
+                }
+            }
+            else if (value5 == 2)
+            {
+                title = "Error";
+                msg = "Please try after some time. Error Text:" + abc3;
+                await DisplayAlert(title, msg, "Ok");
+            }
+            else if (value5 == 3)
+            {
+                abc3 = abc3.Replace("$$$$", "");
+                scr = new ScrollView();
+                this.lv_List.ItemsSource = Get_Data(abc3);
+                StackLayout sl_main = new StackLayout()
+                {
+                    Children = { entSearch,
+                       lv_List
+                    },
+
+                };
+                scr.Content = sl_main;
+                this.Content = scr;
+            }
+            else
+            {
+                await DisplayAlert("Error", "Sorry No Record Found", "Ok");
+                // With no users returned, the user goes back to the main page.
+                Xamarin.Forms.Application.Current.MainPage = new MasterBasePage("11");
+            }
+        }
+        /// <summary>
+        /// Rows are split by "~R~" and cells by "#C#". Row 0 names the columns, and every row ends
+        /// with a trailing separator. Example: "Id#C#Name#C#~R~9#C#Asha#C#~R~" gives Id "9" and
+        /// Test "Asha".
+        /// </summary>
+        public List<list_data> Get_Data(string data)
+        {
+            List<list_data> lst_data = new List<list_data>();
+           
+            var lsData = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
+           var columnname = lsData[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+
+            int colid = 0, coltest = 0;
+            // Skips the empty last header cell. A missing "Id" or "Name" column falls back to
+            // column 0.
+            for (int i = 0; i < columnname.Length - 1; i++)
+            {
+                if (columnname[i] == "Id")
+                {
+                    colid = i;
+                }
+                else if (columnname[i] == "Name")
+                {
+                    coltest = i;
+                }
+               
+            }
+
+            // Skips the header and the empty piece after the final "~R~". Empty input yields no
+            // rows.
+            for (int i = 1; i <= lsData.Length - 2; i++)
+            {
+               
+                var rowdata = lsData[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                lst_data.Add
+                    (
+                    new list_data
+                    {
+                        Id = rowdata[colid],
+                        Test = rowdata[coltest].Replace("\\n", "").Replace("\\r", "")
+                    }
+                    );
+            }
+            lst_data_main = lst_data;
+            return lst_data;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+namespace Calvatro
+{
+    public class bribenex_scheduler : ContentPage
+    {
+        public bribenex_scheduler()
+        {
+        }
+    }
+}
