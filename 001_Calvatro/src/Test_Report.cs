@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using Syncfusion.SfListView.XForms;
 using Xamarin.Forms;
 namespace Calvatro
 {

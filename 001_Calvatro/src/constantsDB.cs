@@ -21,6 +21,8 @@ namespace Calvatro
         public const string dbNameMemLib = "Bhcdir.sqlite";
         public const string dbjudges = "Judges2.sqlite";
         public const string webServiceName = "http://cms-api.example/api/polo/";
+        public const string restServiceName = "http://cms-api.example/api/rest/";
+        public const string lisServiceName = "http://lis-api.example/api/lis/RegisterPatient";
         public const string profileImage = "http://profiles.example/Images/";
         public const string otherImage = "http://images.example/img/";
         public const string cmsName = "https://cms.example/";

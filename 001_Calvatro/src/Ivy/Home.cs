@@ -154,7 +154,7 @@ namespace Calvatro.Ivy
             var tapGestureRecognizer4 = new TapGestureRecognizer();
             tapGestureRecognizer4.Tapped += (s, e) =>
             {
-                Navigation.PushAsync(new Calvatro.Ivy.Test_Report());
+                Navigation.PushAsync(new Calvatro.Test_Report());
             };
 
             box = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(30, 30, 30, 30), Children = { tube } };

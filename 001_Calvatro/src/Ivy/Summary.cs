@@ -171,7 +171,7 @@ namespace Calvatro.Ivy
 
         void GetUserData()
         {
-            var dependencyService = DependencyService.Get<Calvatro.Ivy.iMyInterface>();
+            var dependencyService = DependencyService.Get<Calvatro.iMyInterface>();
             string sqlQuery = "Select * from tb_local_user";
             int id = 0; int email = 0; int mobile = 0;
             var Items1 = dependencyService.db_data_reader_with_column("Polo.db3", sqlQuery);
@@ -258,7 +258,7 @@ namespace Calvatro.Ivy
 
         void DeleteUserOrderID()
         {
-            var dependencyService = DependencyService.Get<Calvatro.Ivy.iMyInterface>();
+            var dependencyService = DependencyService.Get<Calvatro.iMyInterface>();
             string sqlQuery = "DROP TABLE tb_local_OrderTable";
             var Items1 = dependencyService.db_non_query("Polo.db3", sqlQuery);
         }

@@ -156,7 +156,7 @@ namespace Calvatro.Ivy
                 Children = { entSearch } };
         }
 
-        private void Lv_List_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void Lv_List_ItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
             
             if(e.ItemData==null)
@@ -222,6 +222,10 @@ namespace Calvatro.Ivy
                 lv_List.SelectedItem = null;
             }
 
+        }
+
+        private void Lv_List_SelectionChanging(object sender, ItemSelectionChangingEventArgs e)
+        {
         }
 
         void GetUserData()

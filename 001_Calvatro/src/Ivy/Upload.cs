@@ -8,8 +8,6 @@ using Plugin.Media;
 using System.Net;
 using Plugin.Media.Abstractions;
  
-using Calvatro.ViewModels;
-using Calvatro.Models;
 using Calvatro.Ivy;
 using Plugin.Connectivity;
  

@@ -1,4 +1,3 @@
-using Calvatro.Ivy.Fragment;
 using Plugin.FirebasePushNotification;
 using Plugin.Geolocator;
 using Plugin.Share;

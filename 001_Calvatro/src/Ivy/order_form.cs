@@ -1,4 +1,3 @@
-using Calvatro.Helpers;
 using Plugin.RestClient;
 using System;
 using Xamarin.Forms;

@@ -3,7 +3,6 @@ using Plugin.Geolocator;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Share;
-using Syncfusion.SfListView.XForms;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

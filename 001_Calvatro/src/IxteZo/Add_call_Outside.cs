@@ -7,7 +7,6 @@ using System.Net.Http;
 
 using Plugin.Geolocator;
 
-using Syncfusion.SfListView.XForms;
 
 namespace Calvatro.IxteZo
 {

@@ -11,8 +11,6 @@ using System.Net;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using Calvatro.Ivy;
-using Calvatro.LifeLine;
-using Syncfusion.DataSource;
 using Syncfusion.ListView;
 using Syncfusion.ListView.XForms;
 using Plugin.Media.Abstractions;

@@ -1,7 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Calvatro.datastore;
-using Calvatro.myAlerts;
 using Calvatro.myViewCells;
 using Plugin.Share;
 

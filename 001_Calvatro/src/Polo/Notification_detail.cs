@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Calvatro.datastore;
-using Calvatro.myAlerts;
 using Calvatro.myViewCells;
 using Plugin.Connectivity;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Calvatro.Model;
-using Calvatro.Model.Serialize_Table;
 using Xamarin.Forms;
 
 namespace Calvatro.Polo

@@ -14,7 +14,6 @@ using Plugin.Media.Abstractions;
 
 using Calvatro.Model;
 using Newtonsoft.Json;
-using Syncfusion.SfListView.XForms;
 using Calvatro.Ivy;
 using Plugin.Share;
 using Plugin.Share.Abstractions;

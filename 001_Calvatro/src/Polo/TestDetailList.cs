@@ -7,10 +7,6 @@ using Xamarin.Forms;
 using System.Net.Http;
 using System.Text;
 using System.Net.Http.Headers;
-using Calvatro.Delivery;
-using Calvatro.Helpers;
-using ImageCircle.Plugin.Abstractions;
-using Syncfusion.SfListView.XForms;
 using Plugin.RestClient;
 using Calvatro.Model;
 namespace Calvatro.Polo

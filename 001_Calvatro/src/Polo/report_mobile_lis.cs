@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Calvatro.datastore;
-using Calvatro.myAlerts;
 using Calvatro.myViewCells;
 using Plugin.Share;
 using TestXamarinApp.Services;

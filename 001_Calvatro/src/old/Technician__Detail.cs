@@ -1,6 +1,5 @@
 using Calvatro.Ivy;
 using Calvatro.Model;
-using Calvatro.Model.Non_Serializable_Model;
 using Calvatro.Polo;
 using Plugin.Geolocator;
 using Plugin.RestClient;
