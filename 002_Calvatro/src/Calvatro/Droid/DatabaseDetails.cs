@@ -6,6 +6,8 @@ using Environment = System.Environment;
 using Mono.Data.Sqlite;
 using Calvatro.Droid;
 
+[assembly: Dependency(typeof(DatabaseDetails))]
+
 namespace Calvatro.Droid
 {
     public class DatabaseDetails : iMyInterface
