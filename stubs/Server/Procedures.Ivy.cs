@@ -51,7 +51,7 @@ namespace LabServer
             ["Tb_User_Discount_Applied_Check_App"] = "SELECT Id, Coupon, Mobile FROM user_discounts WHERE Coupon = upper(trim(@p1)) AND Mobile = @p2 " +
                 "UNION ALL SELECT Id, Order_Id, User_Mobile FROM orders WHERE User_Mobile = @p2 AND Status IN ('Pending', 'Complete')",
             ["Tb_Add_To_Cart_Select_By_Mob_App1_New_Coupon_Apply"] = $"SELECT {CartCols}, d.packDiscount, d.testDescount, " +
-                "d.packDiscount + d.testDescount AS TotalDiscount, d.Sub - d.packDiscount - d.testDescount AS Total, d.Sub AS Total_Price FROM cart c, " +
+                "d.packDiscount + d.testDescount AS TotalDiscount, d.Sub - d.packDiscount - d.testDescount AS Total FROM cart c, " +
                 "(SELECT CAST(round(sum(CASE WHEN k.Total_Price = 'P' THEN CAST(k.Price AS INTEGER) * ifnull(cp.Package_Discount, 0) ELSE 0 END) / 100.0) AS INTEGER) AS packDiscount, " +
                 "CAST(round(sum(CASE WHEN k.Total_Price <> 'P' THEN CAST(k.Price AS INTEGER) * ifnull(cp.Test_Discount, 0) ELSE 0 END) / 100.0) AS INTEGER) AS testDescount, " +
                 "sum(CAST(k.Price AS INTEGER)) AS Sub FROM cart k LEFT JOIN coupons cp ON cp.Coupon = upper(trim(@p2)) WHERE k.User_Mob = @p1) d " +

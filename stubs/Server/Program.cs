@@ -31,7 +31,8 @@ var cert = req.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.N
 
 // The store, afresh from schema.sql + seed.sql on every start.
 Lab.DbPath = Path.Combine(run, "lab.db");
-foreach (var f in new[] { Lab.DbPath, Lab.DbPath + "-wal", Lab.DbPath + "-shm" }) File.Delete(f);
+foreach (var f in new[] { Lab.DbPath, Lab.DbPath + "-wal", Lab.DbPath + "-journal" }) File.Delete(f);
+if (Directory.Exists(Path.Combine(run, "uploads"))) Directory.Delete(Path.Combine(run, "uploads"), true);
 using (var db = Lab.Open())
 {
     var c = db.CreateCommand();
@@ -118,7 +119,17 @@ namespace LabServer
 
         static void Log(string s) => Console.WriteLine(DateTime.Now.ToString("HH:mm:ss ") + s);
 
+        static readonly SemaphoreSlim Gate = new(1, 1);
+
+        // One request at a time: the store is small and the app's calls few.
         public static async Task Handle(HttpContext ctx)
+        {
+            await Gate.WaitAsync();
+            try { await Dispatch(ctx); }
+            finally { Gate.Release(); }
+        }
+
+        static async Task Dispatch(HttpContext ctx)
         {
             var raw = ctx.Features.Get<IHttpRequestFeature>()!.RawTarget;
             string query = "";
