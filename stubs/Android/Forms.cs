@@ -24,6 +24,8 @@ namespace Xamarin.Forms
         public static void Init(Android.Content.Context activity, Bundle bundle)
         {
             Context = activity;
+            // The app's own files folder, which a phone always has: Personal names it.
+            Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResources>();

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.OS;
 using Xamarin.Forms.Internals;
@@ -67,8 +68,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             Shown.Clear();
             var sb = new StringBuilder();
-            var page = Leaf(Top, p => p.IsPlatformEnabled = true);
-            sb.AppendLine("==== " + (page?.Title ?? "") + " ====");
+            bool canGoBack = false;
+            var page = Leaf(Top, p => { p.IsPlatformEnabled = true; canGoBack |= p is NavigationPage n && n.Navigation.NavigationStack.Count > 1; });
+            sb.AppendLine("==== " + (canGoBack ? "< " : "") + (page?.Title ?? "") + " ====");
             foreach (var t in page?.ToolbarItems ?? Enumerable.Empty<ToolbarItem>())
                 Line(sb, 0, t, "Toolbar: " + (t.Text ?? t.IconImageSource?.ToString()));
             if (page is ContentPage cp) Walk(sb, cp.Content, 0);
@@ -92,7 +94,10 @@ namespace Xamarin.Forms.Platform.Android
             string focus = e is VisualElement fe && fe.IsFocused ? " (focused)" : "";
             switch (e)
             {
-                case Label l: Line(sb, depth, l, "Label" + tap + ": " + (l.Text ?? l.FormattedText?.ToString())); return;
+                case Label l:
+                    var text = l.Text ?? l.FormattedText?.ToString();
+                    if (!string.IsNullOrEmpty(text) || tap != "") Line(sb, depth, l, "Label" + tap + ": " + Regex.Replace(text ?? "", "[\uE000-\uF8FF]", "#"));
+                    return;
                 case Entry en: Line(sb, depth, en, "Entry [" + en.Placeholder + "]" + focus + ": " + (en.IsPassword && !string.IsNullOrEmpty(en.Text) ? new string('*', en.Text.Length) : en.Text)); return;
                 case Editor ed: Line(sb, depth, ed, "Editor [" + ed.Placeholder + "]" + focus + ": " + ed.Text); return;
                 case Button b: Line(sb, depth, b, "Button: " + b.Text + (b.IsEnabled ? "" : " (disabled)")); return;
@@ -134,13 +139,13 @@ namespace Xamarin.Forms.Platform.Android
             ActionSheetArguments s => "action sheet: " + s.Title + "   buttons: " + Buttons(d),
             _ => "",
         };
-        static List<string> ButtonList(object d) => d switch
+        public static List<string> DialogButtons(object d) => d switch
         {
             AlertArguments a => new[] { a.Accept, a.Cancel }.Where(x => x != null).ToList(),
             ActionSheetArguments s => (s.Buttons ?? Enumerable.Empty<string>()).Concat(new[] { s.Destruction, s.Cancel }).Where(x => x != null).ToList(),
             _ => new List<string>(),
         };
-        static string Buttons(object d) => string.Join("  ", ButtonList(d).Select((x, i) => (i + 1) + ") " + x));
+        static string Buttons(object d) => string.Join("  ", DialogButtons(d).Select((x, i) => (i + 1) + ") " + x));
 
         // ---- touches ----
         static void Focus(VisualElement v, bool on) => ((IVisualElementController)v).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, on);
@@ -156,7 +161,7 @@ namespace Xamarin.Forms.Platform.Android
         public void Answer(string button)
         {
             var d = Dialogs.FirstOrDefault() ?? throw new InvalidOperationException("no alert is open");
-            var list = ButtonList(d);
+            var list = DialogButtons(d);
             var text = int.TryParse(button, out var n) && n >= 1 && n <= list.Count ? list[n - 1] : list.FirstOrDefault(x => string.Equals(x, button, StringComparison.OrdinalIgnoreCase)) ?? throw new ArgumentException("no button " + button);
             Dialogs.RemoveAt(0);
             if (d is AlertArguments a) a.SetResult(a.Accept != null && text == a.Accept);
