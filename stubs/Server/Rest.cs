@@ -16,6 +16,8 @@ namespace LabServer
         const string CentreSql = "SELECT Id, City_Id, Centre_Name, Center_Type, Address, Lab_Code AS Rec_Count FROM centres ";
         const string TestSql = "SELECT t.Id, t.Panel_Name, t.Sample_Type, t.Container_Type, t.Volume, t.Test_Panel, t.Instruction, t.Temperature, " +
             "t.Method, t.Ass_Cut_Off, t.Report, t.Lis_Id AS Temp, t.Sample_Type AS Temp1, t.Rate FROM tests t ";
+        // the patient without password and OTP (so an update that sends them back as null leaves them alone)
+        const string UserSql = "SELECT Id, Name, Age, City, Email, Gender, Mobile, Modify_By, Modify_On, Rec_Count, Rec_Operation, Rec_State, Temp, Temp1, Temp2 FROM users ";
         const string InList = "instr(',' || replace(@p1, ' ', '') || ',', ',' || t.Id || ',') > 0";
 
         // Verb, path pattern ({} = one segment, matched case-insensitively, at host root or under /api/rest/), handler.
@@ -40,7 +42,7 @@ namespace LabServer
             ("GET", "Cart/By_Mobile/{}", r => Rows(r.Db, "SELECT * FROM cart WHERE User_Mob = @p1 AND Temp1 = 'user' ORDER BY Id", r.A)),
             ("GET", "DeliveryCharge/ByCityId/{}", r => One(r, "SELECT * FROM delivery_charges WHERE City_Id = @p1") ?? Zero()),
             ("GET", "User/GetByName/{}", r => One(r with { A = (r.A[0] + ",,").Split(',') },
-                "SELECT * FROM users WHERE Name = @p1 AND Mobile = @p2 AND Gender = @p3 ORDER BY Id DESC")),
+                UserSql + "WHERE Name = @p1 AND Mobile = @p2 AND Gender = @p3 ORDER BY Id DESC")),
             ("GET", "Report/ByMobile/{}", r => Rows(r.Db, "SELECT test_id, NAME, DATE, ReportTitle FROM reports WHERE Mobile = @p1 ORDER BY rowid DESC", r.A)),
             ("GET", "Order/ByCenterId/{}", r => Orders(r.Db, "WHERE (Center_Id = @p1 OR (Collection_Type = 'H' AND City_Id = " +
                 "(SELECT City_Id FROM centres WHERE Id = @p1))) AND ifnull(Status, '') NOT IN ('', 'Cancelled') ORDER BY Id", r.A)),
@@ -52,7 +54,7 @@ namespace LabServer
             ("POST", "Order/Cancel", r => Insert(r.Db, "order_cancels", Obj(r)).ToString()),
             ("POST", "api/Payments", r => Insert(r.Db, "payments", Obj(r)).ToString()),
             ("POST", "Registration/Save", r => Insert(r.Db, "registrations", Obj(r)).ToString()),
-            ("POST", "User/New", r => One(r with { A = new[] { Insert(r.Db, "users", Obj(r)).ToString() } }, "SELECT * FROM users WHERE Id = @p1")),
+            ("POST", "User/New", r => One(r with { A = new[] { Insert(r.Db, "users", Obj(r)).ToString() } }, UserSql + "WHERE Id = @p1")),
             ("POST", "User/Update", r => { var o = Obj(r); Update(r.Db, "users", o, Str(o["Id"]) ?? "0"); return "Success"; }),
             ("POST", "api/lis/RegisterPatient", r => new RawText(RegisterPatient(r))),
             ("GET", "app/payu_send_app.aspx", r => new RawText(PaymentPage(r))),
@@ -172,7 +174,7 @@ namespace LabServer
                 id = Insert(db, "orders", o).ToString();
                 Cmd(db, "UPDATE orders SET Order_Id = 'NW' || (1000 + Id) WHERE Id = @p1", new[] { id }).ExecuteNonQuery();
             }
-            else Update(db, "orders", o, id);
+            else { o.Remove("Order_Id"); Update(db, "orders", o, id); }
             var order = Rows(db, "SELECT Order_Id, User_Mobile FROM orders WHERE Id = @p1", new[] { id })[0];
             var oid = (string)order["Order_Id"]!;
             var items = (o["Items"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().ToList();

@@ -3,6 +3,7 @@
 here="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 pid_file="$here/.run/server.pid"
 [ -f "$pid_file" ] || exit 0
+exec 9>"$here/.run/lock" && flock 9
 pid="$(cat "$pid_file")"
 if kill -0 "$pid" 2>/dev/null; then
   kill "$pid"
