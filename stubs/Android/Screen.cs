@@ -114,7 +114,7 @@ namespace Xamarin.Forms.Platform.Android
                 case WebView wv: Line(sb, depth, wv, "WebView: " + (wv.Source as UrlWebViewSource)?.Url); return;
                 case ListView lv:
                     var rows = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
-                    Line(sb, depth, lv, "List (" + rows.Count + " rows; item " + Shown.Count + " <row>)");
+                    Line(sb, depth, lv, "List (" + rows.Count + " rows; item " + (Shown.Count + 1) + " <row>)");
                     for (int i = 0; i < rows.Count; i++)
                     {
                         sb.Append(new string(' ', depth * 2 + 5)).AppendLine("row " + (i + 1) + (ReferenceEquals(lv.SelectedItem, rows[i].BindingContext) && lv.SelectedItem != null ? " (selected)" : "") + ":");
