@@ -57,15 +57,21 @@ INSERT INTO condition_tests (Condition_Id, Test_Id) VALUES
  (1, 256), (1, 274), (1, 372), (1, 404), (2, 457), (2, 459), (3, 10), (3, 358), (4, 2), (4, 29), (4, 44), (4, 436), (5, 1), (5, 333), (5, 235), (5, 483), (5, 244);
 
 INSERT INTO users (Id, Name, Age, City, Email, Gender, Mobile, Password, Rec_State, Temp1, OTP, Modify_On) VALUES
- (1, 'Asha Rao', '30,Years', 'Pune', 'asha.rao@example.com', 'Female', '9876543210', 'asha123', 'I', 'Ms.', '', datetime('now','localtime'));
+ (1, 'Asha Rao', '30,Years', 'Pune', 'asha.rao@example.com', 'Female', '9876543210', 'asha123', 'I', 'Ms.', '', datetime('now','localtime')),
+ (2, 'Neha Joshi', '32,Years', 'Pune', 'neha.joshi@example.com', 'Female', '9876543220', 'neha123', 'I', 'Ms.', '', datetime('now','localtime')),
+ (3, 'Kiran Patil', '41,Years', 'Pune', 'kiran.patil@example.com', 'Male', '9876543221', 'kiran123', 'I', 'Mr.', '', datetime('now','localtime')),
+ (4, 'Vikram Nair', '34,Years', 'Pune', 'vikram.nair@example.com', 'Male', '9876543266', 'vikram123', 'I', 'Mr.', '', datetime('now','localtime'));
 
-INSERT INTO coupons (Id, Coupon, Usage_Type, Test_Discount, Package_Discount) VALUES (1, 'HEALTH10', 'multiple', 10, 10), (2, 'FIRST20', 'onetime', 20, 20);
+INSERT INTO coupons (Id, Coupon, Usage_Type, Test_Discount, Package_Discount) VALUES (1, 'HEALTH10', 'multiple', 10, 10), (2, 'FIRST20', 'onetime', 20, 20),
+ (3, 'CARE15', 'multiple', 15, 15);
 INSERT INTO discounts (Id, City_Id, Category, Discount_Percent) VALUES (1, 1, 'Package', 5), (2, 1, 'Test', 0), (3, 2, 'Package', 0), (4, 2, 'Test', 0);
 INSERT INTO delivery_charges (Id, City_Id, ThreshHoldAmt, DeliveryAmt) VALUES (1, 1, '1000', '100'), (2, 2, '800', '75');
 
 INSERT INTO reports (test_id, Mobile, NAME, DATE, ReportTitle) VALUES
  ('R1001', '9876543210', 'Asha Rao', '05-11-2025', 'Complete Blood Count'),
- ('R1002', '9876543210', 'Asha Rao', '20-01-2026', 'Lipid Profile');
+ ('R1002', '9876543210', 'Asha Rao', '20-01-2026', 'Lipid Profile'),
+ ('R2001', '9876543266', 'Vikram Nair', '12-12-2025', 'Thyroid Profile'),
+ ('R2002', '9876543266', 'Vikram Nair', '03-02-2026', 'HbA1c');
 
 INSERT INTO notifications (Id, Heading, Image, Date, "Desc", Author) VALUES
  (1, 'Free Home Sample Collection', 'home_collection.png', '01-02-2026', 'Home sample collection is free on orders above Rs 1000 in Pune.', 'Northwind Diagnostics'),
