@@ -43,7 +43,8 @@ namespace LabServer
             ("GET", "DeliveryCharge/ByCityId/{}", r => One(r, "SELECT * FROM delivery_charges WHERE City_Id = @p1") ?? Zero()),
             ("GET", "User/GetByName/{}", r => One(r with { A = (r.A[0] + ",,").Split(',') },
                 UserSql + "WHERE Name = @p1 AND Mobile = @p2 AND Gender = @p3 ORDER BY Id DESC")),
-            ("GET", "Report/ByMobile/{}", r => Rows(r.Db, "SELECT test_id, NAME, DATE, ReportTitle FROM reports WHERE Mobile = @p1 ORDER BY rowid DESC", r.A)),
+            // no reports: null (its caller tells "no records" by a null list)
+            ("GET", "Report/ByMobile/{}", r => Rows(r.Db, "SELECT test_id, NAME, DATE, ReportTitle FROM reports WHERE Mobile = @p1 ORDER BY rowid DESC", r.A) is { Count: > 0 } l ? l : null),
             ("GET", "Order/ByCenterId/{}", r => Orders(r.Db, "WHERE (Center_Id = @p1 OR (Collection_Type = 'H' AND City_Id = " +
                 "(SELECT City_Id FROM centres WHERE Id = @p1))) AND ifnull(Status, '') NOT IN ('', 'Cancelled') ORDER BY Id", r.A)),
             ("GET", "Technician/Collections/{}", r => Orders(r.Db, "WHERE Technician = @p1 AND Allocate_Status = 'Approved' AND Status = 'Pending' ORDER BY Id", r.A)),

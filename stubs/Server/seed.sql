@@ -93,6 +93,29 @@ INSERT INTO payments (Order_Id, Payment_Amount, Mode, Reference, Status, Date, R
  ('NW1001', '0', 'COD', '', 'Pending', date('now','localtime'), 'I', 'Insert', 'asha.rao@example.com', datetime('now','localtime')),
  ('NW1002', '0', 'COD', '', 'Pending', date('now','localtime'), 'I', 'Insert', 'pune.central@northwind.example', datetime('now','localtime'));
 
+-- one order per staff test (H7): 101-102 await a technician, 103-106 are allotted to technician 1
+WITH o(Id, Mobile, Total, Allot, Tech, Name, Email) AS (VALUES
+ (101, '9811100101', '650', 'Pending', '', 'Kavya Iyer', 'kavya.iyer@example.com'), (102, '9811100102', '700', 'Pending', '', 'Farhan Ali', 'farhan.ali@example.com'),
+ (103, '9811100103', '1299', 'Approved', '1', 'Meena Pillai', 'meena.pillai@example.com'), (104, '9811100104', '950', 'Approved', '1', 'Vikas Rane', 'vikas.rane@example.com'),
+ (105, '9811100105', '700', 'Approved', '1', 'Leela Menon', 'leela.menon@example.com'), (106, '9811100106', '550', 'Approved', '1', 'Omkar Joshi', 'omkar.joshi@example.com'))
+INSERT INTO orders (Id, Order_Id, User_Mobile, Sub_Total, Discount_Amount, Collection_Charges, Coupon, Total_Amount, Collection_Type, Collection_Address,
+  Center_Id, City_Id, Date_Time, Date, Time, Status, Origin, Allocate_Status, Origin_Id, Technician, Rec_state, Modify_By, Modify_On, Temp, Temp4)
+SELECT Id, 'NW' || (1000 + Id), Mobile, Total, '0', '0', '', Total, 'H', 'House ' || Id || ', Baner Road, Pune 411045', '', '1', datetime('now','localtime'),
+  date('now','localtime','+1 day'), '10:00 AM', 'Pending', 'UserApp', Allot, Mobile, Tech, 'I', Email, datetime('now','localtime'), Name, 'U' FROM o;
+WITH i(Id, Title, Name, Age, Gender, Item, Type, Item_Name, Price) AS (VALUES
+ (101, 'Ms.', 'Kavya Iyer', '29,Years', 'Female', '10', 'T', 'Lipid Profile', '650'), (102, 'Mr.', 'Farhan Ali', '38,Years', 'Male', '372', 'T', 'HbA1c', '700'),
+ (103, 'Mrs.', 'Meena Pillai', '52,Years', 'Female', '2', 'P', 'Diabetes Care', '999'), (103, 'Mrs.', 'Meena Pillai', '52,Years', 'Female', '1', 'T', 'Complete Blood Count', '300'),
+ (104, 'Mr.', 'Vikas Rane', '44,Years', 'Male', '1', 'T', 'Complete Blood Count', '300'), (104, 'Mr.', 'Vikas Rane', '44,Years', 'Male', '10', 'T', 'Lipid Profile', '650'),
+ (105, 'Ms.', 'Leela Menon', '35,Years', 'Female', '372', 'T', 'HbA1c', '700'), (106, 'Mr.', 'Omkar Joshi', '61,Years', 'Male', '457', 'T', 'Thyroid Profile (T3 T4 TSH)', '550'))
+INSERT INTO order_items (Order_Id, Item_Id, Item_Type, Patient_Name, Age, Gender, Mobile, Address, Rec_State, Rec_Operation, Rec_Count, Modify_By, Modify_On, Temp, Temp1, Temp2)
+SELECT o.Order_Id, Item, Type, Name, Age, Gender, o.User_Mobile, Title, 'I', o.Modify_By, '0', o.Modify_By, datetime('now','localtime'), Item_Name, Price, 'P'
+FROM i JOIN orders o ON o.Id = i.Id;
+INSERT INTO payments (Order_Id, Payment_Amount, Mode, Reference, Status, Date, Rec_State, Rec_Operation, Modify_By, Modify_On)
+SELECT Order_Id, '0', 'COD', '', 'Pending', date('now','localtime'), 'I', 'Insert', Modify_By, datetime('now','localtime') FROM orders WHERE Id BETWEEN 101 AND 106;
+-- a barcode the lab's registration system already holds
+INSERT INTO lis_patients (Id, UHID, PName, Mobile, Gender, Age) VALUES (900001, 'UH900001', 'Seed Patient', '9811100199', 'Male', '40 Y 0 M 0 D');
+INSERT INTO lis_visits (UHID, PName, BarcodeNo, TestIDs, CentreId) VALUES ('UH900001', 'Seed Patient', 'NWB0001', 'LT1', 'PNQ01');
+
 INSERT INTO ffs_users (Id, Name, Phone_no, Email_Id, Designation, Password) VALUES
  (1, 'Meera Joshi', '9988776655', 'meera.joshi@northwind.example', 'Field Associate', 'ffs123'),
  (2, 'Karan Shah', '9988776656', 'karan.shah@northwind.example', 'Area Manager', 'ffs456'),
