@@ -16,6 +16,7 @@ namespace Calvatro
         {
             try
             {
+                await Task.Yield(); // the reply comes back through the UI loop, as from a phone's network, never inside the caller
                 return await client.GetStringAsync(constantsDB.webServiceName + method + "/" + param);
             }
             catch (Exception ex)
