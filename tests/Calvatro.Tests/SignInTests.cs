@@ -29,7 +29,7 @@ namespace Calvatro.Tests
             Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0 || !app.Screen.Render().Contains("(loading...)") && app.Screen.Page?.Title != "Wait"), app.Text);
             app.Settle();
         }
-        static string Here([CallerFilePath] string file = null) => Path.GetDirectoryName(file);
+        internal static string Here([CallerFilePath] string file = null) => Path.GetDirectoryName(file);
 
         [Fact]
         public void Patient_signs_in_picks_a_city_and_sees_the_home()
