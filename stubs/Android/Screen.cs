@@ -243,8 +243,10 @@ namespace Xamarin.Forms.Platform.Android
             while (sw.ElapsedMilliseconds < timeoutMs)
             {
                 var l = Looper.MainLooper;
-                bool idle = Volatile.Read(ref httpInFlight) == 0 && (l.IsIdle || l.Run(() => Dialogs.Count > 0));
-                quiet = idle ? quiet + 1 : 0;
+                bool idle = l.IsIdle;
+                // A page shown gets its platform: alerts it asked for before then are sent now.
+                bool dialog = l.Run(() => { Leaf(Top, p => p.IsPlatformEnabled = true); return Dialogs.Count > 0; });
+                quiet = Volatile.Read(ref httpInFlight) == 0 && (idle || dialog) ? quiet + 1 : 0;
                 if (quiet >= 3) return true;
                 Thread.Sleep(15);
             }
