@@ -965,8 +965,9 @@ namespace Calvatro.Ivy
                     myorder.Items = new_item;
                     myorder.Temp = name.Text;
                     RestClient<Order> _restClient3 = new RestClient<Order>();
-                    // The reply is expected as "Id,O_Id".
+                    // The reply is expected as "Id,O_Id" in quotes, which are stripped first.
                     var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                    obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                     string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
                     var var_dep_3 = DependencyService.Get<iMyInterface>();
@@ -1161,6 +1162,7 @@ namespace Calvatro.Ivy
                         myorder.Temp = name.Text;
                         RestClient<Order> _restClient3 = new RestClient<Order>();
                         var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                        obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                         string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
                         var var_dep_3 = DependencyService.Get<iMyInterface>();

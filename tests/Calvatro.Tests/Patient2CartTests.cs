@@ -1,0 +1,172 @@
+using System.Linq;
+using System.Net.Http;
+using Xamarin.Forms;
+using Xunit;
+using static Calvatro.Tests.SignInTests;
+
+namespace Calvatro.Tests
+{
+    /// <summary>Issue 6: cart, checkout and payment, as H6's own seeded patient (9876543266, coupon CARE15).</summary>
+    public class Patient2CartTests
+    {
+        /// <summary>Signs in as H6's patient, picks Pune (which empties the cart), adds the named tests on Book a Test and
+        /// opens the cart by that page's cart footer.</summary>
+        internal static AppHarness CartWith(params string[] tests)
+        {
+            var app = AppHarness.Start();
+            app.Type("Your Registered Mobile", "9876543266");
+            app.Type("Password", "vikram123");
+            app.Tap("LOG IN");
+            app.TapRow("Pune");
+            app.TapRow("Book a Test");
+            foreach (var t in tests)
+            {
+                app.Tap(InRow(app, t, v => v is Button));
+                Assert.Equal("Added To Cart", app.Alert);
+                app.Answer();
+            }
+            var rs = app.Find<Label>("Rs");
+            app.Tap(app.Ui(() => { Element e = rs; while (!(e is View v && v.GestureRecognizers.Count > 0)) e = e.Parent; return e; }));
+            Assert.IsType<Ivy.Cart>(app.Page);
+            return app;
+        }
+
+        /// <summary>The first view matching in the list row that shows that label.</summary>
+        static View InRow(AppHarness app, string label, System.Func<View, bool> match)
+        {
+            var l = app.Find<Label>(label);
+            return app.Ui(() =>
+            {
+                Element e = l;
+                while (e is not ViewCell) e = e.Parent;
+                View Find(View v) => match(v) ? v : (v as Layout<View>)?.Children.Select(Find).FirstOrDefault(x => x != null);
+                return Find(((ViewCell)e).View);
+            });
+        }
+
+        static string Totals(AppHarness app) => string.Join(" ", new[] { "SUB TOTAL", "DISCOUNT", "TOTAL" }.Select(n =>
+        {
+            var t = app.Text.Split('\n');
+            var i = System.Array.FindIndex(t, x => x.EndsWith("Label: " + n));
+            return t[i + 1].Split("Label: ")[1];
+        }));
+
+        /// <summary>Checkout as the signed-in patient (Booking for Self) up to the Collection page.</summary>
+        static void BookForSelf(AppHarness app, bool checkName = false)
+        {
+            app.Tap("CHECKOUT");
+            Assert.IsType<Ivy.Book_Me>(app.Page);
+            if (checkName)
+            {
+                app.Tap("Proceed");
+                Assert.Equal("Please Enter Name", app.Alert);
+                app.Answer();
+            }
+            app.Tap(app.Find<Switch>());
+            Assert.Equal("Vikram Nair", app.Find<Entry>("Name").Text);
+            app.Tap("Proceed");
+            Assert.IsType<Ivy.Collection>(app.Page);
+        }
+
+        static void HomeCollection(AppHarness app)
+        {
+            app.Pick("Select Collection Type", "Home Collection");
+            app.Type("Address", "Flat 9"); app.Type("Street", "Baner Road"); app.Type("Locality", "Baner"); app.Type("Pincode", "411045");
+            app.Tap("SUBMIT");
+            Assert.IsType<Ivy.Summary>(app.Page);
+        }
+
+        [Fact]
+        public void Cart_lists_removes_and_takes_a_coupon_off_again()
+        {
+            var app = CartWith("Vitamin D (25-OH)", "Lipid Profile");
+            Assert.Contains("Rs 1500/-", app.Text);
+            Assert.Equal("2150 0 2150", Totals(app));
+
+            app.Tap(InRow(app, "Vitamin D (25-OH)", v => v is Button b && b.Text == "Remove"));
+            Assert.DoesNotContain("Vitamin D", app.Text);
+            Assert.Equal("0", Server("SELECT count(*) FROM cart WHERE User_Mob = '9876543266' AND Item_Id = '436'"));
+            Assert.Equal("650 0 650", Totals(app));
+
+            app.Type("Have a Coupon ?", "CARE15");
+            app.Tap("Apply");
+            Assert.Null(app.Alert);
+            Assert.Equal("650 98 552", Totals(app));   // 15% of 650, rounded
+            Assert.False(app.Find<Entry>("CARE15").IsEnabled);
+
+            app.Tap("Cancel");
+            Assert.Equal("650 0 650", Totals(app));
+            Assert.True(app.Find<Entry>("Have a Coupon ?").IsEnabled);
+            Assert.NotNull(app.Find<Button>("Apply"));
+        }
+
+        [Fact]
+        public void Coupon_must_be_given_and_known()
+        {
+            var app = CartWith("Lipid Profile");
+            app.Tap("Apply");
+            Assert.Equal("Coupon Code cannot be blank", app.Alert);
+            app.Answer();
+            app.Type("Have a Coupon ?", "NOSUCH1");
+            app.Tap("Apply");
+            Assert.Equal("Message", app.AlertTitle);
+            Assert.Equal("Invalid Coupon Code", app.Alert);
+            app.Answer();
+            Assert.IsType<Ivy.Home>(app.Page);
+        }
+
+        [Fact]
+        public void Checkout_to_a_home_collection_and_pay_later_stores_the_order()
+        {
+            var app = CartWith("Lipid Profile");
+            BookForSelf(app, checkName: true);
+            var order = Server("SELECT Id, Order_Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1").Split('|');
+            Assert.Equal(order[0] + "#C#" + order[1] + "#C#9876543266#C#", AppHarness.Db.db_data_reader("Polo.db3", "Select * from tb_local_OrderTable", 3).Replace("~R~", ""));
+
+            app.Pick("Select Collection Type", "Home Collection");
+            app.Tap("SUBMIT");
+            Assert.Equal("Please Enter Address", app.Alert);
+            app.Answer();
+            HomeCollection(app);
+            var text = app.Text;
+            Assert.Contains("Label: Vikram Nair", text);
+            Assert.Contains("Label: Lipid Profile", text);
+            Assert.Contains("Label: Flat 9, Baner Road, Baner, 411045", text);
+            // below Pune's threshold (1000) the city's delivery charge (100) is added
+            Assert.Matches("Total Price: \\n.*Label: 650\\n.*Collection Charges: \\n.*Label: 100\\n.*Total Payable: \\n.*Label: 750", text);
+
+            app.Tap("Pay Later");
+            Assert.Equal("Order Placed Successfully. \nYour Order no. is " + order[1] + "\nOur team will get back to you shortly. ", app.Alert);
+            app.Answer();
+            Assert.IsType<Ivy.Home>(app.Page);
+            Assert.Equal("Pending|H|650|100|750|Flat 9, Baner Road, Baner, 411045|1", Server("SELECT Status, Collection_Type, Sub_Total, Collection_Charges, Total_Amount, Collection_Address, City_Id FROM orders WHERE Id = @p1", order[0]));
+            Assert.Equal("10|Vikram Nair|34,Years|Male|Mr.|650", Server("SELECT Item_Id, Patient_Name, Age, Gender, Address, Temp1 FROM order_items WHERE Order_Id = @p1", order[1]));
+            Assert.Equal("COD|Pending", Server("SELECT Mode, Status FROM payments WHERE Order_Id = @p1", order[1]));
+            Assert.Equal("0", Server("SELECT count(*) FROM cart WHERE User_Mob = '9876543266'"));
+        }
+
+        [Fact]
+        public void Pay_online_opens_the_unpaid_payment_page_and_cancel_cancels_the_order()
+        {
+            var app = CartWith("Lipid Profile");
+            BookForSelf(app);
+            HomeCollection(app);
+            var order = Server("SELECT Id, Order_Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1").Split('|');
+
+            app.Tap("Pay Online");
+            var url = app.Find<WebView>().Source as UrlWebViewSource;
+            Assert.Equal("http://lab-payments.example/app/payu_send_app.aspx?wid=Vikram Nair,vikram.nair@example.com,9876543266,750," + order[1], url.Url);
+            Assert.Contains("Status: Unpaid", new HttpClient().GetStringAsync(url.Url).Result);
+
+            app.Tap("Cancel");
+            Assert.Equal("Are you sure you want to cancel order ?", app.Alert);
+            app.Answer("No");
+            Assert.IsType<Ivy.Summary>(app.Page);
+            Assert.Equal("", Server("SELECT ifnull(Status, '') FROM orders WHERE Id = @p1", order[0]));
+            app.Tap("Cancel");
+            app.Answer("Yes");
+            Assert.IsType<Ivy.Home>(app.Page);
+            Assert.Equal("Cancelled|D", Server("SELECT Status, Rec_state FROM orders WHERE Id = @p1", order[0]));
+        }
+    }
+}
