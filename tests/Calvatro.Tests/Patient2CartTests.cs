@@ -9,15 +9,22 @@ namespace Calvatro.Tests
     /// <summary>Issue 6: cart, checkout and payment, as H6's own seeded patient (9876543266, coupon CARE15).</summary>
     public class Patient2CartTests
     {
-        /// <summary>Signs in as H6's patient, picks Pune (which empties the cart), adds the named tests on Book a Test and
-        /// opens the cart by that page's cart footer.</summary>
-        internal static AppHarness CartWith(params string[] tests)
+        /// <summary>Signs in as H6's patient and picks Pune (which empties the cart): the member home.</summary>
+        internal static AppHarness SignedIn()
         {
             var app = AppHarness.Start();
             app.Type("Your Registered Mobile", "9876543266");
             app.Type("Password", "vikram123");
             app.Tap("LOG IN");
             app.TapRow("Pune");
+            Assert.IsType<Ivy.Home>(app.Page);
+            return app;
+        }
+
+        /// <summary>Signed in, adds the named tests on Book a Test and opens the cart by that page's cart footer.</summary>
+        internal static AppHarness CartWith(params string[] tests)
+        {
+            var app = SignedIn();
             app.TapRow("Book a Test");
             foreach (var t in tests)
             {
