@@ -126,6 +126,9 @@ namespace Calvatro.Tests
         public void Checkout_to_a_home_collection_and_pay_later_stores_the_order()
         {
             var app = CartWith("Lipid Profile");
+            var coupons = Server("SELECT count(*) FROM user_discounts WHERE Mobile = '9876543266' AND Coupon = 'CARE15'");
+            app.Type("Have a Coupon ?", "CARE15");
+            app.Tap("Apply");
             BookForSelf(app, checkName: true);
             var order = Server("SELECT Id, Order_Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1").Split('|');
             Assert.Equal(order[0] + "#C#" + order[1] + "#C#9876543266#C#", AppHarness.Db.db_data_reader("Polo.db3", "Select * from tb_local_OrderTable", 3).Replace("~R~", ""));
@@ -140,16 +143,39 @@ namespace Calvatro.Tests
             Assert.Contains("Label: Lipid Profile", text);
             Assert.Contains("Label: Flat 9, Baner Road, Baner, 411045", text);
             // below Pune's threshold (1000) the city's delivery charge (100) is added
-            Assert.Matches("Total Price: \\n.*Label: 650\\n.*Collection Charges: \\n.*Label: 100\\n.*Total Payable: \\n.*Label: 750", text);
+            Assert.Matches("Total Price: \\n.*Label: 552\\n.*Collection Charges: \\n.*Label: 100\\n.*Total Payable: \\n.*Label: 652", text);
 
             app.Tap("Pay Later");
             Assert.Equal("Order Placed Successfully. \nYour Order no. is " + order[1] + "\nOur team will get back to you shortly. ", app.Alert);
             app.Answer();
             Assert.IsType<Ivy.Home>(app.Page);
-            Assert.Equal("Pending|H|650|100|750|Flat 9, Baner Road, Baner, 411045|1", Server("SELECT Status, Collection_Type, Sub_Total, Collection_Charges, Total_Amount, Collection_Address, City_Id FROM orders WHERE Id = @p1", order[0]));
+            Assert.Equal("Pending|H|650|98|100|652|Flat 9, Baner Road, Baner, 411045|1", Server("SELECT Status, Collection_Type, Sub_Total, Discount_Amount, Collection_Charges, Total_Amount, Collection_Address, City_Id FROM orders WHERE Id = @p1", order[0]));
             Assert.Equal("10|Vikram Nair|34,Years|Male|Mr.|650", Server("SELECT Item_Id, Patient_Name, Age, Gender, Address, Temp1 FROM order_items WHERE Order_Id = @p1", order[1]));
             Assert.Equal("COD|Pending", Server("SELECT Mode, Status FROM payments WHERE Order_Id = @p1", order[1]));
             Assert.Equal("0", Server("SELECT count(*) FROM cart WHERE User_Mob = '9876543266'"));
+            Assert.Equal(int.Parse(coupons) + 1, int.Parse(Server("SELECT count(*) FROM user_discounts WHERE Mobile = '9876543266' AND Coupon = 'CARE15'")));
+        }
+
+        [Fact]
+        public void Checkout_at_a_centre_of_the_city()
+        {
+            var app = CartWith("Lipid Profile");
+            BookForSelf(app);
+            app.Pick("Select Collection Type", "Centre Collection");
+            app.Tap("SUBMIT");
+            Assert.Equal("Please select center ", app.Alert);
+            app.Answer();
+            app.Tap("Select Center");
+            Assert.IsType<Polo.select_center>(app.Page);
+            Assert.Contains("Label: " + Server("SELECT Centre_Name FROM centres WHERE City_Id = 1 AND Id = 2"), app.Text);
+            Assert.DoesNotContain("Label: " + Server("SELECT Centre_Name FROM centres WHERE City_Id = 2"), app.Text);
+            app.TapRow("Northwind Kothrud Collection Centre");
+            Assert.IsType<Ivy.Collection>(app.Page);
+            app.Tap("SUBMIT");
+            Assert.IsType<Ivy.Summary>(app.Page);
+            // a centre collection has no delivery charge
+            Assert.Matches("Collection Charges: \\n.*Label: 0\\n.*Total Payable: \\n.*Label: 650\\n(.*\\n)*.*Label: Northwind Kothrud Collection Centre", app.Text);
+            Assert.Equal("C|2|Northwind Kothrud Collection Centre", Server("SELECT Collection_Type, Center_Id, Collection_Address FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1"));
         }
 
         [Fact]
