@@ -55,12 +55,13 @@ namespace Calvatro.Tests
             app.TapRow("Ms. Kavya Iyer");
             Assert.IsType<Polo.Technician_Center_User_Detail>(app.Page);
             app.Find<Label>("Lipid Profile");
+            app.Find<Label>("House 101, Baner Road, Pune 411045");
             TapBox(app, "ACCEPT AND ALLOCATE");
             app.TapRow("Sunil Patil");
             Assert.Equal("Technician Alloted Successfully. \n", app.Alert);
             app.Answer();
             Assert.IsType<Polo.Technician_Home>(app.Page);
-            Assert.Equal("Approved|2", Lab("SELECT Allocate_Status || '|' || Technician FROM orders WHERE Order_Id = 'NW1101'"));
+            Assert.Equal("Approved|2|House 101, Baner Road, Pune 411045", Lab("SELECT Allocate_Status || '|' || Technician || '|' || Collection_Address FROM orders WHERE Order_Id = 'NW1101'"));
             Assert.Equal("COD|0|Pending|C|1", Lab("SELECT Mode || '|' || Payment_Amount || '|' || Status || '|' || Temp || '|' || Modify_By FROM payments WHERE Order_Id = 'NW1101' ORDER BY Id DESC"));
         }
 

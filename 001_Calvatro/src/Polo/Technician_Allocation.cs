@@ -163,7 +163,6 @@ namespace Calvatro.Polo
                     item.Temp = firstitem.Address + " " + firstitem.Patient_Name;
                     item.Date = Convert.ToDateTime(item.Date + " 12:00:00 AM").ToString("dd MMMM yyyy");
                     item.Time=item.Time.ToUpper();
-                    item.Collection_Address = item.Collection_Address.ToString().Length > 15 ? item.Collection_Address.ToString().Substring(0, 15) : item.Collection_Address;
                 }
                 catch (Exception)
                 {
