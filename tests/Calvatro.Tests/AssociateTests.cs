@@ -20,6 +20,7 @@ namespace Calvatro.Tests
             app.Type("Your Registered Mobile", mobile);
             app.Type("Password", password);
             app.Tap("LOG IN");
+            Loaded(app);
             return app;
         }
 
