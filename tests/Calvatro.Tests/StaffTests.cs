@@ -98,8 +98,10 @@ namespace Calvatro.Tests
             app.Tap("Proceed");
             var total = app.Find<Label>("Total Payable");
             Assert.Equal("1549", app.Ui(() => ((Label)((StackLayout)total.Parent).Children[1]).Text));
-            Environment.SetEnvironmentVariable("CALVATRO_POSITION", "18.5590,73.7868");
-            app.Tap("Proceed");
+            var was = Environment.GetEnvironmentVariable("CALVATRO_POSITION");
+            Environment.SetEnvironmentVariable("CALVATRO_POSITION", "18.5590,73.7868");  // the Geolocator stand-in's fix
+            try { app.Tap("Proceed"); }
+            finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", was); }
             Assert.IsType<Polo.Technician_Billing>(app.Page);
             app.Find<Entry>("Enter Barcode");
             Assert.Equal("Pending|Approved|18.559|73.7868|1549", Lab("SELECT Status || '|' || Allocate_Status || '|' || LAT || '|' || LONG || '|' || Total_Amount FROM orders WHERE Order_Id = 'NW1103'"));
@@ -288,16 +290,17 @@ namespace Calvatro.Tests
             app.Tap(app.Ui(() => label.Parent));
         }
 
-        /// <summary>Flips the switch in the list row showing that text.</summary>
+        /// <summary>Switches on (taps, unless already on) the switch in the list row showing that text.</summary>
         static void Toggle(AppHarness app, string row)
         {
             var label = app.Find<Label>(row);
-            app.Tap(app.Ui(() =>
+            var sw = app.Ui(() =>
             {
                 Element e = label;
                 while (e is not ViewCell) e = e.Parent;
                 return ((ViewCell)e).View.Descendants().OfType<Switch>().First();
-            }));
+            });
+            if (!app.Ui(() => sw.IsToggled)) app.Tap(sw);
         }
 
         static string Local(string table) => AppHarness.Db.db_data_reader_with_column("Polo.db3", "Select * from " + table);
