@@ -211,7 +211,7 @@ namespace Calvatro.Ivy
 
 			// The reader returns rows separated by "~R~" and columns by "#C#". Row 0 holds the
 			// column names.
-			string[] data = obj.db_data_reader_with_column("Labdata.db3", sql).Split(new string[] { "~R~" }, StringSplitOptions.None);
+			string[] data = obj.db_data_reader_with_column("Polo.db3", sql).Split(new string[] { "~R~" }, StringSplitOptions.None);
 
 			string[] main_name = data[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
