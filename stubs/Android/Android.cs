@@ -55,8 +55,12 @@ namespace Android.OS
         public Thread Thread { get; private set; }
         public bool IsCurrentThread => Thread.CurrentThread == Thread;
         /// <summary>True when nothing is queued, running, or awaited by an async void handler.</summary>
-        public bool IsIdle => queue.Count == 0 && Volatile.Read(ref busy) == 0 && Volatile.Read(ref pendingOps) == 0;
+        public bool IsIdle => IsQuiet && Volatile.Read(ref pendingOps) == 0;
+        /// <summary>True when nothing is queued or running.</summary>
+        public bool IsQuiet => queue.Count == 0 && Volatile.Read(ref busy) == 0;
         public int PendingOperations => Volatile.Read(ref pendingOps);
+        /// <summary>The last exception UI code left unhandled (on a phone: the app crashes); a test host reads it.</summary>
+        public Exception Crash { get; set; }
 
         /// <summary>Starts the main thread and its loop; returns the looper.</summary>
         public static Looper StartMain()
@@ -74,7 +78,7 @@ namespace Android.OS
             foreach (var (cb, state) in queue.GetConsumingEnumerable())
             {
                 try { cb(state); }
-                catch (Exception e) { Console.Error.WriteLine("FATAL EXCEPTION: main\n" + e); }
+                catch (Exception e) { Crash = e; Console.Error.WriteLine("FATAL EXCEPTION: main\n" + e); }
                 finally { Interlocked.Decrement(ref busy); }
             }
         }

@@ -29,6 +29,7 @@ namespace Xamarin.Forms
             Device.PlatformServices = new Platform.Android.AndroidPlatformServices();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.SystemResources>();
+            Platform.Android.Screen.WatchRequests();
             IsInitialized = true;
         }
     }
@@ -96,7 +97,7 @@ namespace Xamarin.Forms.Platform.Android
             var response = await client.GetAsync(uri, cancellationToken);
             return response.IsSuccessStatusCode ? await response.Content.ReadAsStreamAsync() : null;
         }
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this host");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage();
         public void OpenUriAction(Uri uri) => Forms.Context.StartActivity(new global::Android.Content.Intent("android.intent.action.VIEW", global::Android.Net.Uri.Parse(uri.ToString())));
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
@@ -111,6 +112,18 @@ namespace Xamarin.Forms.Platform.Android
             NamedSize.Body => 16, NamedSize.Header => 96, NamedSize.Title => 24, NamedSize.Subtitle => 16, NamedSize.Caption => 12,
             _ => 14,
         };
+    }
+
+    /// <summary>The app's isolated store (image cache), as the Android platform gives it.</summary>
+    class IsolatedStorage : IIsolatedStorageFile
+    {
+        readonly System.IO.IsolatedStorage.IsolatedStorageFile f = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
+        public Task CreateDirectoryAsync(string path) { f.CreateDirectory(path); return Task.CompletedTask; }
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(f.DirectoryExists(path));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(f.FileExists(path));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(f.GetLastWriteTime(path));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(f.OpenFile(path, mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(f.OpenFile(path, mode, access, share));
     }
 
     /// <summary>Animation ticks (about 60 a second) on the main looper.</summary>

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.OS;
 using Xamarin.Forms.Internals;
 
@@ -34,19 +35,47 @@ namespace Xamarin.Forms.Platform.Android
                 MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Current, Page.ActionSheetSignalName);
             }
             var s = Current = new Screen { Activity = activity, App = app };
+            // As Android's platform: it holds the modal pages, and a new main page starts without them.
+            app.NavigationProxy.Inner = s.modals;
+            app.PropertyChanged += (o, e) => { if (e.PropertyName == nameof(Application.MainPage)) s.modals.Stack.Clear(); };
             MessagingCenter.Subscribe<Page, AlertArguments>(s, Page.AlertSignalName, (p, a) => s.Dialogs.Add(a));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(s, Page.ActionSheetSignalName, (p, a) => s.Dialogs.Add(a));
-            if (httpListener == null)
+        }
+
+        /// <summary>Counts web requests in flight (for Settle); Forms.Init starts it, before the app makes any.</summary>
+        public static void WatchRequests()
+        {
+            if (httpListener != null) return;
+            httpListener = new ActivityListener
             {
-                httpListener = new ActivityListener
-                {
-                    ShouldListenTo = src => src.Name == "System.Net.Http",
-                    Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
-                    ActivityStarted = a => { if (a.OperationName == "System.Net.Http.HttpRequestOut") Interlocked.Increment(ref httpInFlight); },
-                    ActivityStopped = a => { if (a.OperationName == "System.Net.Http.HttpRequestOut") Interlocked.Decrement(ref httpInFlight); },
-                };
-                ActivitySource.AddActivityListener(httpListener);
-            }
+                ShouldListenTo = src => src.Name == "System.Net.Http",
+                Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
+                ActivityStarted = a => { if (a.OperationName == "System.Net.Http.HttpRequestOut") Interlocked.Increment(ref httpInFlight); },
+                ActivityStopped = a => { if (a.OperationName == "System.Net.Http.HttpRequestOut") Interlocked.Decrement(ref httpInFlight); },
+            };
+            ActivitySource.AddActivityListener(httpListener);
+        }
+
+        readonly Modals modals = new Modals();
+
+        class Modals : INavigation
+        {
+            public readonly List<Page> Stack = new List<Page>();
+            public IReadOnlyList<Page> ModalStack => Stack;
+            public IReadOnlyList<Page> NavigationStack => new List<Page>();
+            public Task PushModalAsync(Page page) => PushModalAsync(page, true);
+            public Task PushModalAsync(Page page, bool animated) { Stack.Add(page); return Task.CompletedTask; }
+            public Task<Page> PopModalAsync() => PopModalAsync(true);
+            public Task<Page> PopModalAsync(bool animated) { var p = Stack.Last(); Stack.Remove(p); return Task.FromResult(p); }
+            static Exception NoStack() => new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.");
+            public Task PushAsync(Page page) => throw NoStack();
+            public Task PushAsync(Page page, bool animated) => throw NoStack();
+            public Task<Page> PopAsync() => throw NoStack();
+            public Task<Page> PopAsync(bool animated) => throw NoStack();
+            public Task PopToRootAsync() => throw NoStack();
+            public Task PopToRootAsync(bool animated) => throw NoStack();
+            public void InsertPageBefore(Page page, Page before) => throw NoStack();
+            public void RemovePage(Page page) => throw NoStack();
         }
 
         // ---- which page shows ----
@@ -234,20 +263,23 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // ---- waiting ----
-        /// <summary>Waits until the UI thread has nothing queued, no async handler is running (or one waits on an open
-        /// dialog) and no web request is in flight; false if that did not happen within the timeout.</summary>
+        /// <summary>Waits until the UI thread has nothing queued, no web request is in flight and no async handler is
+        /// running (or one waits on an open dialog). A handler still waiting after about half a second of calm waits on
+        /// something that is not coming (e.g. an alert from a page no longer shown, as on a phone) and is left waiting.
+        /// False if that did not happen within the timeout.</summary>
         public bool Settle(int timeoutMs = 30000)
         {
             var sw = Stopwatch.StartNew();
-            int quiet = 0;
+            int quiet = 0, calm = 0;
             while (sw.ElapsedMilliseconds < timeoutMs)
             {
                 var l = Looper.MainLooper;
-                bool idle = l.IsIdle;
+                bool idle = l.IsIdle, still = l.IsQuiet && Volatile.Read(ref httpInFlight) == 0;
                 // A page shown gets its platform: alerts it asked for before then are sent now.
                 bool dialog = l.Run(() => { Leaf(Top, p => p.IsPlatformEnabled = true); return Dialogs.Count > 0; });
-                quiet = Volatile.Read(ref httpInFlight) == 0 && (idle || dialog) ? quiet + 1 : 0;
-                if (quiet >= 3) return true;
+                quiet = still && (idle || dialog) ? quiet + 1 : 0;
+                calm = still ? calm + 1 : 0;
+                if (quiet >= 3 || calm >= 40) return true;
                 Thread.Sleep(15);
             }
             return false;
@@ -268,7 +300,7 @@ namespace Xamarin.Forms.Platform.Android
             global::Android.Content.Context.ActivityStarted += i => { lock (gate) output.WriteLine("(phone) " + i); };
             Settle();
             Print(true);
-            var watcher = new Thread(() => { while (true) { Thread.Sleep(300); if (Settle(1)) Print(false); } }) { IsBackground = true };
+            var watcher = new Thread(() => { while (true) { Thread.Sleep(300); if (Settle(1000)) Print(false); } }) { IsBackground = true };
             watcher.Start();
             string line;
             while ((line = input.ReadLine()) != null && line.Trim() != "quit")

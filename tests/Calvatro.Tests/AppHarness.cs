@@ -44,6 +44,7 @@ namespace Calvatro.Tests
             if (!keepData)
                 foreach (var f in Directory.GetFiles(personal)) File.Delete(f);
             var h = current = new AppHarness();
+            Main.Crash = null;
             Main.Run(() =>
             {
                 var activity = new Droid.MainActivity();
@@ -62,7 +63,13 @@ namespace Calvatro.Tests
         public void Ui(Action a) { Main.Run(a); Settle(); }
 
         /// <summary>Waits for the UI thread, async handlers and web calls to finish (or an alert to wait for an answer).</summary>
-        public void Settle() => Assert.True(Screen.Settle(), "the app did not settle within 30 s");
+        public void Settle()
+        {
+            Assert.True(Screen.Settle(), "the app did not settle within 30 s");
+            var crash = Main.Crash;
+            Main.Crash = null;
+            Assert.True(crash == null, "the app crashed: " + crash);
+        }
         /// <summary>Waits until cond (checked on the UI thread) holds.</summary>
         public bool WaitFor(Func<bool> cond, int timeoutMs = 30000)
         {
