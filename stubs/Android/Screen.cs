@@ -124,8 +124,9 @@ namespace Xamarin.Forms.Platform.Android
             switch (e)
             {
                 case Label l:
-                    var text = l.Text ?? l.FormattedText?.ToString();
-                    if (!string.IsNullOrEmpty(text) || tap != "") Line(sb, depth, l, "Label" + tap + ": " + Regex.Replace(text ?? "", "[\uE000-\uF8FF]", "#"));
+                    // An icon font's glyphs (private-use characters) draw as pictures: shown as #, alone only if tappable.
+                    var text = l.Text ?? l.FormattedText?.ToString() ?? "";
+                    if (Regex.Replace(text, "[\uE000-\uF8FF\\s]", "") != "" || tap != "") Line(sb, depth, l, "Label" + tap + ": " + Regex.Replace(text, "[\uE000-\uF8FF]", "#"));
                     return;
                 case Entry en: Line(sb, depth, en, "Entry [" + en.Placeholder + "]" + focus + ": " + (en.IsPassword && !string.IsNullOrEmpty(en.Text) ? new string('*', en.Text.Length) : en.Text)); return;
                 case Editor ed: Line(sb, depth, ed, "Editor [" + ed.Placeholder + "]" + focus + ": " + ed.Text); return;
