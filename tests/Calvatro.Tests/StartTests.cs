@@ -71,5 +71,15 @@ namespace Calvatro.Tests
             Assert.StartsWith("1~", db.db_data_reader_with_column("Polo.db3", "Select * from t_none"));
             Assert.True(File.Exists(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Polo.db3")));
         }
+
+        [Fact]
+        public void Picture_is_resized_for_upload()
+        {
+            AppHarness.Start();
+            using var bmp = new SkiaSharp.SKBitmap(40, 20);
+            var png = SkiaSharp.SKImage.FromBitmap(bmp).Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray();
+            using var small = SkiaSharp.SKBitmap.Decode(AppHarness.Db.ResizeImage(png, 10, 5));
+            Assert.Equal((10, 5), (small.Width, small.Height));
+        }
     }
 }
