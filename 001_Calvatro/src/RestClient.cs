@@ -18,17 +18,17 @@ namespace Plugin.RestClient
 
         public async Task<List<T>> GetAsyncData(string path)
         {
-            return JsonConvert.DeserializeObject<List<T>>(await client.GetStringAsync(path));
+            return JsonConvert.DeserializeObject<List<T>>(await Get(path));
         }
 
         public async Task<T> GetAsyncDataNoList(string path)
         {
-            return JsonConvert.DeserializeObject<T>(await client.GetStringAsync(path));
+            return JsonConvert.DeserializeObject<T>(await Get(path));
         }
 
         public Task<string> GetAsyncDataString(string path)
         {
-            return client.GetStringAsync(path);
+            return Get(path);
         }
 
         public Task<string> PostAsyncData(T item)
@@ -72,8 +72,15 @@ namespace Plugin.RestClient
             return await response.Content.ReadAsStringAsync();
         }
 
+        async Task<string> Get(string path)
+        {
+            await Task.Yield(); // the reply comes back through the UI loop, as from a phone's network, never inside the caller
+            return await client.GetStringAsync(path);
+        }
+
         async Task<string> Post(string path, T item)
         {
+            await Task.Yield();
             var response = await client.PostAsync(path, new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json"));
             response.EnsureSuccessStatusCode();
             return await response.Content.ReadAsStringAsync();
