@@ -315,9 +315,10 @@ namespace Calvatro.Ivy
                     myorder.Items = new_item;
                     myorder.Temp = name.Text;
                     RestClient<Order> _restClient3 = new RestClient<Order>();
-                    // The reply is read as comma-separated text: part 0 is the new Id and part 1
+                    // The reply is read, its quotes stripped, as comma-separated text: part 0 is the new Id and part 1
                     // the new O_Id. A reply without a comma makes Split(',')[1] throw.
                     var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                    obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                     // Builds one header row plus one data row in the same "#C#"/"~R~" format the
                     // readers above parse. The column order Id, O_Id, Mobile, Email must match the
@@ -524,6 +525,7 @@ namespace Calvatro.Ivy
                         // The reply must hold at least two comma-separated parts, the new Id then
                         // the O_Id.
                         var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                        obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                         string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
                         var var_dep_3 = DependencyService.Get<iMyInterface>();
