@@ -76,5 +76,21 @@ namespace Calvatro.Tests
             Assert.IsType<Ivy.Sign_In>(app.Page);
             Assert.StartsWith("1~", AppHarness.Db.db_data_reader_with_column("Polo.db3", "Select * from tb_local_user"));
         }
+
+        [Fact]
+        public void A_call_the_server_cannot_answer_is_reported_and_sign_in_starts_over()
+        {
+            // a password too long for a request line: the call fails and clWebService hands back "IE~" and its message
+            var app = AppHarness.Start();
+            app.Type("Your Registered Mobile", "9876543210");
+            app.Type("Password", new string('x', 9000));
+            app.Tap("LOG IN");
+            Loaded(app);
+            Assert.Equal("Error", app.AlertTitle);
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer("Ok");
+            Assert.IsType<Ivy.Sign_In>(app.Page);
+            Assert.StartsWith("1~", AppHarness.Db.db_data_reader_with_column("Polo.db3", "Select * from tb_local_user"));
+        }
     }
 }
