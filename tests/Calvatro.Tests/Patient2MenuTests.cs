@@ -102,6 +102,7 @@ namespace Calvatro.Tests
             Assert.Equal("Call 18005550100?", app.Alert);
             app.Answer("Yes");
             Assert.Null(app.Alert);
+            Assert.Equal("android.intent.action.CALL tel:18005550100", Android.Content.Context.Started[^1].ToString());
 
             app.Menu("Privacy Policy");
             Assert.Equal("http://www.privacy-site.example/app/Privacy_Policy.html", ((UrlWebViewSource)app.Find<WebView>().Source).Url);
