@@ -59,7 +59,6 @@ namespace LabServer
             ("POST", "User/Update", r => { var o = Obj(r); Update(r.Db, "users", o, Str(o["Id"]) ?? "0"); return "Success"; }),
             ("POST", "api/lis/RegisterPatient", r => new RawText(RegisterPatient(r))),
             ("GET", "app/payu_send_app.aspx", r => new RawText(PaymentPage(r))),
-            ("POST", "app/payu_response.aspx", r => new RawText(PaymentResponse(r))),
         };
 
         static async Task Rest(HttpContext ctx, string[] segs, string query)
@@ -216,22 +215,13 @@ namespace LabServer
             return $"Patient Registered Successfully,{visit},{uhid}";
         }
 
-        // The payment gateway's page (wid = name,email,mobile,amount,order no.): it answers unpaid until the gateway's own
-        // response (payu_response.aspx, posted only by a test) records a paid online payment for the order.
+        // The payment gateway's page (wid = name,email,mobile,amount,order no.): no payment can be made here, so it answers
+        // unpaid unless the store holds a completed online payment for the order (only a test could put one there).
         static string PaymentPage(Req r)
         {
             var w = (r.Ctx.Request.Query["wid"].ToString() + ",,,,").Split(',');
             var paid = Rows(r.Db, "SELECT Id FROM payments WHERE trim(Order_Id) = trim(@p1) AND Mode = 'Online' AND Status = 'Complete'", new[] { w[4] }).Count > 0;
             return $"<html><body><h3>Payment</h3><p>Order {w[4]} for {w[0]} ({w[2]}): Rs {w[3]}</p><p>Status: {(paid ? "Paid" : "Unpaid")}</p></body></html>";
-        }
-
-        static string PaymentResponse(Req r)
-        {
-            var f = Form(r.Body);
-            string F(string k) => f.TryGetValue(k, out var v) ? v : "";
-            Cmd(r.Db, "INSERT INTO payments (Order_Id, Payment_Amount, Mode, Reference, Status, Date, Rec_State, Rec_Operation) " +
-                "VALUES (@p1, @p2, 'Online', @p3, 'Complete', date('now','localtime'), 'I', 'Insert')", new[] { F("oid"), F("amount"), F("txnid") }).ExecuteNonQuery();
-            return "Paid";
         }
     }
 }
