@@ -74,6 +74,7 @@ namespace Calvatro.Tests
         public void Starting_with_a_notification_argument_opens_it()
         {
             var app = AppHarness.Start("N,1");
+            Assert.IsType<MasterBasePage>(app.Ui(() => Application.Current.MainPage));
             Assert.IsType<Polo.Notification_detail>(app.Page);
             Assert.Equal("Notification", app.Title);
             Assert.Contains("Label: Free Home Sample Collection", app.Text);

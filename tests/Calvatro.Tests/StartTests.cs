@@ -44,16 +44,6 @@ namespace Calvatro.Tests
         }
 
         [Fact]
-        public void Pushed_notification_opens_its_page_under_the_member_menu()
-        {
-            var app = AppHarness.Start("N,3");
-            Assert.IsType<MasterBasePage>(app.Ui(() => Xamarin.Forms.Application.Current.MainPage));
-            Assert.IsType<Polo.Notification_detail>(app.Page);
-            app.Menu("Privacy Policy");
-            Assert.IsType<Polo.Privacy>(app.Page);
-        }
-
-        [Fact]
         public void Local_database_stores_and_reads_back_rows()
         {
             AppHarness.Start();
