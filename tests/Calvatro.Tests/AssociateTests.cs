@@ -37,6 +37,20 @@ namespace Calvatro.Tests
 
         static void Describe(AppHarness app, string text) { var ed = app.Find<Editor>(); app.Ui(() => ed.Text = text); }
 
+        /// <summary>Describes the call and submits it from the stand-in position; the call is added.</summary>
+        static void SubmitCall(AppHarness app, string note)
+        {
+            Describe(app, note);
+            Environment.SetEnvironmentVariable("CALVATRO_POSITION", Position);
+            try { app.Tap("Submit"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
+            Assert.Equal("Call Added Successfully", app.Alert);
+            app.Answer();
+            Loaded(app);
+        }
+
+        static string StoredCall(string note) =>
+            Server("SELECT Schedule_Id, Call_Details_Date, Call_Type, Latitude, Longitude, Joint, Joint_Name, City_Id, Doctor_Name, Doctor_Id FROM calls WHERE User_Id = '1' AND Description = @p1", note);
+
         static string Today => DateTime.Now.ToString("dd-MM-yyyy");
 
         [Fact]
@@ -154,16 +168,11 @@ namespace Calvatro.Tests
             Assert.Equal("Sneha Kulkarni", app.Find<Entry>("Sneha Kulkarni").Text);
             Assert.Equal("Karan Shah", app.Find<Entry>("Joint Call (optional)").Text);
             app.Pick("Select Call Type", "Follow Up");
-            Describe(app, note);
-            Environment.SetEnvironmentVariable("CALVATRO_POSITION", Position);
-            try { app.Tap("Submit"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
-            Assert.Equal("Call Added Successfully", app.Alert);
-            app.Answer();
-            Loaded(app);
+            SubmitCall(app, note);
 
             Assert.IsType<IxteZo.Add_call>(app.Page);
             Assert.Equal($"{schedule[0]}|{Today}|Follow Up|18.5204|73.8567|Yes|Karan Shah|1|Sneha Kulkarni|2",
-                Server("SELECT Schedule_Id, Call_Details_Date, Call_Type, Latitude, Longitude, Joint, Joint_Name, City_Id, Doctor_Name, Doctor_Id FROM calls WHERE User_Id = '1' AND Description = @p1", note));
+                StoredCall(note));
             var calls = int.Parse(Server("SELECT count(*) FROM calls WHERE User_Id = '1' AND Call_Details_Date = @p1", Today));
             Assert.Equal(calls, app.Ui(() => app.Find<ListView>().ItemsSource.Cast<object>().Count()));
             Assert.Contains("Label: Dr. SNEHA KULKARNI", app.Text);
@@ -217,16 +226,11 @@ namespace Calvatro.Tests
             Assert.Equal("Farah Khan", app.Find<Entry>("Farah Khan").Text);
             Assert.Equal("Nikhil Desai", app.Find<Entry>("Joint Call (optional)").Text);
             app.Pick("Select Call Type", "New Call");
-            Describe(app, note);
-            Environment.SetEnvironmentVariable("CALVATRO_POSITION", Position);
-            try { app.Tap("Submit"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
-            Assert.Equal("Call Added Successfully", app.Alert);
-            app.Answer();
-            Loaded(app);
+            SubmitCall(app, note);
 
             Assert.IsType<IxteZo.Add_call_Outside>(app.Page);
             Assert.Equal($"0|{Today}|New Call|18.5204|73.8567|Yes|Nikhil Desai|2|Farah Khan|4",
-                Server("SELECT Schedule_Id, Call_Details_Date, Call_Type, Latitude, Longitude, Joint, Joint_Name, City_Id, Doctor_Name, Doctor_Id FROM calls WHERE User_Id = '1' AND Description = @p1", note));
+                StoredCall(note));
             var calls = int.Parse(Server("SELECT count(*) FROM calls WHERE User_Id = '1' AND Call_Details_Date = @p1 AND Schedule_Id = '0'", Today));
             Assert.Equal(calls, app.Ui(() => app.Find<ListView>().ItemsSource.Cast<object>().Count()));
             Assert.Matches("Label: Dr. FARAH KHAN\\n.*Label: Mumbai", app.Text);
