@@ -1,6 +1,6 @@
 // Stand-in for Plugin.Geolocator (a device plugin no registry here serves): the device stands at a
 // fixed position read from the setting CALVATRO_POSITION ("lat,lon"); CALVATRO_POSITION=off
-// turns location services off.
+// turns location services off; CALVATRO_POSITION=none: no fix arrives, so the request times out (cancelled).
 using System;
 using System.Globalization;
 using System.Threading;
@@ -41,6 +41,8 @@ namespace Plugin.Geolocator
         {
             if (!IsGeolocationEnabled)
                 return Task.FromResult<Position>(null);
+            if (Setting == "none")
+                return Task.FromCanceled<Position>(new CancellationToken(true));
             var parts = Setting.Split(',');
             return Task.FromResult(new Position
             {

@@ -124,6 +124,8 @@ namespace LabServer
         // One request at a time: the store is small and the app's calls few.
         public static async Task Handle(HttpContext ctx)
         {
+            // The lab out of reach while the file .run/offline exists (a test's outage): the connection drops unanswered.
+            if (File.Exists(Path.Combine(Run, "offline"))) { ctx.Abort(); return; }
             await Gate.WaitAsync();
             try { await Dispatch(ctx); }
             finally { Gate.Release(); }

@@ -133,6 +133,14 @@ namespace Calvatro.Tests
                 Screen.TapRow(lv, ((ITemplatedItemsView<Cell>)lv).TemplatedItems.IndexOf((Cell)e));
             });
         }
+        /// <summary>Runs steps while the lab's server is out of reach (the phone still reports itself online): each call
+        /// the app makes meanwhile fails as on a dropped network.</summary>
+        public void LabDown(Action steps)
+        {
+            var flag = Path.Combine(SignInTests.Here(), "../../stubs/Server/.run/offline");
+            File.WriteAllText(flag, "");
+            try { steps(); } finally { File.Delete(flag); }
+        }
         public void Back() => Ui(() => Screen.Activity.OnBackPressed());
         /// <summary>Opens the side menu and taps its item with that text.</summary>
         public void Menu(string item) { Ui(() => Screen.OpenMenu()); TapRow(item); }
