@@ -16,7 +16,8 @@ namespace Calvatro
 
         /// <summary>
         /// "1" and "2" give the member menu, "11" the ffs menu, anything containing "N," a
-        /// notification, and "3" the guest menu. Any other value reads the role from Local_User.
+        /// notification, and "3" the guest menu. Any other value reads the role from Local_User
+        /// (P member, J judge, anything else guest).
         /// </summary>
         public MasterBasePage(String indic)
         {
@@ -106,8 +107,8 @@ namespace Calvatro
 
                 var indic1 = indic.Split('#');
 
-                // When no row gives P, J or G, strmstatus stays "0" and none of these branches
-                // sets Master or Detail.
+                // When no row gives P or J (strmstatus "G", or "0" as for the Local_User that
+                // page_OTP writes with no User_Type), the guest menu is shown.
                 if (strmstatus == "P")
                 {
                     Master = masterList_Member;
@@ -120,7 +121,7 @@ namespace Calvatro
                     Detail = new NavigationPage(new Ivy.Home());
                     masterList_Judge.ListView.ItemSelected += OnItemSelected_judge;
                 }
-                else if (strmstatus == "G")
+                else
                 {
                     Master = masterList_Guest;
                     Detail = new NavigationPage(new Ivy.Home());

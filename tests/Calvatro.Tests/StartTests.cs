@@ -44,6 +44,16 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void A_start_argument_of_no_listed_form_opens_the_guest_home()
+        {
+            var app = AppHarness.Start("4");
+            Assert.IsType<MasterBasePage>(app.Ui(() => Xamarin.Forms.Application.Current.MainPage));
+            Assert.IsType<Ivy.Home>(app.Page);
+            app.Ui(() => app.Screen.OpenMenu());
+            Assert.IsType<MasterList_Guest>(app.Page);
+        }
+
+        [Fact]
         public void Local_database_stores_and_reads_back_rows()
         {
             AppHarness.Start();
