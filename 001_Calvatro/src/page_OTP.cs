@@ -279,9 +279,9 @@ namespace Calvatro
                   
                    if (Device.OS == TargetPlatform.iOS)
                    {
-                    for (int i = Navigation.NavigationStack.Count; i > 1; i--)
+                    for (int i = Navigation.NavigationStack.Count; i > 2; i--)
                             {
-                                Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - i]);
+                                Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
                             }
                        
                     try
