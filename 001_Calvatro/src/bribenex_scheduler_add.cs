@@ -159,7 +159,7 @@ namespace Calvatro
 
             StackLayout stack1 = new StackLayout
             {
-                Children = { img1, CoffeeGrid, btn_first },
+                Children = { img1, CoffeeGrid, btn_first, lbl_msg1 },
                 Spacing = 15
             };
 
