@@ -333,13 +333,15 @@ namespace Calvatro.old
                 centerlabel.SetBinding(Label.TextProperty, "Temp1");
 
                 // Icon is reassigned every time a cell is created, so the field ends up pointing
-                // at the last cell built, not at every row.
+                // at the last cell built, not at every row; each cell hides its own button when
+                // the order is fully paid.
                 Icon = new Button
                 {
                     FontFamily = "FontAwesome",
                     Text = "\uf00d",
                     BackgroundColor = Color.Transparent,
                     HorizontalOptions = LayoutOptions.End,
+                    IsVisible = pay_flag != "1",
                 };
                 // The remove button carries the row's Temp value, and Icon_Clicked removes every
                 // item whose Temp matches it, so items that share a Temp are removed together.
@@ -515,13 +517,17 @@ namespace Calvatro.old
                 await DisplayAlert("Error", "Please Enter email ID", "Ok");
                 return;
             }
+            if (pick_title.SelectedItem == null || pick_gender.SelectedItem == null || pick_duration.SelectedItem == null)
+            {
+                await DisplayAlert("Error", "Please Select Title, Gender and Age in Years, Months or Days", "Ok");
+                return;
+            }
             // The centre is fetched again on every click, because its City_Id decides which
             // packages are offered.
             myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
 
             PatientDetails.Name = ent_name.Text;
-            // These pickers are not checked above, so an empty title, gender or age unit selection
-            // throws a NullReferenceException here.
+            // The title, gender and age unit pickers were checked above.
             PatientDetails.Address = pick_title.SelectedItem.ToString();
             PatientDetails.Age = ent_age.Text;
             PatientDetails.Gender = pick_gender.SelectedItem.ToString();
@@ -559,11 +565,15 @@ namespace Calvatro.old
                 await DisplayAlert("Error", "Please Enter email ID", "Ok");
                 return;
             }
+            if (pick_title.SelectedItem == null || pick_gender.SelectedItem == null || pick_duration.SelectedItem == null)
+            {
+                await DisplayAlert("Error", "Please Select Title, Gender and Age in Years, Months or Days", "Ok");
+                return;
+            }
             myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
 
             PatientDetails.Name = ent_name.Text;
-            // These pickers are not checked above, so an empty title, gender or age unit selection
-            // throws a NullReferenceException here.
+            // The title, gender and age unit pickers were checked above.
             PatientDetails.Address = pick_title.SelectedItem.ToString();
             PatientDetails.Age = ent_age.Text;
             PatientDetails.Gender = pick_gender.SelectedItem.ToString();
@@ -620,6 +630,16 @@ namespace Calvatro.old
 
         private async void Btn_billing_ClickedAsync(object sender, EventArgs e)
         {
+            if (MyItemsLocal == null || MyItemsLocal.Count == 0)
+            {
+                await DisplayAlert("Error", "Please Add one Test or Package Atleast", "Ok");
+                return;
+            }
+            if (pick_title.SelectedItem == null || pick_gender.SelectedItem == null)
+            {
+                await DisplayAlert("Error", "Please Select Title and Gender", "Ok");
+                return;
+            }
             ActivityIndicator activityIndicator = new ActivityIndicator
             {
 
@@ -639,9 +659,16 @@ namespace Calvatro.old
 
             if (locator.IsGeolocationAvailable && locator.IsGeolocationEnabled)
             {
-                // Waits up to 20 seconds for a fix. A timeout or exception here is not caught, so
-                // the spinner would stay on screen.
-                var Position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20));
+                // Waits up to 20 seconds for a fix. A timeout or a refused location leaves Position
+                // null, so the alert below is shown and the form put back.
+                Plugin.Geolocator.Abstractions.Position Position = null;
+                try
+                {
+                    Position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20));
+                }
+                catch (Exception)
+                {
+                }
 
                 if (Position != null)
                 {
@@ -651,8 +678,8 @@ namespace Calvatro.old
 
                     Order order = new Order();
                     List<Order_Item> item = new List<Order_Item>();
-                    // MyItemsLocal must not be null here, and every item is resent with Id 0 and
-                    // state "I".
+                    // MyItemsLocal, the title and the gender were checked above; every item is
+                    // resent with Id 0 and state "I".
                     foreach (var fill in MyItemsLocal)
                     {
                         item.Add(new Order_Item
@@ -763,8 +790,8 @@ namespace Calvatro.old
             // so those labels must always hold integer text.
             lbl_total_val.Text = (Convert.ToInt32(lbl_sub_val.Text) + Convert.ToInt32(lbl_home_val.Text)).ToString();
 
-            // Icon holds only the button from the most recently built list cell, so only that one
-            // cell's remove button is hidden here.
+            // Icon holds only the button from the most recently built list cell; the template
+            // already hides every cell's remove button on a fully paid order.
             if (pay_flag == "1" && Icon != null)
             {
                 Icon.IsVisible = false;
