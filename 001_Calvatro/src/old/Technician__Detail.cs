@@ -524,7 +524,15 @@ namespace Calvatro.old
             }
             // The centre is fetched again on every click, because its City_Id decides which
             // packages are offered.
-            myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
+            try
+            {
+                myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+                return;
+            }
 
             PatientDetails.Name = ent_name.Text;
             // The title, gender and age unit pickers were checked above.
@@ -570,7 +578,15 @@ namespace Calvatro.old
                 await DisplayAlert("Error", "Please Select Title, Gender and Age in Years, Months or Days", "Ok");
                 return;
             }
-            myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
+            try
+            {
+                myCentre = await new RestClient<CollectionCentre>().GetAsyncDataNoList("Center/By_Id/" + Centre_Id);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+                return;
+            }
 
             PatientDetails.Name = ent_name.Text;
             // The title, gender and age unit pickers were checked above.
@@ -735,7 +751,18 @@ namespace Calvatro.old
 
                     RestClient<Order> restClient = new RestClient<Order>();
 
-                    var result = await restClient.PostAsyncData(order);
+                    string result;
+                    try
+                    {
+                        result = await restClient.PostAsyncData(order);
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
+                        this.Title = "User Details";
+                        Content = scr;
+                        return;
+                    }
 
                     // The response is expected to arrive wrapped in one leading and one trailing
                     // character, stripped here; what remains is split on commas into the form
