@@ -276,12 +276,12 @@ namespace Calvatro.Tests
             Environment.SetEnvironmentVariable("CALVATRO_POSITION", Position);
             try { Open(app, "Add New Doctor/Client"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
             Assert.Equal("Add Doctor/Client", app.Title);
-            Assert.Equal("http://fieldforms.example/app/ffsdoc.aspx?usrname=Meera Joshi&usrid=1&usremail=meera.joshi@northwind.example&usrmob=9988776655&long=73.8567&lat=18.5204",
+            Assert.Equal("https://fieldforms.example/app/ffsdoc.aspx?usrname=Meera Joshi&usrid=1&usremail=meera.joshi@northwind.example&usrmob=9988776655&long=73.8567&lat=18.5204",
                 ((UrlWebViewSource)app.Find<WebView>().Source).Url);
             app.Tap("Home");
             Open(app, "Apply for Leave");
             Assert.Equal("Apply For Leave", app.Title);
-            Assert.Equal("http://leave-portal.example/app/leave.aspx?Uname=Meera Joshi&id=1&useremail=meera.joshi@northwind.example",
+            Assert.Equal("https://leave-portal.example/app/leave.aspx?Uname=Meera Joshi&id=1&useremail=meera.joshi@northwind.example",
                 ((UrlWebViewSource)app.Find<WebView>().Source).Url);
         }
 

@@ -65,7 +65,7 @@ namespace Calvatro.IxteZo
                 string str = "Tb_City_Insert_ffs_App~" + my_data;
                 str = str.Replace(".", "dot");
                 var plainText1 = Convert.ToBase64String(Encoding.UTF8.GetBytes(str));
-                string url = "http://cms.example/api/app/Post_Multiple_Data_15/Tb_City_Insert_ffs_App";
+                string url = "https://cms.example/api/app/Post_Multiple_Data_15/Tb_City_Insert_ffs_App";
                 var content = new StringContent(my_data);
                 content = new StringContent(str);
                 var result = await client.PostAsync(url, content);

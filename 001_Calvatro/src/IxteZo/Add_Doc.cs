@@ -114,7 +114,7 @@ namespace Calvatro.IxteZo
 
         private async void BrowserLinkAsync()
         {
-            String url = "http://fieldforms.example/app/ffsdoc.aspx?usrname=" + user_name + "&usrid=" + user_id + "&usremail=" + user_email + "&usrmob=" + user_mob + "&long=" + longitude.ToString() + "&lat=" + latitude.ToString();
+            String url = "https://fieldforms.example/app/ffsdoc.aspx?usrname=" + user_name + "&usrid=" + user_id + "&usremail=" + user_email + "&usrmob=" + user_mob + "&long=" + longitude.ToString() + "&lat=" + latitude.ToString();
             if (Device.OS == TargetPlatform.iOS)
             {
                 await CrossShare.Current.OpenBrowser(url);

@@ -200,7 +200,7 @@ namespace Calvatro.IxteZo
 
                         weburl = weburl.Replace(".", "dot");
 
-                        var uri = "http://callservice.example/api/data/Post_Multiple_Data_15/Tb_Call_Details_ffs_Insert_App";
+                        var uri = "https://callservice.example/api/data/Post_Multiple_Data_15/Tb_Call_Details_ffs_Insert_App";
                         var stringContent = new StringContent(weburl);
                         var response = await client.PostAsync(uri, stringContent);
                         if (response.IsSuccessStatusCode)

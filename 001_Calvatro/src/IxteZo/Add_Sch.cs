@@ -389,7 +389,7 @@ namespace Calvatro.IxteZo
                     data=data.Replace(".", "dot");
                     var pay_load = Convert.ToBase64String(Encoding.UTF8.GetBytes(data));
 
-                    string url = "http://schedule-cms.example/api/field/Post_Multiple_Data_Void/Tb_Schedule_ffs_Update_App";
+                    string url = "https://schedule-cms.example/api/field/Post_Multiple_Data_Void/Tb_Schedule_ffs_Update_App";
 
                     var content = new System.Net.Http.StringContent(data);
                     var result = await client.PostAsync(url, content);
@@ -417,7 +417,7 @@ namespace Calvatro.IxteZo
                     post_data = post_data.Replace(".", "dot");
                     var pay_load = Convert.ToBase64String(Encoding.UTF8.GetBytes(post_data));
 
-                    string url = "http://schedule-cms.example/api/field/Post_Multiple_Data/Tb_Schedule_ffs_Insert_App";
+                    string url = "https://schedule-cms.example/api/field/Post_Multiple_Data/Tb_Schedule_ffs_Insert_App";
 
                     var content = new System.Net.Http.StringContent(post_data);
                     var result = await client.PostAsync(url, content);

@@ -209,7 +209,7 @@ namespace Calvatro.IxteZo
 
                         string wr = "Tb_Call_Details_ffs_Insert_App~" + wr1;
                         wr = wr.Replace(".", "dot");
-                        string url1 = "http://cms.example/api/polo/" + "Post_Multiple_Data_15/" + "Tb_Call_Details_ffs_Insert_App";
+                        string url1 = "https://cms.example/api/polo/" + "Post_Multiple_Data_15/" + "Tb_Call_Details_ffs_Insert_App";
                        
                        
 

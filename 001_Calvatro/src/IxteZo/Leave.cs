@@ -104,7 +104,7 @@ namespace Calvatro.IxteZo
 
 		private async void BrowserLinkAsync()
 		{
-			string url = "http://leave-portal.example/app/leave.aspx?Uname=" + user_name + "&id=" + user_id + "&useremail=" + user_email + "" ;
+			string url = "https://leave-portal.example/app/leave.aspx?Uname=" + user_name + "&id=" + user_id + "&useremail=" + user_email + "" ;
 
 			if (Device.OS == TargetPlatform.iOS)
 							await Plugin.Share.CrossShare.Current.OpenBrowser(url);

@@ -365,7 +365,7 @@ namespace Calvatro.IxteZo
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authHeaderValue);
             string Api_jsonContent = "Tb_Add_To_Cart_Test_Insert_App~" + jsonContent;
             Api_jsonContent = Api_jsonContent.Replace(".", "dot");
-            string URL = "http://cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
+            string URL = "https://cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
             var content = new StringContent(Api_jsonContent);
             var response = await client.PostAsync(URL, content);
             if (response.IsSuccessStatusCode)
@@ -388,7 +388,7 @@ namespace Calvatro.IxteZo
 
             string Api_jsonContent = "Tb_App_Insert~" + test_id;
 
-            string URL = "http://cms.example/api/polo/Insert_Data1/" + Api_jsonContent;
+            string URL = "https://cms.example/api/polo/Insert_Data1/" + Api_jsonContent;
             var content = new StringContent(Api_jsonContent);
             var response = await client.PostAsync(URL, content);
             if (response.IsSuccessStatusCode)
