@@ -123,6 +123,39 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Schedule_form_comes_back_when_the_lab_is_out_of_reach()
+        {
+            var day = DateTime.Today.AddDays(1);
+            while (Server("SELECT Id FROM schedules WHERE User_Id = '3' AND Schedule_date = @p1", day.ToString("dd-MM-yyyy")) != null) day = day.AddDays(1);
+            var date = day.ToString("dd-MM-yyyy");
+            var app = SignIn("9988776657", "ffs789");
+            // the list cannot load: its alert, then the form all the same
+            app.LabDown(() => { Open(app, "Add New Schedule"); Assert.Equal("Please try after some time", app.Alert); });
+            app.Answer();
+            Assert.Equal("Add Schedule", app.Title);
+            var picker = app.Find<DatePicker>();
+            app.Ui(() => picker.Date = day);
+            app.Tap("Select City");
+            Loaded(app);
+            app.TapRow("Pune");
+            Loaded(app);
+            app.Type("Number of calls planned", "4");
+            app.Tap("Submit");
+            Assert.Equal("Schedule Added Successfully", app.Alert);
+            app.Answer();
+            Loaded(app);
+
+            // the next submit's check fails: nothing is posted on the last check's answer, the form comes back
+            app.Type("Number of calls planned", "6");
+            app.LabDown(() => { app.Tap("Submit"); Assert.Equal("Please try after some time", app.Alert); });
+            app.Answer();
+            Assert.Null(app.Alert);
+            Assert.Equal("Add Schedule", app.Title);
+            Assert.Equal("6", app.Find<Entry>("Number of calls planned").Text);
+            Assert.Equal("1|4", Server("SELECT count(*), max(Number_of_doctors) FROM schedules WHERE User_Id = '3' AND Schedule_date = @p1", date));
+        }
+
+        [Fact]
         public void Schedule_needs_a_city_and_a_number_of_calls()
         {
             var app = SignIn("9988776657", "ffs789");
@@ -199,6 +232,38 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Call_without_a_location_fix_or_the_lab_goes_back_to_todays_schedule()
+        {
+            var note = "Call not made. " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var app = SignIn("9988776655", "ffs123");
+            Open(app, "Today's Schedule");
+            void Fill()
+            {
+                TapStrip(app, "ADD CALL");
+                app.Tap("Select Doctor");
+                Loaded(app);
+                app.TapRow("Anil Mehta");
+                Loaded(app);
+                app.Pick("Select Call Type", "New Call");
+                Describe(app, note);
+            }
+            Fill();
+            Environment.SetEnvironmentVariable("CALVATRO_POSITION", "none");
+            try { app.Tap("Submit"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
+            Assert.Equal("Unable to get your location. Please enable location services and try again.", app.Alert);
+            app.Answer();
+            Loaded(app);
+            Assert.IsType<IxteZo.Add_call>(app.Page);
+
+            Fill();
+            app.LabDown(() => { app.Tap("Submit"); Assert.Equal("An error occured. Please try again later", app.Alert); });
+            app.Answer();
+            Loaded(app);
+            Assert.IsType<IxteZo.Add_call>(app.Page);
+            Assert.Null(StoredCall(note));
+        }
+
+        [Fact]
         public void Associate_logs_an_unscheduled_call()
         {
             var note = "Walk-in visit, asked for 3.5 kg of sample kits. " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -237,6 +302,47 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Unscheduled_calls_page_and_form_come_back_when_the_lab_or_a_location_fix_fails()
+        {
+            var note = "Call not sent. " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var app = SignIn("9988776655", "ffs123");
+            // the day's calls cannot load: its alert, then the page with its ADD A CALL strip
+            app.LabDown(() => { Open(app, "Add Unscheduled Call"); Assert.Equal("Please try after some time", app.Alert); });
+            app.Answer();
+            Assert.Equal("Unscheduled Call", app.Title);
+            void Fill()
+            {
+                TapStrip(app, "ADD A CALL");
+                app.Tap("Select City");
+                Loaded(app);
+                app.TapRow("Mumbai");
+                Loaded(app);
+                app.Tap("Select Doctor");
+                Loaded(app);
+                app.TapRow("Farah Khan");
+                Loaded(app);
+                app.Pick("Select Call Type", "Follow Up");
+                Describe(app, note);
+            }
+            Fill();
+            Environment.SetEnvironmentVariable("CALVATRO_POSITION", "none");
+            try { app.Tap("Submit"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
+            Assert.Equal("Unable to get your location. Please enable location services and try again.", app.Alert);
+            app.Answer();
+            Loaded(app);
+            Assert.IsType<IxteZo.Add_call_Outside>(app.Page);
+
+            // the post cannot reach the lab: its alert, then the form as it was
+            Fill();
+            app.LabDown(() => { app.Tap("Submit"); Assert.Equal("An error occured. Please try again later", app.Alert); });
+            app.Answer();
+            Assert.Equal("Add Call", app.Title);
+            Assert.Equal("Farah Khan", app.Find<Entry>("Farah Khan").Text);
+            Assert.Equal(note, app.Find<Editor>().Text);
+            Assert.Null(StoredCall(note));
+        }
+
+        [Fact]
         public void Associate_adds_a_city_that_is_then_offered_for_schedules()
         {
             var city = "Wai " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -270,6 +376,19 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Add_city_reports_a_post_that_cannot_reach_the_lab()
+        {
+            var city = "Wai " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var app = SignIn("9988776655", "ffs123");
+            app.Menu("Add City");
+            app.Type("Enter New City", city);
+            app.LabDown(() => { app.Tap("Submit"); Assert.Equal("An error occured. Please try again later", app.Alert); });
+            app.Answer();
+            Assert.IsType<IxteZo.Home>(app.Page);
+            Assert.Null(Server("SELECT Id FROM ffs_cities WHERE City = @p1", city));
+        }
+
+        [Fact]
         public void Home_rows_open_the_doctor_and_leave_web_forms()
         {
             var app = SignIn("9988776655", "ffs123");
@@ -283,6 +402,19 @@ namespace Calvatro.Tests
             Assert.Equal("Apply For Leave", app.Title);
             Assert.Equal("https://leave-portal.example/app/leave.aspx?Uname=Meera Joshi&id=1&useremail=meera.joshi@northwind.example",
                 ((UrlWebViewSource)app.Find<WebView>().Source).Url);
+        }
+
+        [Fact]
+        public void Add_doctor_without_a_location_fix_stays_home()
+        {
+            var app = SignIn("9988776655", "ffs123");
+            Environment.SetEnvironmentVariable("CALVATRO_POSITION", "none");
+            try { app.TapRow("Add New Doctor/Client"); } finally { Environment.SetEnvironmentVariable("CALVATRO_POSITION", null); }
+            Assert.Equal("Unable to get your location. Please enable location services and try again.", app.Alert);
+            app.Answer();
+            Assert.IsType<IxteZo.Home>(app.Page);
+            var list = app.Find<ListView>();
+            Assert.Null(app.Ui(() => list.SelectedItem));
         }
 
         [Fact]

@@ -68,8 +68,11 @@ namespace Calvatro.IxteZo
                 string url = "https://cms.example/api/app/Post_Multiple_Data_15/Tb_City_Insert_ffs_App";
                 var content = new StringContent(my_data);
                 content = new StringContent(str);
-                var result = await client.PostAsync(url, content);
-                if (result.IsSuccessStatusCode)
+                // A lost network or a timeout throws: the post counts as failed, below.
+                HttpResponseMessage result = null;
+                try { result = await client.PostAsync(url, content); }
+                catch (Exception) { }
+                if (result != null && result.IsSuccessStatusCode)
                 {
                     await DisplayAlert("SUCCESS", "City Added Successfully", "OK");
                     Application.Current.MainPage = new MasterBasePage("11");

@@ -184,7 +184,10 @@ namespace Calvatro.IxteZo
                 {
 
 
-                    var position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20));
+                    // No fix in time (or no permission) throws: it is taken as no position, below.
+                    Position position = null;
+                    try { position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20)); }
+                    catch (Exception) { }
                     if(position != null)
                     {
                         if (entry_joint_name.Text == null || entry_joint_name.Text == "Joint Call (optional)" || entry_joint_name.Text == "")
@@ -202,15 +205,19 @@ namespace Calvatro.IxteZo
 
                         var uri = "https://callservice.example/api/data/Post_Multiple_Data_15/Tb_Call_Details_ffs_Insert_App";
                         var stringContent = new StringContent(weburl);
-                        var response = await client.PostAsync(uri, stringContent);
-                        if (response.IsSuccessStatusCode)
+                        // A lost network or a timeout throws: the post counts as failed, below.
+                        HttpResponseMessage response = null;
+                        try { response = await client.PostAsync(uri, stringContent); }
+                        catch (Exception) { }
+                        if (response != null && response.IsSuccessStatusCode)
                         {
                             await DisplayAlert("SUCCESS", "Call Added Successfully", "OK");
                             Application.Current.MainPage = new NavigationPage(new Add_call_Outside());
                         }
                         else
                         {
-
+                            Content = stk1;
+                            Title = "Add Call";
                             await DisplayAlert("Error", "An error occured. Please try again later", "OK");
                         }
                     }

@@ -165,10 +165,15 @@ namespace Calvatro.IxteZo
                 {
                     await DisplayAlert("Error", "Please try after some time", "Ok");
                 }
+                // The list could not load; the form still can be used.
+                Title = "Add Schedule";
+                Content = new StackLayout { Spacing = 10, Padding = new Thickness(10, 10, 10, 10), BackgroundColor = Color.White, Margin = new Thickness(10, 10, 10, 10), Children = { picker_date, entry_city, entry_no_doc, btn_add_sched, stk_heading_list } };
             }
             else if (str_results_test.Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
+                Title = "Add Schedule";
+                Content = new StackLayout { Spacing = 10, Padding = new Thickness(10, 10, 10, 10), BackgroundColor = Color.White, Margin = new Thickness(10, 10, 10, 10), Children = { picker_date, entry_city, entry_no_doc, btn_add_sched, stk_heading_list } };
             }
             else if (str_results_test.Contains("$$$$"))
             {
@@ -370,7 +375,8 @@ namespace Calvatro.IxteZo
                     IsRunning = true
                 };
 
-                // Build the page.
+                // Build the page; the form is kept to come back to if the save fails.
+                var form = Content;
                 Content = activity_indicator;
                 Title = "Wait";
 
@@ -392,15 +398,20 @@ namespace Calvatro.IxteZo
                     string url = "https://schedule-cms.example/api/field/Post_Multiple_Data_Void/Tb_Schedule_ffs_Update_App";
 
                     var content = new System.Net.Http.StringContent(data);
-                    var result = await client.PostAsync(url, content);
+                    // A lost network or a timeout throws: the post counts as failed, below.
+                    System.Net.Http.HttpResponseMessage result = null;
+                    try { result = await client.PostAsync(url, content); }
+                    catch (Exception) { }
 
-                    if (result.IsSuccessStatusCode)
+                    if (result != null && result.IsSuccessStatusCode)
                     {
                         await DisplayAlert("SUCCESS", "Schedule Updated Successfully", "OK");
                         GetUserSchedulesAsync();
                     }
                     else
                     {
+                        Content = form;
+                        Title = "Add Schedule";
                         await DisplayAlert("Error", "An error occured. Please try again later", "OK");
                     }
                 }
@@ -420,17 +431,28 @@ namespace Calvatro.IxteZo
                     string url = "https://schedule-cms.example/api/field/Post_Multiple_Data/Tb_Schedule_ffs_Insert_App";
 
                     var content = new System.Net.Http.StringContent(post_data);
-                    var result = await client.PostAsync(url, content);
+                    // A lost network or a timeout throws: the post counts as failed, below.
+                    System.Net.Http.HttpResponseMessage result = null;
+                    try { result = await client.PostAsync(url, content); }
+                    catch (Exception) { }
 
-                    if (result.IsSuccessStatusCode)
+                    if (result != null && result.IsSuccessStatusCode)
                     {
                         await DisplayAlert("SUCCESS", "Schedule Added Successfully", "OK");
                         GetUserSchedulesAsync();
                     }
                     else
                     {
+                        Content = form;
+                        Title = "Add Schedule";
                         await DisplayAlert("Error", "An error occured. Please try again later", "OK");
                     }
+                }
+                else if (return_flag == "0")
+                {
+                    // The check failed and said so; the form comes back for another try.
+                    Content = form;
+                    Title = "Add Schedule";
                 }
             }
            
@@ -442,6 +464,7 @@ namespace Calvatro.IxteZo
             var ws_name = "Tb_Schedule_ffss_Select_By_UserId_Date_App~" + user_id + "~" + picker_date.Date.ToString("dd-MM-yyyy");
             clWebService ws = new clWebService();
             var str_results_test = await ws.GetRest_Async_Main("GetData_twovar", ws_name);
+            flag = "0"; // this check's own answer: a failed check must not return the last one's
 
             if (str_results_test.Substring(1, 2) == "IE")
             {

@@ -186,7 +186,10 @@ namespace Calvatro.IxteZo
 
                 if (locator.IsGeolocationAvailable && locator.IsGeolocationEnabled)
                 {
-                    var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(20));
+                    // No fix in time (or no permission) throws: it is taken as no position, below.
+                    Plugin.Geolocator.Abstractions.Position position = null;
+                    try { position = await locator.GetPositionAsync(TimeSpan.FromSeconds(20)); }
+                    catch (Exception) { }
                     if (position != null)
                     {
 
@@ -216,8 +219,11 @@ namespace Calvatro.IxteZo
                         var content1 = new StringContent(wr);
 
 
-                        HttpResponseMessage response = await client.PostAsync(url1, content1);
-                        if (response.IsSuccessStatusCode)
+                        // A lost network or a timeout throws: the post counts as failed, below.
+                        HttpResponseMessage response = null;
+                        try { response = await client.PostAsync(url1, content1); }
+                        catch (Exception) { }
+                        if (response != null && response.IsSuccessStatusCode)
                         {
                             
 

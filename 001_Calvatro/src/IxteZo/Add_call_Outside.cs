@@ -412,13 +412,17 @@ namespace Calvatro.IxteZo
                     detail = "Please try after some time";
                     await DisplayAlert(header, detail, "Ok");
                 }
-
+                // The list could not load; the page and its ADD A CALL strip still can be used.
+                this.Title = "Unscheduled Call";
+                Content = new StackLayout { Spacing = 5, Margin = new Thickness(10, 10, 10, 10), Children = { stk_all_up } };
             }
             else if (str == "Fa")
             {
                 header = "Error";
                 detail = "Please try after some time. Error Text:" + str_results_test;
                 await DisplayAlert(header, detail, "Ok");
+                this.Title = "Unscheduled Call";
+                Content = new StackLayout { Spacing = 5, Margin = new Thickness(10, 10, 10, 10), Children = { stk_all_up } };
             }
             else if (str_results_test.Contains("$$$$"))
             {
@@ -433,8 +437,8 @@ namespace Calvatro.IxteZo
                     Children = {stk_all_up}
                 };
                 // Restores the page built in the constructor, replacing the spinner set at the
-                // start of this method. Every branch except the two error branches does this, so
-                // after an error alert the spinner stays and the title stays "Wait".
+                // start of this method. Every branch does this, the two error branches after
+                // their alert.
                 Content = stk_main_data;
 
             }

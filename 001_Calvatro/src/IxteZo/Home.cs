@@ -100,7 +100,10 @@ namespace Calvatro.IxteZo
 
 						if (locator.IsGeolocationEnabled)
 						{
-							var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20));
+							// No fix in time (or no permission) throws.
+							Plugin.Geolocator.Abstractions.Position position = null;
+							try { position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(20)); }
+							catch (Exception) { await DisplayAlert("Alert", "Unable to get your location. Please enable location services and try again.", "Ok"); }
 
 							if (position != null)
 							{

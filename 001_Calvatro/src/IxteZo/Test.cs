@@ -367,7 +367,13 @@ namespace Calvatro.IxteZo
             Api_jsonContent = Api_jsonContent.Replace(".", "dot");
             string URL = "https://cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
             var content = new StringContent(Api_jsonContent);
-            var response = await client.PostAsync(URL, content);
+            HttpResponseMessage response;
+            try { response = await client.PostAsync(URL, content); }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
                 GetUserCart();
