@@ -154,7 +154,8 @@ namespace Calvatro.IxteZo
             clWebService ws = new clWebService();
             str_results_test = await ws.GetRest_Async_Main("GetData_singlevar", ws_name);
 
-            if (str_results_test.Substring(1, 2) == "IE")
+            // A reply too short for a status is padded, so it reads as no schedules.
+            if (str_results_test.PadRight(3).Substring(1, 2) == "IE")
             {
                 var str_data = str_results_test.Split('~')[1];
                 if (str_data == "A task was canceled.")
@@ -169,7 +170,7 @@ namespace Calvatro.IxteZo
                 Title = "Add Schedule";
                 Content = new StackLayout { Spacing = 10, Padding = new Thickness(10, 10, 10, 10), BackgroundColor = Color.White, Margin = new Thickness(10, 10, 10, 10), Children = { picker_date, entry_city, entry_no_doc, btn_add_sched, stk_heading_list } };
             }
-            else if (str_results_test.Substring(1, 2) == "Fa")
+            else if (str_results_test.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
                 Title = "Add Schedule";
@@ -256,7 +257,7 @@ namespace Calvatro.IxteZo
 
             var str_results_test = await ws.GetRest_Async_Main("GetData_novar", ws_name);
 
-            if (str_results_test.Substring(1, 2) == "IE")
+            if (str_results_test.PadRight(3).Substring(1, 2) == "IE")
             {
                 var str_data = str_results_test.Split('~')[1];
                 if (str_data == "A task was canceled.")
@@ -270,7 +271,7 @@ namespace Calvatro.IxteZo
 
             }
 
-            else if (str_results_test.Substring(1, 2) == "Fa")
+            else if (str_results_test.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
 
@@ -466,7 +467,7 @@ namespace Calvatro.IxteZo
             var str_results_test = await ws.GetRest_Async_Main("GetData_twovar", ws_name);
             flag = "0"; // this check's own answer: a failed check must not return the last one's
 
-            if (str_results_test.Substring(1, 2) == "IE")
+            if (str_results_test.PadRight(3).Substring(1, 2) == "IE")
             {
                 var str_data = str_results_test.Split('~')[1];
                 if (str_data == "A task was canceled.")
@@ -478,7 +479,7 @@ namespace Calvatro.IxteZo
                     await DisplayAlert("Error", "Please try after some time", "Ok");
                 }
             }
-            else if (str_results_test.Substring(1, 2) == "Fa")
+            else if (str_results_test.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
             }

@@ -305,7 +305,7 @@ namespace Calvatro.IxteZo
             string title, body;
             string act1;
 
-            act1 = wr1.Substring(1, 2);
+            act1 = wr1.PadRight(3).Substring(1, 2);
             if (act1 == "IE")
             {
                 string[] ieParts = wr1.Split('~');

@@ -203,8 +203,8 @@ namespace Calvatro.IxteZo
             clWebService objclsQuery = new clWebService();
             str_results_test = await objclsQuery.GetRest_Async_Main("GetData_twovar", Parameter);
             // Reads the characters at positions 1 and 2 of the reply. A reply shorter than three
-            // characters makes Substring throw inside this async void method.
-            if (str_results_test.Substring(1, 2) == "IE")
+            // characters is padded, so it reads as no schedule.
+            if (str_results_test.PadRight(3).Substring(1, 2) == "IE")
             {
                 string[] da1 = str_results_test.Split(new char[] { '~' });
                 // The exact text "A task was canceled." in the second '~' field is treated as a
@@ -218,7 +218,7 @@ namespace Calvatro.IxteZo
                     await DisplayAlert("Error", "Please try after some time", "Ok");
                 }
             }
-            else if (str_results_test.Substring(1, 2) == "Fa")
+            else if (str_results_test.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
             }
@@ -348,7 +348,7 @@ namespace Calvatro.IxteZo
             string Parameter = "Tb_Call_Details_ffs_Select_By_UserId_CurrentDate_App~" + user_id + "~" + System.DateTime.Now.ToString("dd-MM-yyyy");
             clWebService objclsQuery = new clWebService();
             str_results_test = await objclsQuery.GetRest_Async_Main("GetData_twovar", Parameter);
-            if (str_results_test.Substring(1, 2) == "IE")
+            if (str_results_test.PadRight(3).Substring(1, 2) == "IE")
             {
                 string[] da1 = str_results_test.Split(new char[] { '~' });
                 if (da1.Length > 1 && da1[1] == "A task was canceled.")
@@ -360,7 +360,7 @@ namespace Calvatro.IxteZo
                     await DisplayAlert("Error", "Please try after some time", "Ok");
                 }
             }
-            else if (str_results_test.Substring(1, 2) == "Fa")
+            else if (str_results_test.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
             }

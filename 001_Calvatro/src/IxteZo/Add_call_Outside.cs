@@ -388,8 +388,9 @@ namespace Calvatro.IxteZo
             string header, detail;
 
             // Checks characters 1–2 of the reply, not 0–1, so the first character is skipped
-            // before matching "IE" or "Fa". A reply shorter than three characters throws here.
-            string str = str_results_test.Substring(1, 2);
+            // before matching "IE" or "Fa". A reply shorter than three characters is padded, so
+            // it reads as no calls.
+            string str = str_results_test.PadRight(3).Substring(1, 2);
 
 
 

@@ -89,8 +89,8 @@ namespace Calvatro.IxteZo
                 value = text;
                 string s1, s2;
                 // The status is read from characters 1 and 2, skipping the first character of the
-                // response. A reply shorter than 3 characters makes Substring throw.
-                string v = value.Substring(1, 2);
+                // response. A reply shorter than 3 characters is padded, so it reads as no profile.
+                string v = value.PadRight(3).Substring(1, 2);
                 if (v == "IE")
                 {
 

@@ -446,7 +446,7 @@ namespace Calvatro.IxteZo
             string Api_jsonContent = "Tb_Tests_Select_By_PName_App~" + jsonContent + "~" + Str_City_Id;
             clWebService wb = new clWebService();
             str_results_test = await wb.GetRest_Async_Main("GetData_twovar", Api_jsonContent);
-            string label = str_results_test.Substring(1, 2);
+            string label = str_results_test.PadRight(3).Substring(1, 2);
             switch (label)
             {
                 case "IE":
@@ -594,7 +594,7 @@ namespace Calvatro.IxteZo
             Task<string> hot = wb.GetRest_Async_Main("GetData_singlevar", Api_jsonContent);
             string datavar = "";
             datavar = await hot;
-            string label = datavar.Substring(1, 2);
+            string label = datavar.PadRight(3).Substring(1, 2);
             switch (label)
             {
                 case "IE":

@@ -79,8 +79,8 @@ namespace Calvatro.IxteZo
             value1 = text;
             string s1, s2;
             // The status code is taken from characters 1 and 2, as on the sign-in page. A response
-            // under 3 characters throws here.
-            string v1 = value1.Substring(1, 2);
+            // under 3 characters is padded, so it reads as no records.
+            string v1 = value1.PadRight(3).Substring(1, 2);
             if (v1 == "IE")
             {
                 if (value1.Contains("A task was canceled."))

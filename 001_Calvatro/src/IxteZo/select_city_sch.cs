@@ -100,7 +100,7 @@ namespace Calvatro.IxteZo
 
 
             data = await ans1;
-            if (data.Substring(1, 2) == "IE")
+            if (data.PadRight(3).Substring(1, 2) == "IE")
             {
                 if (data.Split(new char[] { '~' })[1] == "A task was canceled.")
                 {
@@ -112,7 +112,7 @@ namespace Calvatro.IxteZo
 
                 }
             }
-            else if (data.Substring(1, 2) == "Fa")
+            else if (data.PadRight(3).Substring(1, 2) == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + data, "Ok");
             }

@@ -78,8 +78,9 @@ namespace Calvatro.IxteZo
             string value = "";
             value = text;
             string s1, s2;
-            // Characters 1 and 2 carry the status. Responses shorter than 3 characters throw here.
-            string v = value.Substring(1, 2);
+            // Characters 1 and 2 carry the status. Responses shorter than 3 characters are padded,
+            // so they read as no records.
+            string v = value.PadRight(3).Substring(1, 2);
             if (v == "IE")
             {
                 if (value.Contains("A task was canceled."))

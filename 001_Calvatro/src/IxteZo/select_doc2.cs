@@ -115,10 +115,10 @@ namespace Calvatro.IxteZo
 
             string title;
             string msg;
-            // The response must be at least 3 characters long, or Substring throws. Characters 1–2
+            // A response shorter than 3 characters is padded. Characters 1–2
             // pick the outcome: "IE" means an internet error, "Fa" means a failure, and "$$$$"
             // anywhere means data. Anything else means no records.
-            string abc5 = abc3.Substring(1, 2);
+            string abc5 = abc3.PadRight(3).Substring(1, 2);
             int value5 = (abc5 == "IE" ? 1 : (abc5 == "Fa" ? 2 : (abc3.Contains("$$$$") ? 3 : 0)));
             if (value5 == 1)
             {

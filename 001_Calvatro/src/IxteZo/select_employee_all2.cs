@@ -110,9 +110,9 @@ namespace Calvatro.IxteZo
 
             string title;
             string msg;
-            // Needs at least 3 characters. "IE" means an internet error, "Fa" means a failure,
+            // Padded to 3 characters. "IE" means an internet error, "Fa" means a failure,
             // "$$$$" means data, and anything else means no records.
-            string abc5 = abc3.Substring(1, 2);
+            string abc5 = abc3.PadRight(3).Substring(1, 2);
             int value5 = (abc5 == "IE" ? 1 : (abc5 == "Fa" ? 2 : (abc3.Contains("$$$$") ? 3 : 0)));
             if (value5 == 1)
             {
