@@ -20,9 +20,9 @@ namespace Calvatro
         public const string dbNameNew2 = "cylavo2.db3";
         public const string dbNameMemLib = "Bhcdir.sqlite";
         public const string dbjudges = "Judges2.sqlite";
-        public const string webServiceName = "http://cms-api.example/api/polo/";
-        public const string restServiceName = "http://cms-api.example/api/rest/";
-        public const string lisServiceName = "http://lis-api.example/api/lis/RegisterPatient";
+        public const string webServiceName = "https://cms-api.example/api/polo/";
+        public const string restServiceName = "https://cms-api.example/api/rest/";
+        public const string lisServiceName = "https://lis-api.example/api/lis/RegisterPatient";
         public const string profileImage = "http://profiles.example/Images/";
         public const string otherImage = "http://images.example/img/";
         public const string cmsName = "https://cms.example/";
