@@ -48,6 +48,32 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Staff_sign_in_sends_a_password_whole_and_reports_a_lost_network()
+        {
+            var app = AppHarness.Start();
+            foreach (var (role, user) in new[] { ("Phlebotomist", "9123456780"), ("Center", "pune.central@northwind.example") })
+            {
+                // a slash typed in a password is part of the password, not of the request's path
+                app.Tap("If you are a Northwind Associate, Click Here");
+                app.Pick(null, role);
+                app.Type(role == "Center" ? "Enter center email" : "Your Registered Mobile", user);
+                app.Type("Password", "tech/123");
+                app.Tap("LOG IN");
+                Assert.Equal("Incorrect Credentials. Please try again.", app.Alert);
+                app.Answer();
+                app.Tap("If you are a Northwind Associate, Click Here");
+                app.Pick(null, role);
+                app.Type(role == "Center" ? "Enter center email" : "Your Registered Mobile", user);
+                app.Type("Password", role == "Center" ? "centre123" : "tech123");
+                app.LabDown(() => app.Tap("LOG IN"));
+                Assert.Equal("Internet Error", app.AlertTitle);
+                app.Answer();
+                Assert.IsType<Ivy.Sign_In>(app.Page);
+            }
+            Assert.StartsWith("1~", AppHarness.Db.db_data_reader_with_column("Polo.db3", "Select * from tb_local_user_Tech"));
+        }
+
+        [Fact]
         public void Centre_allocates_a_technician_to_an_order()
         {
             var app = SignIn("Center", "pune.central@northwind.example", "centre123");
@@ -63,6 +89,17 @@ namespace Calvatro.Tests
             Assert.IsType<Polo.Technician_Home>(app.Page);
             Assert.Equal("Approved|2|House 101, Baner Road, Pune 411045", Lab("SELECT Allocate_Status || '|' || Technician || '|' || Collection_Address FROM orders WHERE Order_Id = 'NW1101'"));
             Assert.Equal("COD|0|Pending|C|1", Lab("SELECT Mode || '|' || Payment_Amount || '|' || Status || '|' || Temp || '|' || Modify_By FROM payments WHERE Order_Id = 'NW1101' ORDER BY Id DESC"));
+        }
+
+        [Fact]
+        public void Allocation_list_reports_a_lost_network()
+        {
+            var app = SignIn("Center", "pune.central@northwind.example", "centre123");
+            app.LabDown(() => app.TapRow("Allocate Technician"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.Technician_Allocation>(app.Page);
+            Assert.Equal("My Collections", app.Title);
         }
 
         [Fact]
@@ -106,6 +143,18 @@ namespace Calvatro.Tests
             app.Find<Entry>("Enter Barcode");
             Assert.Equal("Pending|Approved|18.559|73.7868|1549", Lab("SELECT Status || '|' || Allocate_Status || '|' || LAT || '|' || LONG || '|' || Total_Amount FROM orders WHERE Order_Id = 'NW1103'"));
             Assert.Equal("Calcium,Complete Blood Count,Diabetes Care", Lab("SELECT group_concat(Temp) FROM (SELECT Temp FROM order_items WHERE Order_Id = 'NW1103' AND Patient_Name = 'Meena Pillai' AND Temp2 = 'P' ORDER BY Temp)"));
+        }
+
+        [Fact]
+        public void Package_tests_of_a_collection_report_a_lost_network()
+        {
+            var app = OpenPatient("NW1103", "Meena Pillai");
+            app.LabDown(() => app.TapRow("Diabetes Care"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.SNR_List>(app.Page);
+            Assert.Equal("SNR List", app.Title);
+            app.Find<Button>("Proceed");
         }
 
         [Fact]
@@ -225,6 +274,28 @@ namespace Calvatro.Tests
             app.Tap("Submit");
             app.Find<Label>("Nisha Kale");
             app.Find<Label>("Payment Due: 1249");
+        }
+
+        [Fact]
+        public void Package_tests_of_a_new_collection_report_a_lost_network()
+        {
+            var app = SignIn("Phlebotomist", "9123456780", "tech123");
+            app.TapRow("Add New Collection");
+            app.Type("Enter Name", "Nisha Kale");
+            app.Pick("Title", "Ms.");
+            app.Type("Age", "27");
+            app.Pick("Gender", "Female");
+            app.Type("Enter Mobile", "9811100107");
+            app.Type("Enter Email", "nisha.kale@example.com");
+            app.Tap("Add Packages");
+            Toggle(app, "Diabetes Care");
+            app.Tap("Proceed");
+            app.LabDown(() => app.TapRow("Diabetes Care"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.SNR_List1>(app.Page);
+            Assert.Equal("SNR List", app.Title);
+            app.Find<Button>("Proceed");
         }
 
         [Fact]

@@ -90,11 +90,6 @@ namespace Calvatro.Polo
             this.Title = "SNR List";
             this.BackgroundColor = Color.White;
 
-            // GetAllData runs only up to its first await before returning here. lv_List, stks and
-            // btn_search are built further down in this constructor, and the rest of GetAllData
-            // uses them once the fetch resumes.
-            GetAllData();
-
             DataTemplate celdatatemplate = new DataTemplate(() =>
             {
                 Label Panel_Name = new Label();
@@ -184,6 +179,9 @@ namespace Calvatro.Polo
                 Padding = new Thickness(5,5,5,5),
                 Children = { entSearch }
             };
+            // GetAllData uses lv_List, stks and btn_search, built above, and runs to its end at once
+            // when there is nothing to fetch.
+            GetAllData();
         }
 
         private void MySwitch_Toggled(object sender, ToggledEventArgs e)
@@ -199,9 +197,9 @@ namespace Calvatro.Polo
                 {
 
                     // Toggled also fires when the binding switches a restored or recycled row on.
-                    // The Item_Id plus LISId check keeps those repeat events from adding a second
-                    // entry for the same test.
-                    if (new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp).ToList().Count <= 0)
+                    // The Item_Id plus LISId check, for this patient, keeps those repeat events from
+                    // adding a second entry for the same test.
+                    if (new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp && x.Patient_Name == myPatient.Name).ToList().Count <= 0)
                     {
                         // Package_Id records which package this test was picked under, so the next
                         // page can group selections by package.
@@ -228,7 +226,7 @@ namespace Calvatro.Polo
                     {
                         foreach (var item in new_snr_list)
                         {
-                            if (item.Item_Id == btn_items.Id.ToString() && item.LISId == btn_items.Temp)
+                            if (item.Item_Id == btn_items.Id.ToString() && item.LISId == btn_items.Temp && item.Patient_Name == myPatient.Name)
                             {
                                 exist = 1;
                             }
@@ -247,10 +245,10 @@ namespace Calvatro.Polo
                         }
                         else
                         {
-                            // Same key as the add path, Item_Id plus LISId. Only the first match
-                            // is removed, which is enough because the add path never stores
-                            // duplicates.
-                            Snr_list p = new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp).FirstOrDefault();
+                            // Same key as the add path, Item_Id plus LISId for this patient. Only the
+                            // first match is removed, which is enough because the add path never
+                            // stores duplicates.
+                            Snr_list p = new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp && x.Patient_Name == myPatient.Name).FirstOrDefault();
                             new_snr_list.Remove(p);
                         }
 
@@ -350,13 +348,20 @@ namespace Calvatro.Polo
 
             // Customised packages and standard packages are fetched from different endpoints, both
             // keyed by the package item id.
-            if(Item_Type == "P" && selected_item.Temp == "Customized Package")
+            try
             {
-                lst_data_main = await client.GetAsyncData("Package/Test_By_Custom_Tid/" + Items_Id);
+                if(Item_Type == "P" && selected_item.Temp == "Customized Package")
+                {
+                    lst_data_main = await client.GetAsyncData("Package/Test_By_Custom_Tid/" + Items_Id);
+                }
+                else if (Item_Type == "P" && selected_item.Temp != "Customized Package")
+                {
+                    lst_data_main = await client.GetAsyncData("Package/Test_By_Pid_Only/" + Items_Id);
+                }
             }
-            else if (Item_Type == "P" && selected_item.Temp != "Customized Package")
+            catch (Exception)
             {
-                lst_data_main = await client.GetAsyncData("Package/Test_By_Pid_Only/" + Items_Id);
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
             }
 
             // Restores earlier choices by switching on tests whose Temp equals a saved LISId. This

@@ -74,10 +74,6 @@ namespace Calvatro.Polo
 
             Title = "SNR List";
             BackgroundColor = Color.White;
-            // GetAllData is async and returns at its first await. The code after that await uses
-            // lv_List, stks and btn_search, so they must be created later in this constructor.
-            GetAllData();
-
             DataTemplate item = new DataTemplate(() =>
             {
                 Label lbl_panel_name= new Label() { FontAttributes = FontAttributes.Bold };
@@ -159,10 +155,13 @@ namespace Calvatro.Polo
                 Padding = new Thickness(5),
                 Children = {entSearch}
             };
+            // GetAllData uses lv_List, stks and btn_search, so it runs once they are created; with
+            // nothing to fetch it runs to its end at once.
+            GetAllData();
         }
         /// <summary>
         /// Keeps new_snr_list in step with one switch. An entry is identified by the pair Item_Id
-        /// (the test Id as a string) and LISId (the test's Temp).
+        /// (the test Id as a string) and LISId (the test's Temp), within this patient's entries.
         /// </summary>
         private void MySwitch_Toggled(object sender, ToggledEventArgs e)
         {
@@ -177,8 +176,8 @@ namespace Calvatro.Polo
 
 
                     // Binding-driven toggles can fire again for a test that is already listed.
-                    // This check stops the same pair being added twice.
-                    if (new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp).ToList().Count <= 0)
+                    // This check stops the same pair being added twice for this patient.
+                    if (new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp && x.Patient_Name == myPatient.Name).ToList().Count <= 0)
                     {
 
                         Snr_list new_snr = new Snr_list()
@@ -204,7 +203,7 @@ namespace Calvatro.Polo
                     {
                         foreach (Snr_list list in new_snr_list)
                         {
-                            if (list.Item_Id == btn_items.Id.ToString() && list.LISId == btn_items.Temp)
+                            if (list.Item_Id == btn_items.Id.ToString() && list.LISId == btn_items.Temp && list.Patient_Name == myPatient.Name)
                             {
                                 look = 1;
                             }
@@ -224,7 +223,7 @@ namespace Calvatro.Polo
                         {
                             // Removes only the first matching pair. The add check keeps pairs
                             // unique.
-                            Snr_list item = new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp).FirstOrDefault();
+                            Snr_list item = new_snr_list.Where(x => x.Item_Id == btn_items.Id.ToString() && x.LISId == btn_items.Temp && x.Patient_Name == myPatient.Name).FirstOrDefault();
                             new_snr_list.Remove(item);
                         }
                     }
@@ -318,14 +317,21 @@ namespace Calvatro.Polo
             var restClient = new RestClient<TestsAll>();
             // A "Customized Package" item loads its tests by custom id. Any other package item
             // loads them by package id.
-            if (Item_Type == "P" && selected_item.Temp == "Customized Package")
+            try
             {
-                 lst_data_main = await restClient.GetAsyncData("Package/Test_By_Custom_Tid/"+Items_Id);
-            }
-            else if (Item_Type == "P" && (selected_item.Temp != "Customized Package"))
-            {
+                if (Item_Type == "P" && selected_item.Temp == "Customized Package")
+                {
+                     lst_data_main = await restClient.GetAsyncData("Package/Test_By_Custom_Tid/"+Items_Id);
+                }
+                else if (Item_Type == "P" && (selected_item.Temp != "Customized Package"))
+                {
 
-                lst_data_main = await restClient.GetAsyncData("Package/Test_By_Pid_Only/"+Items_Id);
+                    lst_data_main = await restClient.GetAsyncData("Package/Test_By_Pid_Only/"+Items_Id);
+                }
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
             }
             // Restores switches from entries passed in for this patient, matched by LISId against
             // Temp. This must happen before ItemsSource is set so the cells bind already toggled.

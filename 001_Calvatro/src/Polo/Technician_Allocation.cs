@@ -119,10 +119,10 @@ namespace Calvatro.Polo
                     return;
                 var selected_order = (Order)e.SelectedItem;
                 Patient_Name pn = new Patient_Name();
-                var pate_first = selected_order.Items.FirstOrDefault();
+                var pate_first = selected_order.Items.FirstOrDefault() ?? new Order_Item();
                 pn.Address = pate_first.Address;
-                pn.Age = pate_first.Age.Split(',')[0];
-                pn.age_duration =pate_first.Age.Split(',')[1];
+                pn.Age = pate_first.Age?.Split(',')[0];
+                pn.age_duration =pate_first.Age?.Split(',').ElementAtOrDefault(1);
                 pn.Gender =pate_first.Gender;
                 pn.Email = pate_first.Rec_Operation;
                 pn.Mobile =pate_first.Mobile;
@@ -150,12 +150,19 @@ namespace Calvatro.Polo
             Content = al;
             Title = "Wait";
             RestClient<Order> restClient = new RestClient<Order>();
-            myorder = await restClient.GetAsyncData("Order/ByCenterId/" + center_id?.ToString());
+            try
+            {
+                myorder = await restClient.GetAsyncData("Order/ByCenterId/" + center_id?.ToString());
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+            }
             if (myorder != null)
             {
                 myorder.Reverse();
             }
-            foreach (var item in myorder)
+            foreach (var item in myorder ?? new List<Order>())
             {
                 try
                 {

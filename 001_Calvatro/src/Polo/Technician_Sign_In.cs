@@ -98,7 +98,16 @@ namespace Calvatro.Polo
                     this.Title = "Wait";
                     var data = new Calvatro.Model.Tech_Login();
                     var customersApi = new Plugin.RestClient.RestClient<Calvatro.Model.Tech_Login>();
-                    data = await customersApi.GetAsyncDataNoList("Technician/Login/" + name.Text + "/" + pass.Text + "");
+                    try
+                    {
+                        data = await customersApi.GetAsyncDataNoList("Technician/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have an active internet connection", "Ok");
+                        Application.Current.MainPage = new NavigationPage(new Ivy.Sign_In());
+                        return;
+                    }
                     if (data.Id == 0)
                     {
                         await DisplayAlert("Error", "Incorrect Credentials. Please try again.", "Ok");
@@ -128,7 +137,16 @@ namespace Calvatro.Polo
                     this.Title = "Wait";
                     var data = new Calvatro.Model.CollectionCentre();
                     var customersApi = new Plugin.RestClient.RestClient<Calvatro.Model.CollectionCentre>();
-                    data = await customersApi.GetAsyncDataNoList("Center/Login/" + name.Text + "/" + pass.Text + "");
+                    try
+                    {
+                        data = await customersApi.GetAsyncDataNoList("Center/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have an active internet connection", "Ok");
+                        Application.Current.MainPage = new NavigationPage(new Ivy.Sign_In());
+                        return;
+                    }
                     if (data.Id == 0)
                     {
                         await DisplayAlert("Error", "Incorrect Credentials. Please try again.", "Ok");
@@ -158,7 +176,7 @@ namespace Calvatro.Polo
                     Content =loading;
                     this.Title = "Wait";
 
-                    string serviceName = "Tb_Users_ByCred_Select_FFS_App~" + name.Text + "~" + pass.Text + "";
+                    string serviceName = "Tb_Users_ByCred_Select_FFS_App~" + Uri.EscapeDataString(name.Text) + "~" + Uri.EscapeDataString(pass.Text) + "";
                     clWebService objWebservice = new clWebService();
                     Task<string> t2 = objWebservice.GetRest_Async_Main("GetData_twovar", serviceName);
                     string r1 = "";
