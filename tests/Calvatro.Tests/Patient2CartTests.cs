@@ -179,6 +179,19 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Centres_of_the_city_on_a_lost_network()
+        {
+            var app = CartWith("Lipid Profile");
+            BookForSelf(app);
+            app.Pick("Select Collection Type", "Centre Collection");
+            app.LabDown(() => app.Tap("Select Center"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.select_center>(app.Page);
+            Assert.DoesNotContain("(loading...)", app.Text);
+        }
+
+        [Fact]
         public void Pay_online_opens_the_unpaid_payment_page_and_cancel_cancels_the_order()
         {
             var app = CartWith("Lipid Profile");

@@ -41,7 +41,32 @@ namespace Calvatro.Tests
             var stdout = Console.Out;
             Console.SetOut(browser);
             try { app.TapRow("HbA1c"); } finally { Console.SetOut(stdout); }
-            Assert.Contains("[browser] http://203.0.113.20/ClinicApp/Design/lab/labreportnew.aspx?testid=R2002", browser.ToString());
+            Assert.Contains("[browser] https://203.0.113.20/ClinicApp/Design/lab/labreportnew.aspx?testid=R2002", browser.ToString());
+        }
+
+        [Fact]
+        public void Reports_of_a_mobile_after_a_refused_number_and_a_lost_network()
+        {
+            var app = Patient2CartTests.SignedIn();
+            app.Menu("View Reports");
+            app.Type("Enter 10-digit Mobile Number", "98765-4326");
+            app.Tap("Send OTP");
+            Assert.Equal("Please Enter a valid Mobile No.", app.Alert);
+            app.Answer();
+            Assert.Equal("Reports", app.Title);
+            app.Type("Enter 10-digit Mobile Number", "9876543266");
+            app.LabDown(() => app.Tap("Send OTP"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.Equal("Reports", app.Title);
+            app.Tap("Send OTP");
+            Assert.Equal("OTP has been sent to the mobile", app.Alert);
+            app.Answer();
+            app.Type("Enter OTP", Server("SELECT OTP FROM otps WHERE Mobile = '9876543266' AND Purpose = 'report' ORDER BY Id DESC LIMIT 1"));
+            app.LabDown(() => app.Tap("Verify OTP"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.report_mobile_lis>(app.Page);
         }
 
         [Fact]

@@ -95,6 +95,18 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void City_list_on_a_lost_network_leaves_the_city_page()
+        {
+            var app = Home();
+            app.LabDown(() => app.Tap("Pune"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            Assert.IsType<Polo.select_city>(app.Page);
+            Assert.Equal("Select your location", app.Title);
+            Assert.DoesNotContain("(loading...)", app.Text);
+        }
+
+        [Fact]
         public void A_test_is_found_by_typing_and_added_to_the_cart()
         {
             var app = Home("Mumbai");
@@ -136,6 +148,19 @@ namespace Calvatro.Tests
             app.Answer("OK");
             Assert.Equal("400", Footer(app));
             Assert.Equal("459|400|T|Next Day|neha.joshi@example.com|Neha Joshi", CartRow("Free T4"));
+        }
+
+        [Fact]
+        public void Adding_a_condition_test_on_a_lost_network_is_reported()
+        {
+            var app = Home();
+            Open(app, "Tests By Medical Conditions");
+            Open(app, "Thyroid");
+            app.LabDown(() => TapIn(app, "Free T4", "ADD TO CART"));
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Polo.Test_cond_data>(app.Page);
+            Assert.Null(CartRow("Free T4"));
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace Calvatro.Polo
 
 		private async void BrowserLinkAsync(string testId)
 		{
-			var url = "http://203.0.113.10/ClinicApp/DESIGN/lab/labreportnew.aspx?testid="+testId;
+			var url = "https://203.0.113.10/ClinicApp/DESIGN/lab/labreportnew.aspx?testid="+testId;
 
 			if (Device.OS == TargetPlatform.iOS)
 			{
@@ -49,9 +49,10 @@ namespace Calvatro.Polo
 			}else
 			{
                                 WebView x = new WebView();
-                                x.Source = "https://www.google.com";
+                                x.Source = url;
 				x.VerticalOptions = LayoutOptions.FillAndExpand;
 				x.HorizontalOptions = LayoutOptions.FillAndExpand;
+				Content = x;
          
 					Title = "Reports";
 			}

@@ -285,11 +285,20 @@ namespace Calvatro.Polo
             string httpCont = "Tb_Add_To_Cart_Test_Insert_App~" + test_id;
             httpCont = httpCont.Replace(".", "dot");
             var str_enc1 = Convert.ToBase64String(Encoding.UTF8.GetBytes(httpCont));
-            string strURL = "http://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
+            string strURL = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
 
             var content = new StringContent(httpCont);
 
-            var response = await client.PostAsync(strURL, content);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(strURL, content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                return;
+            }
 
             if (response.IsSuccessStatusCode)
             {

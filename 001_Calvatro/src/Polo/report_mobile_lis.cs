@@ -71,7 +71,7 @@ namespace Calvatro.Polo
 
 				string sid = ((Employee)e.SelectedItem).test_id;
 
-				var url2 = "http://203.0.113.20/ClinicApp/Design/lab/labreportnew.aspx?testid="+ sid;
+				var url2 = "https://203.0.113.20/ClinicApp/Design/lab/labreportnew.aspx?testid="+ sid;
 
 				CrossShare.Current.OpenBrowser(url2);
 
@@ -88,7 +88,15 @@ namespace Calvatro.Polo
 
 		private async void BrowserLinkAsync(string mob)
 		{
-			employees = await new EmployeesServices().GetEmployeesAsync(mob);
+			try
+			{
+				employees = await new EmployeesServices().GetEmployeesAsync(mob);
+			}
+			catch (Exception)
+			{
+				await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+				return;
+			}
 
 			if (employees == null)
 			{

@@ -155,17 +155,30 @@ namespace Calvatro.Polo
                 c.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", val);
 
                 string mobile_number = "oid~" + entry_mobileno.Text;
-                string restApiurl = "http://otp-service.example/api/app/Send_Otp_Only/" + mobile_number;
+                string restApiurl = "https://otp-service.example/api/app/Send_Otp_Only/" + Uri.EscapeDataString(mobile_number);
                 StringContent client = new StringContent(mobile_number);
 
-                HttpResponseMessage response = await c.PostAsync(restApiurl, client);
-                var content = await response.Content.ReadAsStringAsync();
+                HttpResponseMessage response;
+                string content;
+                try
+                {
+                    response = await c.PostAsync(restApiurl, client);
+                    content = await response.Content.ReadAsStringAsync();
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    Title = "Reports";
+                    Content = stck_main;
+                    return;
+                }
                 if (response.IsSuccessStatusCode)
                 {
                     if (content.Contains("Fail"))
                     {
                         await DisplayAlert("Error", "Please Enter a valid Mobile No.", "Ok");
-
+                        Title = "Reports";
+                        Content = stck_main;
                         return;
                     }
                     await DisplayAlert("SUCCESS", "OTP has been sent to the mobile", "Ok");
@@ -177,6 +190,8 @@ namespace Calvatro.Polo
                 else
                 {
                     await DisplayAlert("Error", "Please try after some time", "Ok");
+                    Title = "Reports";
+                    Content = stck_main;
                     return;
                 }
             }
@@ -263,7 +278,14 @@ namespace Calvatro.Polo
             Content = new ActivityIndicator { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.Black, IsVisible = true, IsRunning = true };
             Title = "Wait";
             var client = new Plugin.RestClient.RestClient<Model.CollectionCentre>();
-            advertiserLists = await client.GetAsyncData("Center/By_CityId/"+data);
+            try
+            {
+                advertiserLists = await client.GetAsyncData("Center/By_CityId/"+data);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+            }
             lv_List.ItemsSource = advertiserLists;
             Content = lv_List;
         }
@@ -414,17 +436,20 @@ namespace Calvatro.Polo
                 if (erro_msg == "A task was canceled.")
                 {
                     await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    Content = lv_List;
                     return;
                 }
                 else
                 {
                     await DisplayAlert("Error", "Please try after some time", "Ok");
+                    Content = lv_List;
                     return;
                 }
             }
             else if (check_error == "Fa")
             {
                 await DisplayAlert("Error", "Please try after some time. Error Text:" + HomeCategoriesList_Data, "Ok");
+                Content = lv_List;
                 return;
             }
             else if (HomeCategoriesList_Data.Contains("$$$$"))
