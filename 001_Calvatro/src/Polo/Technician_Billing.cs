@@ -301,8 +301,14 @@ namespace Calvatro.Polo
             }
             
             // async void means callers cannot await this. tb_lisid stays null until the response
-            // arrives, and Proceed reads it.
-            tb_lisid = await new RestClient<Tb_Package>().GetAsyncDataString("Package/Test_By_Pid/" + packageids + "/" + testids);
+            // arrives; a failed lookup leaves it null too, and Proceed then asks again.
+            try
+            {
+                tb_lisid = await new RestClient<Tb_Package>().GetAsyncDataString("Package/Test_By_Pid/" + packageids + "/" + testids);
+            }
+            catch (Exception)
+            {
+            }
             
         }
 
@@ -323,9 +329,9 @@ namespace Calvatro.Polo
             string UserDetails = pName.Patient_Name + "," + pName.Mobile + "," + pName.Gender;
 
             Tb_User tb_User1 = new Tb_User();
-            tb_User1 = await new RestClient<Tb_User>().GetAsyncDataNoList("User/GetByName/" + UserDetails);
             try
             {
+                tb_User1 = await new RestClient<Tb_User>().GetAsyncDataNoList("User/GetByName/" + UserDetails);
                 if (tb_User1 == null)
                 {
                     UHID1 = "";
@@ -369,6 +375,7 @@ namespace Calvatro.Polo
             catch (Exception _x)
             {
                 _x.Message.ToString();
+                await DisplayAlert("Error", "Please try after some time", "Ok");
             }
 
             Title = "Billing";
@@ -470,260 +477,284 @@ namespace Calvatro.Polo
             }
             else
             {
-                if (ent_Payment.Text == "" || ent_Payment.Text == null)
+                if (ent_Payment.Text == "" || ent_Payment.Text == null || !double.TryParse(ent_Payment.Text, out _))
                 {
                     await DisplayAlert("Error", "Please Enter Amount", "Ok");
                     return;
                 }
                 Content = new ActivityIndicator { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.Black, IsVisible = true, IsRunning = true };
                 Title = "Wait";
-                // SNRTestID1 is a field, so pressing Proceed again on this page appends the same
-                // LIS IDs a second time.
-                foreach (var item in snr_Lists)
+                try
                 {
-                    if (SNRTestID1 == null)
+                    // SNRTestID1 is a field and starts empty on each press, so pressing Proceed again
+                    // on this page (after a failed call) does not append the same LIS IDs twice.
+                    SNRTestID1 = null;
+                    foreach (var item in snr_Lists)
                     {
-                        SNRTestID1 = item.LISId;
-                    }
-                    else
-                    {
-                        SNRTestID1 = SNRTestID1 + "," + item.LISId;
-                    }
-                }
-                // MyOrder1 is used when the passed order lacks a name or total. It is the copy
-                // fetched in GetOrderDetailAsync, so it stays a blank Order if that fetch has not
-                // finished.
-                if (MyOrder == null || MyOrder.Temp == null || MyOrder.Total_Amount == null)
-                {
-                    // Both amounts are parsed as whole numbers. A total or payment with decimals,
-                    // or text that is not numeric, throws. A payment equal to the total marks the
-                    // payment "Complete" and anything else marks it "Pending".
-                    if (Convert.ToInt32(MyOrder1.Total_Amount) == Convert.ToInt32(ent_Payment.Text.Trim()))
-                    {
-                        amt_status = "Complete";
-                    }
-                    else
-                    {
-                        amt_status = "Pending";
-                    }
-                }
-                else
-                {
-                    if (Convert.ToInt32(MyOrder.Total_Amount) == Convert.ToInt32(ent_Payment.Text.Trim()))
-                    {
-                        amt_status = "Complete";
-                    }
-                    else
-                    {
-                        amt_status = "Pending";
-                    }
-                }
-
-                Payment payment = new Payment();
-
-                payment.Id = 0;
-
-                payment.Order_Id = Order_Id;
-                payment.Payment_Amount = ent_Payment.Text;
-                payment.Mode = mode;
-                payment.Reference = ent_Reference.Text;
-                payment.Status = amt_status;
-                payment.Date = DateTime.Now.ToString("d");
-                payment.Rec_State = "I";
-                payment.Temp = User_type;
-                payment.Rec_Operation = "Insert";
-                payment.Modify_By = User_Id;
-                payment.Modify_On = DateTime.Now.ToString();
-
-                Title1 = order_Item1.Address;
-                PName1 = order_Item1.Patient_Name;
-
-                // Age is expected as "number,unit", for example "35,Years". That becomes "35 Y 0 M
-                // 0 D", and "6,Months" becomes "0 Y 6 M 0 D". A value with no comma throws. An
-                // unrecognised unit leaves Age1 at its previous value.
-                if (order_Item1.Age.Split(',')[1].ToString() == "Years")
-                {
-                    Age1 = order_Item1.Age.Split(',')[0] + " Y 0 M 0 D";
-                }
-                else if (order_Item1.Age.Split(',')[1].ToString() == "Months")
-                {
-                    Age1 = "0 Y " + order_Item1.Age.Split(',')[0] + " M 0 D";
-                }
-                else if (order_Item1.Age.Split(',')[1].ToString() == "Days")
-                {
-                    Age1 = "0 Y 0 M " + order_Item1.Age.Split(',')[0] + " D";
-                }
-
-                Gender1 = order_Item1.Gender;
-                Mobile1 = order_Item1.Mobile;
-                Address1 = MyOrder.Collection_Address;
-                EmailID1 = order_Item1.Rec_Operation;
-                BarcodeNo1 = entry_barcode.Text;
-                // Drops the first and last character of the package lookup response, so the lab
-                // receives only the inner list. A null response, or one shorter than two
-                // characters, throws here.
-                TestIDs1 = tb_lisid.Substring(1, tb_lisid.Length-2);
-                City1 = User_City_Name;
-
-                foreach (Order_Item item in order_Items)
-                {
-
-                    // toatal_sum is a field and is never reset. A second press within the same
-                    // page adds the items again.
-                    toatal_sum = toatal_sum + Convert.ToDouble(item.Temp1);
-                }
-                PaymentDetail1 = mode + ":" + toatal_sum.ToString();
-
-                UserID1 = "YOUR_LAB_API_USER_ID";
-                Password1 = "YOUR_LAB_API_PASSWORD";
-                
-
-
-
-
-
-                string pm = "Title=" + FormValue(Title1) + "&PName=" + FormValue(PName1) + "&Age=" + FormValue(Age1) + "&Gender="
-                              + FormValue(Gender1) + "&Mobile=" + FormValue(Mobile1) + "&Address=" + FormValue(Address1) + "&EmailID="
-                              + FormValue(EmailID1) + "&TestIDs=" + FormValue(TestIDs1) + "&City=" + FormValue(City1) + "&SNRTestID="
-                              + FormValue(SNRTestID1) + "&BarcodeNo=" + FormValue(BarcodeNo1) + "&PaymentDetail=" + FormValue(PaymentDetail1)
-                              + "&UHID=" + FormValue(UHID1) + "&CentreId=" + FormValue(CentreCode) + "&UserID=" + FormValue(UserID1) + "&Password=" + FormValue(Password1);
-
-                RestClient<PoloReturn> Rest2 = new RestClient<PoloReturn>();
-
-                string Returned_id = await Rest2.PostAsyncDataPoloApi(pm);
-                
-                // Any response containing "Fail" counts as a failed registration. The raw response
-                // is still stored as the registration message and UHID, so there is a record of
-                // the attempt.
-                if (Returned_id.Contains("Fail"))
-                {
-                    // A patient without a UHID takes the failure text as their UHID. The retry
-                    // page builds its own state, though, so this value does not carry over to it.
-                    if (string.IsNullOrEmpty(UHID1))
-                    {
-                        UHID1 = Returned_id;
-                    }
-                    tb_Registration_Return.Order_Id = Order_Id;
-                    tb_Registration_Return.Message = Returned_id;
-                    tb_Registration_Return.VisitID = "null";
-                    tb_Registration_Return.UHID = Returned_id.ToString();
-                    tb_Registration_Return.User_Mobile = order_Item1.Mobile;
-                    tb_Registration_Return.Modify_By = User_Id;
-                    tb_Registration_Return.Modify_On = DateTime.Now.ToString();
-                    tb_Registration_Return.Rec_Operation = "Insert";
-                    tb_Registration_Return.Rec_State = "I";
-
-                    RestClient<Tb_Registration_Return> Rest9 = new RestClient<Tb_Registration_Return>();
-
-                    await Rest9.PostAsyncDataRegis(tb_Registration_Return);
-
-                    // Barcode-related failures show the lab's own message so the technician can
-                    // correct the barcode. Other failures get a generic retry prompt.
-                    if (Returned_id.Contains("Barcode"))
-                    {
-                        await DisplayAlert("Alert", Returned_id.ToString(), "OK");
-                    }
-                    else
-                    {
-                        await DisplayAlert("Alert", "The action couldn't be completed. Please try again.", "OK");
-                    }
-
-                    // The retry pushes a fresh billing page with the same order data, so the
-                    // barcode and payment have to be entered again.
-                    await Navigation.PushAsync(new Technician_Billing(Ids, Order_Id, Payment, snr_Lists, MyOrder), true);
-                }
-                else
-                {
-                    // A successful response is split on commas. Position 0 is the message, 1 is
-                    // the visit ID and 2 is the UHID. A response with fewer than three parts
-                    // throws.
-                    if (string.IsNullOrEmpty(UHID1))
-                    {
-                        UHID1 = Returned_id.Split(',')[2].ToString();
-                    }
-                    
-                  
-                    // The patient record is saved as an update that carries the UHID in
-                    // Rec_Operation. This is the field GetUserUHIDAsync reads on later visits.
-                    tb_User.Rec_State = "U";
-                    tb_User.Rec_Operation = UHID1;
-                    RestClient<Tb_User> Rest6 = new RestClient<Tb_User>();
-
-                    await Rest6.PostAsyncDataUpdUser(tb_User);
-
-                    // The payment is linked to the patient through the UHID, so it is set before
-                    // the payment is posted.
-                    payment.Rec_Count = UHID1;
-
-                    RestClient<Payment> Rest3 = new RestClient<Payment>();
-
-                    await Rest3.PostAsyncDataNo(payment, "api/Payments/");
-
-                    tb_Registration_Return.Order_Id = Order_Id;
-                    tb_Registration_Return.Message = Returned_id.Split(',')[0].ToString();
-                    tb_Registration_Return.VisitID = Returned_id.Split(',')[1].ToString();
-                    tb_Registration_Return.UHID = UHID1;
-                    tb_Registration_Return.User_Mobile = order_Item1.Mobile;
-                    tb_Registration_Return.Modify_By = User_Id;
-                    tb_Registration_Return.Modify_On = DateTime.Now.ToString();
-                    tb_Registration_Return.Rec_Operation = "Insert";
-                    tb_Registration_Return.Rec_State = "I";
-
-                    RestClient<Tb_Registration_Return> Rest8 = new RestClient<Tb_Registration_Return>();
-
-                    await Rest8.PostAsyncDataRegis(tb_Registration_Return);
-
-                    List<Order_Item> orderItemsList = new List<Order_Item>();
-                    Order orderNew = new Order();
-
-                    // Every item is copied with Temp2 set to "A" and stamped with this technician
-                    // and the current time. Deleted items are kept as well.
-                    foreach (var item in order_Items)
-                    {
-                        orderItemsList.Add(new Order_Item()
+                        if (SNRTestID1 == null)
                         {
-                            Id = item.Id,
-                            Item_Id = item.Item_Id,
-                            Temp = item.Temp,
-                            Item_Type = item.Item_Type,
-                            Patient_Name = item.Patient_Name,
-                            Gender = item.Gender,
-                            Age = item.Age,
-                            Address = item.Address,
-                            Mobile = item.Mobile,
-                            Rec_State = item.Rec_State,
-                            Rec_Operation = item.Rec_Operation,
-                            Modify_By = User_Id,
-                            Modify_On = DateTime.Now.ToString(),
-                            Order_Id = item.Order_Id,
-                            Rec_Count = item.Rec_Count,
-                            Temp1 = item.Temp1,
-                            Temp2 = "A"
-                        });
-                        if (item.Rec_State != "D")
+                            SNRTestID1 = item.LISId;
+                        }
+                        else
                         {
-                            double temp = Convert.ToDouble(item.Temp1);
+                            SNRTestID1 = SNRTestID1 + "," + item.LISId;
                         }
                     }
-                    // The order posted back is chosen with the same test used for the amount
-                    // check. This keeps the saved order and the compared total from the same
-                    // source.
+                    // MyOrder1 is used when the passed order lacks a name or total. It is the copy
+                    // fetched in GetOrderDetailAsync; if that fetch has not finished (or failed), the
+                    // order is fetched here.
                     if (MyOrder == null || MyOrder.Temp == null || MyOrder.Total_Amount == null)
                     {
-                        orderNew = MyOrder1;
+                        if (MyOrder1.Total_Amount == null)
+                        {
+                            MyOrder1 = await new RestClient<Order>().GetAsyncDataNoList("api/Orders/" + Ids);
+                        }
+                        // Both amounts are compared as numbers, decimals included (the amount was
+                        // checked above). A payment equal to the total marks the payment "Complete"
+                        // and anything else marks it "Pending".
+                        if (Convert.ToDouble(MyOrder1.Total_Amount) == Convert.ToDouble(ent_Payment.Text.Trim()))
+                        {
+                            amt_status = "Complete";
+                        }
+                        else
+                        {
+                            amt_status = "Pending";
+                        }
                     }
                     else
                     {
-                        orderNew = MyOrder;
+                        if (Convert.ToDouble(MyOrder.Total_Amount) == Convert.ToDouble(ent_Payment.Text.Trim()))
+                        {
+                            amt_status = "Complete";
+                        }
+                        else
+                        {
+                            amt_status = "Pending";
+                        }
                     }
-                    orderNew.Items = orderItemsList;
 
-                    RestClient<Order> Rest1 = new RestClient<Order>();
-                    await Rest1.PostAsyncData(orderNew);
+                    Payment payment = new Payment();
 
-                    await DisplayAlert("Alert", "Order Placed Successfully.", "OK");
+                    payment.Id = 0;
 
-                    Application.Current.MainPage = new NavigationPage(new Technician_Home());
+                    payment.Order_Id = Order_Id;
+                    payment.Payment_Amount = ent_Payment.Text;
+                    payment.Mode = mode;
+                    payment.Reference = ent_Reference.Text;
+                    payment.Status = amt_status;
+                    payment.Date = DateTime.Now.ToString("d");
+                    payment.Rec_State = "I";
+                    payment.Temp = User_type;
+                    payment.Rec_Operation = "Insert";
+                    payment.Modify_By = User_Id;
+                    payment.Modify_On = DateTime.Now.ToString();
+
+                    Title1 = order_Item1.Address;
+                    PName1 = order_Item1.Patient_Name;
+
+                    // Age is expected as "number,unit", for example "35,Years". That becomes "35 Y 0 M
+                    // 0 D", and "6,Months" becomes "0 Y 6 M 0 D". A value with no comma throws. An
+                    // unrecognised unit leaves Age1 at its previous value.
+                    if (order_Item1.Age.Split(',')[1].ToString() == "Years")
+                    {
+                        Age1 = order_Item1.Age.Split(',')[0] + " Y 0 M 0 D";
+                    }
+                    else if (order_Item1.Age.Split(',')[1].ToString() == "Months")
+                    {
+                        Age1 = "0 Y " + order_Item1.Age.Split(',')[0] + " M 0 D";
+                    }
+                    else if (order_Item1.Age.Split(',')[1].ToString() == "Days")
+                    {
+                        Age1 = "0 Y 0 M " + order_Item1.Age.Split(',')[0] + " D";
+                    }
+
+                    Gender1 = order_Item1.Gender;
+                    Mobile1 = order_Item1.Mobile;
+                    Address1 = MyOrder.Collection_Address;
+                    EmailID1 = order_Item1.Rec_Operation;
+                    BarcodeNo1 = entry_barcode.Text;
+                    // The package lookup started at open may not have answered yet (or failed); it is
+                    // asked again here. Its first and last character are dropped, so the lab
+                    // receives only the inner list. A response shorter than two characters throws.
+                    if (tb_lisid == null)
+                    {
+                        tb_lisid = await new RestClient<Tb_Package>().GetAsyncDataString("Package/Test_By_Pid/" + packageids + "/" + testids);
+                    }
+                    TestIDs1 = tb_lisid.Substring(1, tb_lisid.Length-2);
+                    City1 = User_City_Name;
+
+                    toatal_sum = 0;
+                    foreach (Order_Item item in order_Items)
+                    {
+
+                        // toatal_sum is a field, reset above, so a second press within the same page
+                        // does not add the items again.
+                        toatal_sum = toatal_sum + Convert.ToDouble(item.Temp1);
+                    }
+                    PaymentDetail1 = mode + ":" + toatal_sum.ToString();
+
+                    UserID1 = "YOUR_LAB_API_USER_ID";
+                    Password1 = "YOUR_LAB_API_PASSWORD";
+                
+
+
+
+
+
+                    string pm = "Title=" + FormValue(Title1) + "&PName=" + FormValue(PName1) + "&Age=" + FormValue(Age1) + "&Gender="
+                                  + FormValue(Gender1) + "&Mobile=" + FormValue(Mobile1) + "&Address=" + FormValue(Address1) + "&EmailID="
+                                  + FormValue(EmailID1) + "&TestIDs=" + FormValue(TestIDs1) + "&City=" + FormValue(City1) + "&SNRTestID="
+                                  + FormValue(SNRTestID1) + "&BarcodeNo=" + FormValue(BarcodeNo1) + "&PaymentDetail=" + FormValue(PaymentDetail1)
+                                  + "&UHID=" + FormValue(UHID1) + "&CentreId=" + FormValue(CentreCode) + "&UserID=" + FormValue(UserID1) + "&Password=" + FormValue(Password1);
+
+                    RestClient<PoloReturn> Rest2 = new RestClient<PoloReturn>();
+
+                    string Returned_id = await Rest2.PostAsyncDataPoloApi(pm);
+                
+                    // Any response containing "Fail" counts as a failed registration. The raw response
+                    // is still stored as the registration message and UHID, so there is a record of
+                    // the attempt.
+                    if (Returned_id.Contains("Fail"))
+                    {
+                        // A patient without a UHID takes the failure text as their UHID. The retry
+                        // page builds its own state, though, so this value does not carry over to it.
+                        if (string.IsNullOrEmpty(UHID1))
+                        {
+                            UHID1 = Returned_id;
+                        }
+                        tb_Registration_Return.Order_Id = Order_Id;
+                        tb_Registration_Return.Message = Returned_id;
+                        tb_Registration_Return.VisitID = "null";
+                        tb_Registration_Return.UHID = Returned_id.ToString();
+                        tb_Registration_Return.User_Mobile = order_Item1.Mobile;
+                        tb_Registration_Return.Modify_By = User_Id;
+                        tb_Registration_Return.Modify_On = DateTime.Now.ToString();
+                        tb_Registration_Return.Rec_Operation = "Insert";
+                        tb_Registration_Return.Rec_State = "I";
+
+                        RestClient<Tb_Registration_Return> Rest9 = new RestClient<Tb_Registration_Return>();
+
+                        await Rest9.PostAsyncDataRegis(tb_Registration_Return);
+
+                        // Barcode-related failures show the lab's own message so the technician can
+                        // correct the barcode. Other failures get a generic retry prompt.
+                        if (Returned_id.Contains("Barcode"))
+                        {
+                            await DisplayAlert("Alert", Returned_id.ToString(), "OK");
+                        }
+                        else
+                        {
+                            await DisplayAlert("Alert", "The action couldn't be completed. Please try again.", "OK");
+                        }
+
+                        // The retry pushes a fresh billing page with the same order data, so the
+                        // barcode and payment have to be entered again.
+                        await Navigation.PushAsync(new Technician_Billing(Ids, Order_Id, Payment, snr_Lists, MyOrder), true);
+                    }
+                    else
+                    {
+                        // A successful response is split on commas. Position 0 is the message, 1 is
+                        // the visit ID and 2 is the UHID. A response with fewer than three parts
+                        // throws.
+                        if (string.IsNullOrEmpty(UHID1))
+                        {
+                            UHID1 = Returned_id.Split(',')[2].ToString();
+                        }
+                    
+                  
+                        // The patient record is saved as an update that carries the UHID in
+                        // Rec_Operation. This is the field GetUserUHIDAsync reads on later visits.
+                        tb_User.Rec_State = "U";
+                        tb_User.Rec_Operation = UHID1;
+                        RestClient<Tb_User> Rest6 = new RestClient<Tb_User>();
+
+                        await Rest6.PostAsyncDataUpdUser(tb_User);
+
+                        // The payment is linked to the patient through the UHID, so it is set before
+                        // the payment is posted.
+                        payment.Rec_Count = UHID1;
+
+                        RestClient<Payment> Rest3 = new RestClient<Payment>();
+
+                        await Rest3.PostAsyncDataNo(payment, "api/Payments/");
+
+                        tb_Registration_Return.Order_Id = Order_Id;
+                        tb_Registration_Return.Message = Returned_id.Split(',')[0].ToString();
+                        tb_Registration_Return.VisitID = Returned_id.Split(',')[1].ToString();
+                        tb_Registration_Return.UHID = UHID1;
+                        tb_Registration_Return.User_Mobile = order_Item1.Mobile;
+                        tb_Registration_Return.Modify_By = User_Id;
+                        tb_Registration_Return.Modify_On = DateTime.Now.ToString();
+                        tb_Registration_Return.Rec_Operation = "Insert";
+                        tb_Registration_Return.Rec_State = "I";
+
+                        RestClient<Tb_Registration_Return> Rest8 = new RestClient<Tb_Registration_Return>();
+
+                        await Rest8.PostAsyncDataRegis(tb_Registration_Return);
+
+                        List<Order_Item> orderItemsList = new List<Order_Item>();
+                        Order orderNew = new Order();
+
+                        // Every item is copied with Temp2 set to "A" and stamped with this technician
+                        // and the current time. Deleted items are kept as well.
+                        foreach (var item in order_Items)
+                        {
+                            orderItemsList.Add(new Order_Item()
+                            {
+                                Id = item.Id,
+                                Item_Id = item.Item_Id,
+                                Temp = item.Temp,
+                                Item_Type = item.Item_Type,
+                                Patient_Name = item.Patient_Name,
+                                Gender = item.Gender,
+                                Age = item.Age,
+                                Address = item.Address,
+                                Mobile = item.Mobile,
+                                Rec_State = item.Rec_State,
+                                Rec_Operation = item.Rec_Operation,
+                                Modify_By = User_Id,
+                                Modify_On = DateTime.Now.ToString(),
+                                Order_Id = item.Order_Id,
+                                Rec_Count = item.Rec_Count,
+                                Temp1 = item.Temp1,
+                                Temp2 = "A"
+                            });
+                            if (item.Rec_State != "D")
+                            {
+                                double temp = Convert.ToDouble(item.Temp1);
+                            }
+                        }
+                        // The order posted back is chosen with the same test used for the amount
+                        // check. This keeps the saved order and the compared total from the same
+                        // source.
+                        if (MyOrder == null || MyOrder.Temp == null || MyOrder.Total_Amount == null)
+                        {
+                            orderNew = MyOrder1;
+                        }
+                        else
+                        {
+                            orderNew = MyOrder;
+                        }
+                        orderNew.Items = orderItemsList;
+
+                        RestClient<Order> Rest1 = new RestClient<Order>();
+                        await Rest1.PostAsyncData(orderNew);
+
+                        await DisplayAlert("Alert", "Order Placed Successfully.", "OK");
+
+                        Application.Current.MainPage = new NavigationPage(new Technician_Home());
+                    }
+                }
+                catch (Exception)
+                {
+                    // A lost network or a server error is shown as an error, not as success, and the
+                    // payment form comes back so the technician can press Proceed again.
+                    await DisplayAlert("Error", "Please try after some time", "Ok");
+                    Title = "Billing";
+                    Content = new StackLayout()
+                    {
+                        Children = { stk_barcode, stk_main}
+                    };
                 }
             }
         }
@@ -752,7 +783,16 @@ namespace Calvatro.Polo
         }
         private async void GetOrderDetailAsync(string id, string OID)
         {
-            MyOrder1 = await new RestClient<Order>().GetAsyncDataNoList("api/Orders/" + id);
+            // A failed fetch leaves MyOrder1 blank and the labels empty (the lookups started with it
+            // fail alike, and GetUserUHIDAsync says so); Proceed fetches the order again if needed.
+            try
+            {
+                MyOrder1 = await new RestClient<Order>().GetAsyncDataNoList("api/Orders/" + id);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (MyOrder == null || MyOrder.Temp == null || MyOrder.Total_Amount == null)
             {
                 lbl_name.Text = MyOrder1.Temp;
