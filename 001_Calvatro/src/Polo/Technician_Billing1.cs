@@ -175,8 +175,8 @@ namespace Calvatro.Polo
             // GetUserData runs before the fetch starts, so User_Id and User_type are already set
             // by the time any payment can be posted.
             GetUserData();
-            // Not awaited: the page shows empty labels until the order arrives, and a Proceed tap
-            // before then compares against a blank Order.
+            // Not awaited: the page shows empty labels until the order arrives; a Proceed tap
+            // before then fetches the order itself.
             GetOrderDetailAsync(Ids, Order_Id);
         }
 
@@ -241,14 +241,15 @@ namespace Calvatro.Polo
             }
             else
             {
-                if (ent_Payment.Text ==""||ent_Payment.Text == null)
+                if (ent_Payment.Text ==""||ent_Payment.Text == null || !double.TryParse(ent_Payment.Text, out _))
                 {
                     await DisplayAlert("Error", "Please Enter Amount", "Ok");
                 }
                 else
                 {
                     // Swapping the page content for a spinner removes the button, which stops a
-                    // second tap from posting twice.
+                    // second tap from posting twice. The form is kept to be put back on a failure.
+                    View form = Content;
                     ActivityIndicator indicator = new ActivityIndicator
                     {
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -259,40 +260,56 @@ namespace Calvatro.Polo
                     Content = indicator;
                     Title = "Wait";
 
-                    // A payment is marked Complete only when this single amount equals the order
-                    // total. Earlier payments are not added in, so 300 paid now against a total of
-                    // 1000 with 700 already paid is still Pending. A non-numeric entry throws
-                    // FormatException here.
-                    if (Convert.ToDouble(MyOrder.Total_Amount) == Convert.ToDouble(ent_Payment.Text.Trim()))
+                    try
                     {
-                        amt_status = "Complete";
-                    }
-                    else
-                    {
-                        amt_status = "Pending";
-                    }
+                        // The order fetched at open may not have arrived yet (or the fetch failed); it
+                        // is fetched here, so the amount is never compared against a blank Order.
+                        if (MyOrder.Total_Amount == null)
+                        {
+                            MyOrder = await new RestClient<Order>().GetAsyncDataNoList("api/Orders/" + Ids);
+                        }
+                        // A payment is marked Complete only when this single amount equals the order
+                        // total. Earlier payments are not added in, so 300 paid now against a total of
+                        // 1000 with 700 already paid is still Pending. The amount was checked above to
+                        // be a number.
+                        if (Convert.ToDouble(MyOrder.Total_Amount) == Convert.ToDouble(ent_Payment.Text.Trim()))
+                        {
+                            amt_status = "Complete";
+                        }
+                        else
+                        {
+                            amt_status = "Pending";
+                        }
 
-                    // Id 0 with Rec_State "I" and Rec_Operation "Insert" marks a new record. Temp
-                    // carries the user type read from the local database.
-                    Payment pay = new Payment()
+                        // Id 0 with Rec_State "I" and Rec_Operation "Insert" marks a new record. Temp
+                        // carries the user type read from the local database.
+                        Payment pay = new Payment()
+                        {
+                            Id = 0,
+                            Order_Id = Order_Id,
+                            Payment_Amount = ent_Payment.Text,
+                            Mode = mode,
+                            Reference = ent_Reference.Text,
+                            Status = amt_status,
+                            Date = DateTime.Now.ToString("d"),
+                            Rec_State = "I",
+                            Temp = User_type,
+                            Rec_Operation = "Insert",
+                            Modify_By =  User_Id,
+                            Modify_On = DateTime.Now.ToString(),
+                        };
+                        var restclient2 = new RestClient<Payment>();
+                        // A refused post (an error status) or a lost network throws, and the error is
+                        // shown with the form put back; only a stored payment leads to the success alert.
+                        await restclient2.PostAsyncDataNo(pay, "api/Payments/");
+                    }
+                    catch (Exception)
                     {
-                        Id = 0,
-                        Order_Id = Order_Id,
-                        Payment_Amount = ent_Payment.Text,
-                        Mode = mode,
-                        Reference = ent_Reference.Text,
-                        Status = amt_status,
-                        Date = DateTime.Now.ToString("d"),
-                        Rec_State = "I",
-                        Temp = User_type,
-                        Rec_Operation = "Insert",
-                        Modify_By =  User_Id,
-                        Modify_On = DateTime.Now.ToString(),
-                    };
-                    var restclient2 = new RestClient<Payment>();
-                    // No result check: the success alert and navigation follow whatever the post
-                    // returns.
-                    await restclient2.PostAsyncDataNo(pay, "api/Payments/");
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
+                        Title = "Billing";
+                        Content = form;
+                        return;
+                    }
                     await DisplayAlert("Alert", "Order Placed Successfully. \nGenerated Order no. is " + Order_Id, "OK");
                     Application.Current.MainPage = new NavigationPage(new Technician_Home());
                 }
@@ -307,7 +324,15 @@ namespace Calvatro.Polo
         private async void GetOrderDetailAsync(string id, string OID)
         {
             var restclient = new RestClient<Order>();
-            MyOrder = await restclient.GetAsyncDataNoList("api/Orders/" + id);
+            try
+            {
+                MyOrder = await restclient.GetAsyncDataNoList("api/Orders/" + id);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+                return;
+            }
             lbl_name.Text = MyOrder.Temp;
             lbl_payment.Text = "Payment Due: " + MyOrder.Total_Amount;
             if(Payment != null)

@@ -240,12 +240,12 @@ namespace Calvatro.Polo
 
         }
         /// <summary>
-        /// Only null or empty text is rejected. Whitespace passes this check and then fails the
-        /// integer conversion below.
+        /// Empty text, whitespace and text that is not a number are rejected before anything is
+        /// sent.
         /// </summary>
         private async void Btn_proceed_ClickedAsync(object sender, EventArgs e)
         {
-            if(ent_Payment.Text=="" || ent_Payment.Text == null)
+            if(ent_Payment.Text=="" || ent_Payment.Text == null || !double.TryParse(ent_Payment.Text, out _))
             {
                 await DisplayAlert("Error", "Please Enter Amount", "Ok");
             }
@@ -259,15 +259,14 @@ namespace Calvatro.Polo
                     IsRunning = true
                 };
 
-                // The spinner replaces the whole page and is never removed here. Afterwards the
-                // page is either swapped for a new MainPage or left spinning if an exception
-                // escapes.
+                // The spinner replaces the whole page. Afterwards the page is either swapped for a
+                // new MainPage or, when the post fails, the form is put back.
+                View form = this.Content;
                 this.Content = mIndicator;
                 Title = "Wait";
-                // Both values must be whole-number text. For example, "150.50" makes
-                // Convert.ToInt32 throw FormatException. Due 500 and paid 500 gives "Complete";
-                // paid 300 gives "Pending". Overpaying also gives "Pending".
-                if (Convert.ToInt32(mypending_Payments.Pending_Amount)== Convert.ToInt32(ent_Payment.Text.Trim()))
+                // Both values are compared as numbers, so "150.50" works as well. Due 500 and paid
+                // 500 gives "Complete"; paid 300 gives "Pending". Overpaying also gives "Pending".
+                if (Convert.ToDouble(mypending_Payments.Pending_Amount)== Convert.ToDouble(ent_Payment.Text.Trim()))
                 {
                     amt_status = "Complete";
                 }
@@ -298,8 +297,19 @@ namespace Calvatro.Polo
                 
                 RestClient<Payment> restClient = new RestClient<Payment>();
                    // The result of the post is not checked. The success alert below is shown
-                   // whenever the call returns without throwing.
-                   await restClient.PostAsyncDataNo(MyPayment,  "api/Payments/");
+                   // whenever the call returns without throwing; a lost network or an error
+                   // status shows the error and puts the form back.
+                   try
+                   {
+                       await restClient.PostAsyncDataNo(MyPayment,  "api/Payments/");
+                   }
+                   catch (Exception)
+                   {
+                       await DisplayAlert("Error", "Please try after some time", "Ok");
+                       Title = "Billing";
+                       this.Content = form;
+                       return;
+                   }
 
 
 
