@@ -63,6 +63,8 @@ namespace Calvatro.Polo
 
         private async void Btn_send_ClickedAsync(object sender, EventArgs e)
         {
+            // The form is kept, to be put back when the request fails.
+            View form = Content;
             ActivityIndicator indicator = new ActivityIndicator
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -73,17 +75,30 @@ namespace Calvatro.Polo
             Content = indicator;
             Title = "Wait";
 
-            Order.Allocate_Status = "Modify";
-            Order.Date = picker_date.Date.ToString("dd/MM/yyyy");
-            // TimeSpan prints as "HH:mm:ss", which parses as a time on today's date and is then
-            // re-formatted on a 12-hour clock. For example, 14:30 becomes "02:30 PM", with AM/PM
-            // following the current culture.
-            Order.Time = Convert.ToDateTime(picker_time.Time.ToString()).ToString("hh:mm tt");
-            var restclient2 = new RestClient<Order>();
-            var response = await restclient2.PostAsyncDataUser(Order);
-            // Strips the first and last character, the surrounding quotes. A response shorter than
-            // two characters throws here.
-            response = response.Substring(1, response.Length - 2);
+            try
+            {
+                Order.Allocate_Status = "Modify";
+                Order.Date = picker_date.Date.ToString("dd/MM/yyyy");
+                // TimeSpan prints as "HH:mm:ss", which parses as a time on today's date and is then
+                // re-formatted on a 12-hour clock. For example, 14:30 becomes "02:30 PM", with AM/PM
+                // following the current culture.
+                Order.Time = Convert.ToDateTime(picker_time.Time.ToString()).ToString("hh:mm tt");
+                var restclient2 = new RestClient<Order>();
+                // The server refuses a request with an error status, which throws here as a lost
+                // network does.
+                var response = await restclient2.PostAsyncDataUser(Order);
+                // Strips the first and last character, the surrounding quotes. A response shorter
+                // than two characters throws here.
+                response = response.Substring(1, response.Length - 2);
+            }
+            catch (Exception)
+            {
+                // Nothing is told as sent; the same request can be sent again from the form.
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+                Title = "Select New Date & Time";
+                Content = form;
+                return;
+            }
             await DisplayAlert("Alert", "Request For Modification Sent.", "OK");
             Application.Current.MainPage = new NavigationPage(new Technician_Home());
         }
