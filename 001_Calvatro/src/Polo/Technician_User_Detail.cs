@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 
@@ -94,9 +95,9 @@ namespace Calvatro.Polo
                 PatientDetails.Name = details.Patient_Name;
             }
             PatientDetails.Items = MyItemsLocal;
-            // Payments is read from the freshly created PatientDetails, not from the incoming
-            // order. Total_paid therefore adds up only whatever that new object already holds.
-            Payments = PatientDetails.payment;
+            // Payments are the incoming order's, so Total_paid adds up what was already paid on it
+            // and billing is given the same list.
+            Payments = MyOrder.payment;
             if (Payments != null)
             {
                 foreach (Payment Item in Payments)
@@ -583,10 +584,11 @@ namespace Calvatro.Polo
                         // Order object is changed as well.
                         MyOrder = Order1;
                         MyOrder.Items = MyItems;
-                        // The stored date is parsed with a fixed time of day appended and then
-                        // reformatted as dd/MM/yyyy. Parsing depends on the device culture
-                        // accepting the stored format.
-                        DateTime convert = Convert.ToDateTime(MyOrder.Date + " 3:30:00 PM");
+                        // The stored date is parsed and then reformatted as dd/MM/yyyy. A date this
+                        // app already wrote as dd/MM/yyyy (a Proceed on this page does) is read in
+                        // that form; any other form is parsed with a fixed time of day appended,
+                        // which depends on the device culture accepting it.
+                        DateTime convert = DateTime.TryParseExact(MyOrder.Date, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime own) ? own : Convert.ToDateTime(MyOrder.Date + " 3:30:00 PM");
                         MyOrder.Date = convert.ToString("dd/MM/yyyy");
 
 
@@ -924,10 +926,10 @@ namespace Calvatro.Polo
                             List<CartList> MyOrderList = new List<CartList>();
                             if (User_Indic == "T")
                             {
-                                // Order1 is the order passed to the constructor. It is never set
-                                // to null in this class, so whether this branch runs depends on
-                                // the caller.
-                                if (Order1 == null)
+                                // Order1 is the order passed to the constructor. A new order (no
+                                // server Id yet) is posted as new, as Technician_User_Detail_Add
+                                // does.
+                                if (Order1 == null || Order1.Id == 0)
                                 {
                                     foreach (Order_Item Item in MyItemsLocal)
                                     {
@@ -992,6 +994,10 @@ namespace Calvatro.Polo
                                     id = id.Substring(1, id.Length - 2);
                                     // Order1 is passed on to billing, not the newly built MyOrder.
                                     await Navigation.PushAsync(new Technician_Billing(id.Split(',')[0], id.Split(',')[1].ToString(), Payments,mySnrList, Order1));
+                                    // Billing is pushed on top of this page; the form is put back
+                                    // for when the technician comes back to it.
+                                    Title = "User Details";
+                                    Content = scr;
 
                                 }
                                 else
@@ -1028,10 +1034,11 @@ namespace Calvatro.Polo
                                     MyOrder.LAT = position.Latitude.ToString();
                                     MyOrder.LONG = position.Longitude.ToString();
                                     String dt = MyOrder.Date;
-                                    // The order date is normalised to dd/MM/yyyy by parsing it
-                                    // with midnight appended. Parsing depends on the device
-                                    // culture.
-                                    MyOrder.Date = Convert.ToDateTime(dt+" 12:00:00 AM").ToString("dd/MM/yyyy");
+                                    // The order date is normalised to dd/MM/yyyy. A date already
+                                    // in that form (an earlier Proceed wrote it) is read as such;
+                                    // any other form is parsed with midnight appended, which
+                                    // depends on the device culture.
+                                    MyOrder.Date = (DateTime.TryParseExact(dt, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime own) ? own : Convert.ToDateTime(dt+" 12:00:00 AM")).ToString("dd/MM/yyyy");
                                     MyOrder.Collection_Date = DateTime.Now.ToString("dd/MM/yyyy");
                                     MyOrder.Collection_Time = DateTime.Now.ToString("hh:mm tt");
                                     MyOrder.Total_Amount = lbl_total_val.Text;
@@ -1045,6 +1052,8 @@ namespace Calvatro.Polo
                                     id = id.Substring(1, id.Length - 2);
 
                                     await Navigation.PushAsync(new Technician_Billing(id.Split(',')[0], id.Split(',')[1].ToString(), Payments, mySnrList,Order1));
+                                    Title = "User Details";
+                                    Content = scr;
 
                                 }
                             }
@@ -1115,6 +1124,8 @@ namespace Calvatro.Polo
                                     id = id.Substring(1, id.Length - 2);
 
                                     await Navigation.PushAsync(new Technician_Billing1(id.Split(',')[0], id.Split(',')[1].ToString(),Payments));
+                                    Title = "User Details";
+                                    Content = scr;
                                 }
                             }
                         }
@@ -1127,6 +1138,14 @@ namespace Calvatro.Polo
                             Content = scr;
 
                         }
+                    }
+                    catch (HttpRequestException)
+                    {
+                        // The order could not be posted (a lost network or an error status): that
+                        // is told as such, not as a location failure, and the form comes back.
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
+                        Title = "User Details";
+                        Content = scr;
                     }
                     catch (Exception ex)
                     {
