@@ -117,7 +117,8 @@ namespace Calvatro.Polo
             }
             PatientDetails.Items = MyItemsLocal;
 
-            Payments = PatientDetails.payment;
+            // The payments already made on the incoming order.
+            Payments = MyOrder.payment;
             if (Payments != null)
             {
                 foreach (var item in Payments)
@@ -423,16 +424,17 @@ namespace Calvatro.Polo
                     PatientDetails.Email = ent_email.Text;
                     PatientDetails.Items = MyItemsLocal;
                 }
-            }
-            // Only items of type "P" open the detail list, with or without the "Customized
-            // Package" name. Other rows just have their selection cleared.
-            if (MyItemLocal.Item_Type == "P" && MyItemLocal.Temp == "Customized Package")
-            {
-                await Navigation.PushAsync(new SNR_List1(PatientDetails, Order1,MyItemLocal, MyItemLocal.Item_Type, mySnrList));
-            }
-            else if (MyItemLocal.Item_Type == "P" && MyItemLocal.Temp != "Customized Package")
-            {
-                await Navigation.PushAsync(new SNR_List1(PatientDetails, Order1, MyItemLocal, MyItemLocal.Item_Type,mySnrList));
+                // Only when every check above passed, items of type "P" open the detail list, with
+                // or without the "Customized Package" name. Other rows just have their selection
+                // cleared.
+                if (MyItemLocal.Item_Type == "P" && MyItemLocal.Temp == "Customized Package")
+                {
+                    await Navigation.PushAsync(new SNR_List1(PatientDetails, Order1,MyItemLocal, MyItemLocal.Item_Type, mySnrList));
+                }
+                else if (MyItemLocal.Item_Type == "P" && MyItemLocal.Temp != "Customized Package")
+                {
+                    await Navigation.PushAsync(new SNR_List1(PatientDetails, Order1, MyItemLocal, MyItemLocal.Item_Type,mySnrList));
+                }
             }
 
             ((ListView)sender).SelectedItem = null;
@@ -774,6 +776,10 @@ namespace Calvatro.Polo
                                     // shorter reply throws.
                                     hid = hid.Substring(1, hid.Length - 2);
                                     await Navigation.PushAsync(new Technician_Billing(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments, mySnrList, Order1));
+                                    // Billing is pushed on top of this page; the form is put back
+                                    // for when the technician comes back to it.
+                                    this.Title = "User Details";
+                                    this.Content = scr;
                                 }
                                 else
                                 {
@@ -819,6 +825,8 @@ namespace Calvatro.Polo
                                     var hid = await result.PostAsyncData(MyOrder);
                                     hid = hid.Substring(1, hid.Length - 2);
                                     await Navigation.PushAsync(new Technician_Billing(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments, mySnrList, Order1));
+                                    this.Title = "User Details";
+                                    this.Content = scr;
                                 }
                             }
                             else
@@ -879,20 +887,31 @@ namespace Calvatro.Polo
                                     var hid = await result.PostAsyncData(MyOrder);
                                     hid = hid.Substring(1, hid.Length - 2);
                                     await Navigation.PushAsync(new Technician_Billing1(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments));
+                                    this.Title = "User Details";
+                                    this.Content = scr;
                                 }
                             }
 
                         }
                         else
                         {
-                            // A null position, an exception and unavailable location all show the
-                            // same message and restore the form, so the user can retry with the
+                            // A null position, a location error and unavailable location all show
+                            // the same message and restore the form, so the user can retry with the
                             // entered data intact.
                             await DisplayAlert("Alert", "Unable to get your location. Please enable location services and try again.", "Ok");
                             this.Title = "User Details ";
 
                             this.Content = scr;
                         }
+                    }
+                    catch (HttpRequestException)
+                    {
+                        // The order could not be posted (a lost network or an error status): that
+                        // is told as such, not as a location failure, and the form comes back.
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
+                        this.Title = "User Details";
+
+                        this.Content = scr;
                     }
                     catch (Exception ex)
                     {
