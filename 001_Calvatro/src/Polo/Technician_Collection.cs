@@ -69,16 +69,18 @@ namespace Calvatro.Polo
 				var order = (Order) e.SelectedItem;
 					Patient_Name Pm=new Patient_Name();
 
-					// The first item fills the patient details. An order with no items leaves o
-					// null, and an Age without a comma makes the [1] index throw.
+					// The first item fills the patient details; an order with no items has none to
+					// fill. Every page that writes items stores Age as "value,unit".
 					Order_Item o = order.Items.FirstOrDefault();
-					Pm.Address=o.Address;
-					Pm.Age=o.Age.Split(',')[0];
-					Pm.age_duration=o.Age.Split(',')[1];
-					Pm.Gender=o.Gender;
-					Pm.Email=o.Rec_Operation;
-					Pm.Mobile=o.Mobile;
-					Pm.Name=o.Patient_Name;
+					if (o != null) {
+						Pm.Address=o.Address;
+						Pm.Age=o.Age.Split(',')[0];
+						Pm.age_duration=o.Age.Split(',')[1];
+						Pm.Gender=o.Gender;
+						Pm.Email=o.Rec_Operation;
+						Pm.Mobile=o.Mobile;
+						Pm.Name=o.Patient_Name;
+					}
 					Pm.Items=order.Items;
 					Pm.order=order;
 					Pm.payment=order.payment;
@@ -89,7 +91,7 @@ namespace Calvatro.Polo
 
 		
 			Content=lv_collection;
-// This is async void, so a failed request is not caught by the constructor.
+// This is async void, so a failed request is handled inside it, not by the constructor.
 Get_DataAsync (tech_id);
 		}public async void Get_DataAsync(string tecid){
 			
@@ -101,8 +103,16 @@ Get_DataAsync (tech_id);
 			}; Content = loader;
 			Title = "Wait";
 				RestClient<Order> OrderClass=new RestClient<Order> ();
-				// The technician id is added to the path without encoding.
+				// The technician id is added to the path without encoding. A failed request shows
+				// the error and puts the (empty) list back.
+				try {
 				myorder=await OrderClass.GetAsyncData("Technician/Collections/"+tecid);
+				} catch (Exception) {
+				await DisplayAlert ("Error", "Please try after some time", "Ok");
+				Title = "My Collections";
+				Content=lv_collection;
+				return;
+				}
 			   
 			// With no orders, the app root is replaced by a new home page, which drops this page
 			// and the navigation stack.
