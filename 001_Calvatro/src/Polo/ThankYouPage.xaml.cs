@@ -81,23 +81,37 @@ namespace Calvatro.Polo
                 IsRunning = true
             };
 
+            // The form is kept, to be put back when a call fails.
+            View form = Content;
             Content = indicator;
             Title = "Wait";
-            var res = new Plugin.RestClient.RestClient<Order>();
-            var resulting = await res.PostAsyncData(myOrder);
-            resulting = resulting.Substring(1, resulting.Length - 2);
-            cancel.Order_Id = myOrder.Order_Id;
-            cancel.Reason = edt_reason.Text;
-            Order_Item practice = new Order_Item();
-            foreach (Order_Item list in item)
+            try
             {
-                practice = item.Where(x => x.Rec_State == "D").FirstOrDefault();
+                var res = new Plugin.RestClient.RestClient<Order>();
+                var resulting = await res.PostAsyncData(myOrder);
+                resulting = resulting.Substring(1, resulting.Length - 2);
+                cancel.Order_Id = myOrder.Order_Id;
+                cancel.Reason = edt_reason.Text;
+                Order_Item practice = new Order_Item();
+                foreach (Order_Item list in item)
+                {
+                    practice = item.Where(x => x.Rec_State == "D").FirstOrDefault();
+                }
+                Panme = practice.Patient_Name;
+                cancel.Total_Price = Panme;
+                cancel.Disc_Price = practice.Mobile;
+                var res1 = new Plugin.RestClient.RestClient<Tb_OrderCancel>();
+                await res1.PostAsyncCancelData(cancel);
             }
-            Panme = practice.Patient_Name;
-            cancel.Total_Price = Panme;
-            cancel.Disc_Price = practice.Mobile;
-            var res1 = new Plugin.RestClient.RestClient<Tb_OrderCancel>();
-            await res1.PostAsyncCancelData(cancel);
+            catch (Exception)
+            {
+                // A lost network or an error status: the cancellation is not told as done, and
+                // Confirm can be pressed again.
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+                Title = "Order Cancellation";
+                Content = form;
+                return;
+            }
 
             await DisplayAlert("Alert", "Order Cancelled Successfully", "Ok");
                 Application.Current.MainPage = new NavigationPage(new Technician_Home());
