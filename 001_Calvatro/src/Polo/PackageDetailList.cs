@@ -273,7 +273,16 @@ namespace Calvatro.Polo
             scr = new ScrollView();
 
             // The city id is appended as is. For example, city "7" requests Package/By_CityId/7.
-            lst_data_main = await new RestClient<Packages>().GetAsyncData("Package/By_CityId/"+city_Id);
+            try
+            {
+                lst_data_main = await new RestClient<Packages>().GetAsyncData("Package/By_CityId/"+city_Id);
+            }
+            catch (Exception)
+            {
+                // A lost network or an error status: the error is shown and the (empty) list
+                // comes back.
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+            }
 
             lv_List.ItemsSource = lst_data_main;
 

@@ -76,7 +76,16 @@ namespace Calvatro.Polo
             var data = Convert.ToBase64String(Encoding.UTF8.GetBytes(Temp));
             string url = "http://orders-cms.example/api/lab/Post_Multiple_Data/" + "Tb_Order_Transaction_Update_App";
             StringContent content = new StringContent(Temp);
-            System.Net.Http.HttpResponseMessage response = await httpClient.PostAsync(url, content);
+            System.Net.Http.HttpResponseMessage response;
+            try
+            {
+                response = await httpClient.PostAsync(url, content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                return;
+            }
             if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "No Data Exists", "OK");

@@ -119,24 +119,39 @@ namespace Calvatro.Polo
                 }
 
                 Tech_Login Technician = (Tech_Login)e.SelectedItem;
-                Order.Allocate_Status = "Approved"; Order.Technician = Technician.Id.ToString();
-                // Midnight is appended so the stored date string parses as a full timestamp. It is
-                // then reformatted day first, e.g. 5 March 2017 becomes "05/03/2017".
-                Order.Date = Convert.ToDateTime(Order.Date + " 12:00:00 AM").ToString("dd/MM/yyyy");
-                string result = await new RestClient<Order>().PostAsyncDataUser(Order);
-                // Drops the first and last character of the response, e.g. "\"1,42\"" becomes
-                // "1,42".
-                result = result.Substring(1, result.Length - 2);
+                try
+                {
+                    Order.Allocate_Status = "Approved"; Order.Technician = Technician.Id.ToString();
+                    // Midnight is appended so the stored date string parses as a full timestamp. It
+                    // is then reformatted day first, e.g. 5 March 2017 becomes "05/03/2017". A date
+                    // already in that form (an earlier failed try wrote it) is read as such.
+                    Order.Date = (DateTime.TryParseExact(Order.Date, "dd/MM/yyyy", null, System.Globalization.DateTimeStyles.None, out DateTime own) ? own : Convert.ToDateTime(Order.Date + " 12:00:00 AM")).ToString("dd/MM/yyyy");
+                    string result = await new RestClient<Order>().PostAsyncDataUser(Order);
+                    // Drops the first and last character of the response, e.g. "\"1,42\"" becomes
+                    // "1,42".
+                    result = result.Substring(1, result.Length - 2);
 
-                Payment pay = new Payment();
-                // The second comma-separated field of the trimmed response is used as the order
-                // id, e.g. "1,42" gives "42". A response with no comma throws here.
-                pay.Id = 0; pay.Order_Id = result.Split(',')[1]; pay.Payment_Amount = "0"; pay.Mode = "COD"; pay.Reference = "";
-                // The "d" format gives the device culture's short date, unlike the fixed day-first
-                // order date.
-                pay.Status = "Pending"; pay.Date = System.DateTime.Now.ToString("d"); pay.Rec_State = "I"; pay.Temp = "C";
-                pay.Rec_Operation = "Insert"; pay.Modify_By = center_Id; pay.Modify_On = System.DateTime.Now.ToString();
-                await new RestClient<Payment>().PostAsyncDataNo(pay, "api/Payments/");
+                    Payment pay = new Payment();
+                    // The second comma-separated field of the trimmed response is used as the order
+                    // id, e.g. "1,42" gives "42". A response with no comma throws here.
+                    pay.Id = 0; pay.Order_Id = result.Split(',')[1]; pay.Payment_Amount = "0"; pay.Mode = "COD"; pay.Reference = "";
+                    // The "d" format gives the device culture's short date, unlike the fixed day-first
+                    // order date.
+                    pay.Status = "Pending"; pay.Date = System.DateTime.Now.ToString("d"); pay.Rec_State = "I"; pay.Temp = "C";
+                    pay.Rec_Operation = "Insert"; pay.Modify_By = center_Id; pay.Modify_On = System.DateTime.Now.ToString();
+                    await new RestClient<Payment>().PostAsyncDataNo(pay, "api/Payments/");
+                }
+                catch (Exception)
+                {
+                    // A lost network or an error status: nothing is told as allotted. The selection
+                    // is cleared first (its handler puts up the spinner), then the list comes back
+                    // so a technician can be tapped again.
+                    await DisplayAlert("Error", "Please try after some time", "Ok");
+                    ((ListView)sender).SelectedItem = null;
+                    Title = "Search Technician";
+                    Content = scr;
+                    return;
+                }
                 await DisplayAlert("Alert", "Technician Alloted Successfully. \n", "OK");
                 // Replaces the root page, so the back stack, including this page, is discarded.
                 Application.Current.MainPage = new NavigationPage(new Technician_Home());
@@ -216,7 +231,16 @@ namespace Calvatro.Polo
             scr = new ScrollView();
             // Only technicians belonging to this centre are fetched. The id goes straight into the
             // URL path.
-            lst_data_main = await new RestClient<Tech_Login>().GetAsyncData("Technician/ByCenterId/" + center_Id);
+            try
+            {
+                lst_data_main = await new RestClient<Tech_Login>().GetAsyncData("Technician/ByCenterId/" + center_Id);
+            }
+            catch (Exception)
+            {
+                // A lost network or an error status: the error is shown and the (empty) list
+                // comes back.
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+            }
             lv_List.ItemsSource = lst_data_main;
             Title = "Search Technician";
             // The search row sits above the list inside one scroll view, replacing the activity

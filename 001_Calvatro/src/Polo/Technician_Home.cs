@@ -133,7 +133,12 @@ namespace Calvatro.Polo
 		async void GetCityIdAsync()
 		{
 			RestClient<CollectionCentre> restClient=new RestClient<CollectionCentre>();
+			// A failed lookup is told; myCentre then stays the empty default.
+			try {
 			myCentre=await restClient.GetAsyncDataNoList("Center/By_Id/"+Centre_Id);
+			} catch (Exception) {
+			await DisplayAlert("Internet Error","Please try after some time. Make sure that you have active internet","Ok");
+			}
 		}
 /// <summary>
 /// The Ids here must match the checks in the ItemSelected handler. Id "3", pending work, has no row

@@ -161,7 +161,7 @@ namespace Calvatro.Polo
 			Content = stk_main;
 
 			// Not awaited: the constructor returns at once and the list fills in when the call
-			// completes. Any exception thrown there is raised on the async void method.
+			// completes (a failed call shows an error there).
 			Get_DataAsync();
 
 
@@ -193,7 +193,15 @@ namespace Calvatro.Polo
 
 			Title = "Wait";
 
-			pending_Payments = await new RestClient<Pending_Payments>().GetAsyncData("/technician/pending/" + tech_id);
+			// A failed request shows the error; the list is then put back as it was.
+			try
+			{
+				pending_Payments = await new RestClient<Pending_Payments>().GetAsyncData("/technician/pending/" + tech_id);
+			}
+			catch (Exception)
+			{
+				await DisplayAlert("Error", "Please try after some time", "Ok");
+			}
 
 			// A null result from the service skips filtering and sets ItemsSource to null, which
 			// leaves the list empty.

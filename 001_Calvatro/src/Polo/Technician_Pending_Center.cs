@@ -182,14 +182,21 @@ namespace Calvatro.Polo
 				IsRunning = true,
 			};
 			// The indicator replaces the whole page while loading, and stk_main is put back at the
-			// end. An exception from the request would leave the page stuck on the indicator.
+			// end, also after a failed request (which shows the error first).
 			Content = indicator;
 			Title = "Wait";
 
 			var rest = new Plugin.RestClient.RestClient<Pending_Payments>();
-			pending_Payments = await rest.GetAsyncData("/Order/PendingByCenterId/" + center_id);
-			// A null result from the service is passed on to ItemsSource as is, so a failed load
-			// shows an empty list and not an error.
+			try
+			{
+				pending_Payments = await rest.GetAsyncData("/Order/PendingByCenterId/" + center_id);
+			}
+			catch (Exception)
+			{
+				await DisplayAlert("Error", "Please try after some time", "Ok");
+			}
+			// A null result from the service is passed on to ItemsSource as is, so it shows an
+			// empty list and not an error.
 			if (pending_Payments != null)
 			{
 				// Only a Pending_Amount that is exactly the string "0" counts as fully paid, so a

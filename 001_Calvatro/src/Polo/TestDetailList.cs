@@ -436,7 +436,16 @@ namespace Calvatro.Polo
             RestClient<Tests> restClient = new RestClient<Tests>();
             // lst_data_main is replaced with whatever the client returns. The filters and the list
             // read this field, so they only see the new data from here on.
-            lst_data_main = await restClient.GetAsyncData("Tests/By_Id/" + city_Id);
+            try
+            {
+                lst_data_main = await restClient.GetAsyncData("Tests/By_Id/" + city_Id);
+            }
+            catch (Exception)
+            {
+                // A lost network or an error status: the error is shown and the (empty) list
+                // comes back.
+                await DisplayAlert("Error", "Please try after some time", "Ok");
+            }
            
             lv_List.ItemsSource = lst_data_main;
 
