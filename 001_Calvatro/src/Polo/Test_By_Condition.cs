@@ -152,7 +152,8 @@ namespace Calvatro.Polo
                 { Idx_Test = i; }
             }
 
-            // Rows run from 1 to Length-2. For example "Id#C#Condition_Name~R~5#C#Asthma~R~"
+            // Rows run from 1 to Length-2. Every field, the last one too, ends with "#C#" (as the
+            // server's tables do), for example "Id#C#Condition_Name#C#~R~5#C#Asthma#C#~R~", which
             // splits into three parts and yields one row, Id "5" and Test "Asthma".
             for (int i = 1; i < res.Length - 1; i++)
             {
