@@ -122,6 +122,28 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Centre_allocation_and_date_change_survive_a_lost_network()
+        {
+            var app = SignIn("Center", "pune.central@northwind.example", "centre123");
+            app.TapRow("Allocate Technician");
+            app.TapRow("Ms. Asha Rao");
+            TapBox(app, "ACCEPT AND ALLOCATE");
+            app.LabDown(() => app.TapRow("Sunil Patil"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            Assert.Equal("Search Technician", app.Title);
+            app.Find<Label>("Sunil Patil");
+            app.Ui(() => { app.Page.Navigation.PopAsync(); });  // the navigation bar's back arrow
+            TapBox(app, "MODIFICATION REQUEST");
+            app.LabDown(() => app.Tap("SUBMIT"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            Assert.Equal("Select New Date & Time", app.Title);
+            app.Find<DatePicker>();
+            Assert.Equal("Pending|", Lab("SELECT Allocate_Status || '|' || Technician FROM orders WHERE Order_Id = 'NW1001'"));
+        }
+
+        [Fact]
         public void Technician_collects_samples_with_added_tests_and_chosen_package_tests()
         {
             var app = OpenPatient("NW1103", "Meena Pillai");
@@ -243,6 +265,45 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Technician_work_survives_a_lost_network_and_a_cancellation_keeps_the_order_date()
+        {
+            var app = SignIn("Phlebotomist", "9123456780", "tech123");
+            app.LabDown(() => app = AppHarness.Start(keepData: true));  // the next start, signed in
+            Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
+            app.Answer();
+            Assert.IsType<Polo.Technician_Home>(app.Page);
+            foreach (var (row, page) in new[] { ("Tests", typeof(Polo.TestDetailList)), ("Health Packages", typeof(Polo.PackageDetailList)), ("Alloted Collections", typeof(Polo.Technician_Collection)) })
+            {
+                app.LabDown(() => app.TapRow(row));
+                Assert.Equal("Please try after some time", app.Alert);
+                app.Answer();
+                Assert.IsType(page, app.Page);
+                Assert.NotEqual("Wait", app.Title);
+                app.Ui(() => { app.Page.Navigation.PopAsync(); });
+            }
+            app.TapRow("Alloted Collections");
+            app.TapRow("NW1002");
+            app.TapRow("Rohan Mehta");
+            app.LabDown(() => app.Tap("Proceed"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            app.Find<Entry>("Enter Name");
+            app.Tap("Cancel Order");
+            app.Tap("Yes");
+            var reason = app.Find<Editor>();
+            app.Ui(() => reason.Text = "Moved to another city");
+            app.LabDown(() => app.Tap("Confirm"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            app.Tap("Confirm");
+            Assert.Equal("Order Cancelled Successfully", app.Alert);
+            app.Answer();
+            // The order keeps its own date (the failed Proceed had written it day first).
+            Assert.Equal(DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + "|D|A", Lab("SELECT Date || '|' || (SELECT group_concat(DISTINCT Rec_State) || '|' || " +
+                "group_concat(DISTINCT Temp2) FROM order_items WHERE Order_Id = 'NW1002') FROM orders WHERE Order_Id = 'NW1002'"));
+        }
+
+        [Fact]
         public void Technician_creates_a_new_collection_and_reaches_billing()
         {
             var app = SignIn("Phlebotomist", "9123456780", "tech123");
@@ -296,6 +357,69 @@ namespace Calvatro.Tests
             Assert.IsType<Polo.SNR_List1>(app.Page);
             Assert.Equal("SNR List", app.Title);
             app.Find<Button>("Proceed");
+        }
+
+        [Fact]
+        public void New_collection_checks_the_form_before_a_package_and_comes_back_from_billing()
+        {
+            var app = NewCollection("Arjun Desai", "9811100108");
+            app.Tap("Add Packages");
+            Toggle(app, "Diabetes Care");
+            app.Tap("Proceed");
+            app.Type("Enter Email", "");
+            app.TapRow("Diabetes Care");
+            Assert.Equal("Please Enter email ID", app.Alert);
+            app.Answer();
+            Assert.IsType<Polo.Technician_User_Detail_Add>(app.Page);
+            app.Type("Enter Email", "arjun@example.com");
+            app.LabDown(() => app.Tap("Proceed"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            Assert.Equal("0", Lab("SELECT count(*) FROM orders WHERE Temp = 'Arjun Desai'"));
+            app.Tap("Proceed");
+            Assert.IsType<Polo.Technician_Billing>(app.Page);
+            app.Ui(() => { app.Page.Navigation.PopAsync(); });
+            Assert.Equal("User Details", app.Title);
+            app.Find<Entry>("Enter Name");
+        }
+
+        [Fact]
+        public void Billing_survives_a_lost_network_and_takes_an_amount_with_paise()
+        {
+            var app = NewCollection("Farida Shaikh", "9811100109");
+            app.Tap("Add Tests");
+            Toggle(app, "Calcium");
+            app.Tap("Proceed");
+            app.Tap("Proceed");
+            var barcode = "NWB" + DateTime.Now.Ticks % 100000000;
+            app.Type("Enter Barcode", barcode);
+            app.Tap("Submit");
+            app.TapRow("Cash");
+            app.Type("Enter amount paid", "150.50");
+            app.LabDown(() => app.Tap("Proceed"));
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            app.Find<Entry>("Enter amount paid");
+            app.Tap("Proceed");
+            Assert.Equal("Order Placed Successfully.", app.Alert);
+            app.Answer();
+            var order = Lab("SELECT Order_Id FROM orders WHERE Temp = 'Farida Shaikh'");
+            Assert.Equal("150.50|CASH|Pending", Lab("SELECT Payment_Amount || '|' || Mode || '|' || Status FROM payments WHERE Order_Id = $p1 ORDER BY Id DESC", order));
+            Assert.Equal("CASH:250", Lab("SELECT PaymentDetail FROM lis_visits WHERE BarcodeNo = $p1", barcode));
+        }
+
+        /// <summary>Technician 1 starts a new collection and fills the patient's form.</summary>
+        static AppHarness NewCollection(string name, string mobile)
+        {
+            var app = SignIn("Phlebotomist", "9123456780", "tech123");
+            app.TapRow("Add New Collection");
+            app.Type("Enter Name", name);
+            app.Pick("Title", "Mrs.");
+            app.Type("Age", "41");
+            app.Pick("Gender", "Female");
+            app.Type("Enter Mobile", mobile);
+            app.Type("Enter Email", name.Split(' ')[0].ToLower() + "@example.com");
+            return app;
         }
 
         [Fact]
