@@ -117,7 +117,7 @@ namespace Calvatro.Tests
             app.Pick("Home or Center Collection", "Home Collection");
             app.Tap("Proceed");
             Assert.Equal("Feedback For Home Collection", app.Title);
-            Assert.Equal("http://lab.example/app/Home_Collection_FeedBack.aspx?wid=Vikram Nair~" + DateTime.Today, ((UrlWebViewSource)app.Find<WebView>().Source).Url);
+            Assert.Equal("https://lab.example/app/Home_Collection_FeedBack.aspx?wid=Vikram Nair~" + DateTime.Today, ((UrlWebViewSource)app.Find<WebView>().Source).Url);
 
             app.Menu("Our Locations");
             Assert.Contains("Label: " + Server("SELECT Centre_Name FROM centres WHERE City_Id = 2"), app.Text);

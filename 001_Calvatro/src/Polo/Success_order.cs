@@ -74,7 +74,7 @@ namespace Calvatro.Polo
             string Temp = "Tb_Order_Transaction_Update_App~" + oid+"no"+DateTime.Now.ToString()+"HomeCollectCollectCollect";
             Temp = Temp.Replace(".", "dot");
             var data = Convert.ToBase64String(Encoding.UTF8.GetBytes(Temp));
-            string url = "http://orders-cms.example/api/lab/Post_Multiple_Data/" + "Tb_Order_Transaction_Update_App";
+            string url = "https://orders-cms.example/api/lab/Post_Multiple_Data/" + "Tb_Order_Transaction_Update_App";
             StringContent content = new StringContent(Temp);
             System.Net.Http.HttpResponseMessage response;
             try

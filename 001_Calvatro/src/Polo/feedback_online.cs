@@ -49,7 +49,7 @@ namespace Calvatro.Polo
 
                 if (feedback_type_picker.SelectedItem == "Home Collection")
                 {
-                    url = "http://lab.example/app/Home_Collection_FeedBack.aspx?wid=" + user_name + "~"+ date_picker.Date.ToString();
+                    url = "https://lab.example/app/Home_Collection_FeedBack.aspx?wid=" + user_name + "~"+ date_picker.Date.ToString();
                     if (Device.OS == TargetPlatform.iOS)
                     {
                         await CrossShare.Current.OpenBrowser(url);
@@ -68,7 +68,7 @@ namespace Calvatro.Polo
                 }
                 else if (feedback_type_picker.SelectedItem == "Center Collection")
                 {
-                    url = "http://lab.example/app/Center_Collection_FeedBack.aspx?wid=" + user_name + "~" + date_picker.Date.ToString();
+                    url = "https://lab.example/app/Center_Collection_FeedBack.aspx?wid=" + user_name + "~" + date_picker.Date.ToString();
                     if (Device.OS == TargetPlatform.iOS)
                     {
                         await CrossShare.Current.OpenBrowser(url);
