@@ -178,6 +178,51 @@ namespace Calvatro.Tests
             Assert.Equal("C|2|Northwind Kothrud Collection Centre", Server("SELECT Collection_Type, Center_Id, Collection_Address FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1"));
         }
 
+        /// <summary>The patient and gender of the newest order's items.</summary>
+        static string LastOrderPatient() => Server("SELECT Patient_Name, Gender FROM order_items WHERE Order_Id = " +
+            "(SELECT Order_Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1)");
+
+        [Fact]
+        public void Checkout_for_someone_else_keeps_the_form_through_an_outage_and_takes_the_shown_gender()
+        {
+            var app = CartWith("Lipid Profile");
+            app.Tap("CHECKOUT");
+            app.Type("Name", "Arjun Nair"); app.Type("Age", "61"); app.Type("Mobile", "9811100166"); app.Type("Email", "arjun.nair@example.com");
+            app.LabDown(() => { app.Tap("Proceed"); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Ivy.Book_Me>(app.Page);
+            Assert.Equal("Arjun Nair", app.Find<Entry>("Name").Text);
+            // no gender picked: the one the form shows
+            app.Tap("Proceed");
+            Assert.IsType<Ivy.Collection>(app.Page);
+            Assert.Equal("Arjun Nair|Male", LastOrderPatient());
+        }
+
+        [Fact]
+        public void Booking_for_self_waits_for_the_profile()
+        {
+            var app = CartWith("Lipid Profile");
+            app.Tap("CHECKOUT");
+            var self = app.Find<Switch>();
+            var proceed = app.Find<Button>("Proceed");
+            app.LabDown(() => { app.Tap(self); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+            Assert.Equal("Please try after some time", app.Alert);
+            app.Answer();
+            Assert.False(app.Ui(() => proceed.IsEnabled));
+            app.Tap(self);
+            // switched on and Proceed tapped at once, before the profile has arrived: nothing is booked yet
+            var orders = Server("SELECT count(*) FROM orders");
+            app.Ui(() => { app.Screen.Tap(self); app.Screen.Tap(proceed); });
+            Assert.IsType<Ivy.Book_Me>(app.Page);
+            Assert.Equal(orders, Server("SELECT count(*) FROM orders"));
+            var name = app.Find<Entry>("Name");
+            Assert.True(app.WaitFor(() => name.Text == "Vikram Nair"), app.Text);
+            app.Tap(proceed);
+            Assert.IsType<Ivy.Collection>(app.Page);
+            Assert.Equal("Vikram Nair|Male", LastOrderPatient());
+        }
+
         [Fact]
         public void Centres_of_the_city_on_a_lost_network()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
+using System.Net.Http;
 using Plugin.RestClient;
 using System.Threading.Tasks;
 using Calvatro.Model;
@@ -66,12 +67,13 @@ namespace Calvatro.Ivy
             age_picker.Items.Add("Years");
             age_picker.Items.Add("Days");
 
-            // Gender has no default either. gender.SelectedItem.ToString() in the order items
-            // needs a selection, which the user makes, Get_Data1 fills in, or toggling
-            // self-booking off resets to index 0.
+            // Gender defaults to "Male", as toggling self-booking off resets it, so
+            // gender.SelectedItem.ToString() in the order items always has a selection unless
+            // Get_Data1 sets a value that is not in the list.
             gender = new Picker { HorizontalOptions = LayoutOptions.FillAndExpand, Title = "Select Gender" };
             gender.Items.Add("Male");
             gender.Items.Add("Female");
+            gender.SelectedIndex = 0;
             mobile = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand, Placeholder = "Mobile", Keyboard = Keyboard.Telephone };
             email = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand, Placeholder = "Email", Keyboard = Keyboard.Email };
             txt_rate = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
@@ -97,7 +99,7 @@ namespace Calvatro.Ivy
             stk2 = new StackLayout() { Padding = new Thickness(20, 0, 20, 0), Children = { stk, stk_age, gender, stk_mob,email, stk1 } };
             // The root stack shows the heading, the self-booking switch, the name row, the form
             // and the button row in that order. The busy paths later replace this Content with an
-            // activity indicator and never put it back.
+            // activity indicator and put it back only when a web call fails.
             this.Content = new StackLayout { Children = { stk0, stk3, stk, stk2, stk1 } };
         }
         /// <summary>
@@ -147,235 +149,14 @@ namespace Calvatro.Ivy
         /// </summary>
         async void Add_ClickedAsync(object sender, EventArgs e)
         {
-            // When booking for self, the form was filled from the server and locked, so the field
-            // checks are skipped.
-            if(check.IsToggled)
+            // The form is kept so that a failed call can put it back in place of the spinner.
+            View form = Content;
+            try
             {
-                ActivityIndicator indicator = new ActivityIndicator
+                // When booking for self, the form was filled from the server and locked, so the field
+                // checks are skipped.
+                if(check.IsToggled)
                 {
-                    HorizontalOptions = LayoutOptions.CenterAndExpand,
-                    Color = Color.Black,
-                    IsVisible = true,
-                    IsRunning = true
-                };
-                // The page content is swapped for a spinner while the database and network calls
-                // run. If a call throws, the spinner stays, because nothing restores the form.
-                Content = indicator;
-                Title = "Wait";
-                var var_dep_1 = DependencyService.Get<iMyInterface>();
-                string Flag = "0";
-                // yy, zz, aa and bb are column positions for Id, O_Id, Email and Mobile. They
-                // default to 0, so a missing header name reads column 0.
-                int yy = 0, zz = 0, aa = 0, bb = 0;
-
-                string qr = "Select * from tb_local_OrderTable";
-                var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
-                var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
-                var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                // If several rows exist, each one overwrites the User_* fields, so the last row
-                // wins. After the table is rebuilt below it holds exactly one row.
-                for (int i = 1; i < _list.Length - 1; i++)
-                {
-                    var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                    // Column positions are found again for every row. The loop bound skips the
-                    // trailing empty header element created by the final "#C#".
-                    for (int b = 0; b < (split0.Length - 1); ++b)
-                    {
-                        if (split0[b] == "Id")
-                        {
-                            yy = b;
-                            // Flag is set only inside the row loop. An empty table (header only)
-                            // leaves Flag at "0" and leads to a new order.
-                            Flag = "1";
-                        }
-                        else if (split0[b] == "O_Id")
-                        {
-                            zz = b;
-                        }
-                        else if (split0[b] == "Email")
-                        {
-                            aa = b;
-                        }
-                        else if (split0[b] == "Mobile")
-                        {
-                            bb = b;
-                        }
-                    }
-                    User_mob = x11[bb];
-                    User_email = x11[aa];
-                    User_Oid = x11[zz];
-                    User_Id = x11[yy];
-                }
-                // Flag "1": an order id is already stored locally, so the order is posted with
-                // that Id and Order_Id, and the local table is left as it is.
-                if (Flag == "1")
-                {
-                    Order myorder = new Order();
-                    List<Order_Item> new_item = new List<Order_Item>();
-                    List<CartList> _page = new List<CartList>();
-                    String uservalues = getUSerValues();
-                    string str_email = uservalues.Split('~')[1].ToString();
-
-                    string str_mobile = uservalues.Split('~')[0].ToString();
-
-                    // Query is built here but not used in this branch.
-                    string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
-                    RestClient<CartList> _restClient2 = new RestClient<CartList>();
-                    // Every cart line for the signed-in mobile becomes one order item. An empty
-                    // cart produces an order with no items, which is still posted.
-                    foreach (var _items in await _restClient2.GetAsyncData("Cart/By_Mobile/" + str_mobile))
-                    {
-                        // Field mapping as sent: Temp gets the item name, Item_Type the cart
-                        // Total_Price, Temp1 the unit Price, Address the chosen title,
-                        // Rec_Operation the entered email, and Modify_By the email from the stored
-                        // order row. Age is "number,unit", for example "25,Years".
-                        new_item.Add(new Order_Item
-                        {
-                            Id = 0,
-                            Item_Id = _items.Item_Id,
-                            Temp = _items.Item_Name,
-                            Item_Type = _items.Total_Price,
-                            Patient_Name = name.Text,
-                            Gender = gender.SelectedItem.ToString(),
-                            Age = age.Text+","+age_picker.SelectedItem?.ToString(),
-                            Address = title.SelectedItem.ToString(),
-                            Mobile = mobile.Text,
-                            Rec_State = "I",
-                            Rec_Operation = email.Text,
-                            Modify_By = User_email,
-                            Modify_On = DateTime.Now.ToString(),
-                            Order_Id = "",
-                            Rec_Count = "",
-                            Temp1 = _items.Price,
-                            Temp2 = "P"
-                        });
-                    }
-                    // Convert.ToInt32 throws on non-numeric text. User_Id is whatever the stored
-                    // Id column holds.
-                    myorder.Id = Convert.ToInt32(User_Id);
-                    myorder.Order_Id = User_Oid;
-                    myorder.User_Mobile = str_mobile;
-                    myorder.Modify_By = str_email;
-                    myorder.Modify_On = DateTime.Now.ToString();
-                    myorder.Collection_Charges = "0";
-                    myorder.Origin = "UserApp";
-                    myorder.Sub_Total = SubTotal;
-                    myorder.Discount_Amount = Discount;
-                    myorder.Total_Amount = TotalAmount;
-                    myorder.Temp = name.Text;
-                    myorder.Items = new_item;
-                    RestClient<Order> _restClient3 = new RestClient<Order>();
-                    await _restClient3.PostAsyncDataUser(myorder);
-                }
-                else if (Flag == "0")
-                {
-                    Order myorder = new Order();
-                    List<Order_Item> new_item = new List<Order_Item>();
-                    List<CartList> _page = new List<CartList>();
-                    String uservalues = getUSerValues();
-                    string str_email = uservalues.Split('~')[1].ToString();
-
-                    string str_mobile = uservalues.Split('~')[0].ToString();
-
-                    string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
-                    RestClient<CartList> _restClient = new RestClient<CartList>();
-                    foreach (var _items in await _restClient.GetAsyncData("Cart/By_Mobile/" + str_mobile))
-                    {
-                        new_item.Add(new Order_Item
-                        {
-                            Id = 0,
-                            Item_Id = _items.Item_Id,
-                            Temp = _items.Item_Name,
-                            Item_Type = _items.Total_Price,
-                            Patient_Name = name.Text,
-                            Gender = gender.SelectedItem.ToString(),
-                            Age = age.Text+","+age_picker.SelectedItem?.ToString(),
-                            Address = title.SelectedItem.ToString(),
-                            Mobile = mobile.Text,
-                            Rec_State = "I",
-                            Rec_Operation = email.Text,
-                            Modify_By = User_email,
-                            Modify_On = DateTime.Now.ToString(),
-                            Order_Id = "",
-                            Rec_Count = "",
-                            Temp1 = _items.Price,
-                            Temp2 = "P"
-                        });
-                    }
-                    myorder.Id = 0;
-                    myorder.Order_Id = "nothing";
-                    myorder.Sub_Total = SubTotal;
-                    myorder.Discount_Amount = Discount;
-                    myorder.Total_Amount = TotalAmount;
-                    myorder.User_Mobile = str_mobile;
-                    myorder.Modify_By = str_email;
-                    myorder.Collection_Charges = "0";
-                    myorder.Modify_On = DateTime.Now.ToString();
-                    myorder.Origin = "UserApp";
-                    myorder.Items = new_item;
-                    myorder.Temp = name.Text;
-                    RestClient<Order> _restClient3 = new RestClient<Order>();
-                    // The reply is read, its quotes stripped, as comma-separated text: part 0 is the new Id and part 1
-                    // the new O_Id. A reply without a comma makes Split(',')[1] throw.
-                    var obj_order = await _restClient3.PostAsyncDataUser(myorder);
-                    obj_order = obj_order.Substring(1, obj_order.Length - 2);
-
-                    // Builds one header row plus one data row in the same "#C#"/"~R~" format the
-                    // readers above parse. The column order Id, O_Id, Mobile, Email must match the
-                    // CREATE TABLE below.
-                    string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                    var var_dep_3 = DependencyService.Get<iMyInterface>();
-                    // The table is dropped and rebuilt, so only the newest order id is kept. The
-                    // next booking then finds Flag "1" and reuses this order.
-                    var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
-                    Query = "";
-                    Query =
-                    "CREATE TABLE [tb_local_OrderTable]( " +
-                    "[Id] [bigint] PRIMARY KEY NOT NULL," +
-                    "[O_Id] [varchar](300) NULL," +
-                    "[Mobile] [varchar](300) NULL," +
-                    "[Email] [varchar](300) NULL)";
-
-                    var_dep_3.db_non_query("Polo.db3", Query);
-                    string values = Data3;
-                    // db_insert_bulk gets an open "VALUES (" prefix and the formatted rows, and
-                    // builds the full statement from them.
-                    Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                    var_dep_1.db_insert_bulk("Polo.db3", Query, values);
-                }
-                // Replacing MainPage discards this page and its navigation stack.
-                Application.Current.MainPage = new MasterBasePage("1");
-            }
-            else
-            {
-                // Checks run in order and stop at the first failure. Only presence is checked for
-                // name, age and email, and mobile must be exactly 10 characters.
-                if (name.Text == "" || name.Text == null)
-                {
-                    // The alert is not awaited, so the handler returns at once and the form stays
-                    // editable.
-                    DisplayAlert("Error", "Please Enter Name", "Ok");
-                }
-                else if (age.Text == "" || age.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter Age", "Ok");
-                }
-                else if (mobile.Text == "" || mobile.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
-                }
-                else if (mobile.Text.Length > 10 || mobile.Text.Length < 10)
-                {
-                    DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
-                }
-                else if (email.Text == "" || email.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter email ID", "Ok");
-                }
-                else
-                {
-                    // From here the flow is the same as the self-booking branch above. Only the
-                    // source of the form values differs.
                     ActivityIndicator indicator = new ActivityIndicator
                     {
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -383,24 +164,34 @@ namespace Calvatro.Ivy
                         IsVisible = true,
                         IsRunning = true
                     };
+                    // The page content is swapped for a spinner while the database and network calls
+                    // run. Only a failed web call puts the form back (the catch at the end).
                     Content = indicator;
                     Title = "Wait";
                     var var_dep_1 = DependencyService.Get<iMyInterface>();
                     string Flag = "0";
+                    // yy, zz, aa and bb are column positions for Id, O_Id, Email and Mobile. They
+                    // default to 0, so a missing header name reads column 0.
                     int yy = 0, zz = 0, aa = 0, bb = 0;
 
                     string qr = "Select * from tb_local_OrderTable";
                     var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
                     var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
                     var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                    // If several rows exist, each one overwrites the User_* fields, so the last row
+                    // wins. After the table is rebuilt below it holds exactly one row.
                     for (int i = 1; i < _list.Length - 1; i++)
                     {
                         var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        // Column positions are found again for every row. The loop bound skips the
+                        // trailing empty header element created by the final "#C#".
                         for (int b = 0; b < (split0.Length - 1); ++b)
                         {
                             if (split0[b] == "Id")
                             {
                                 yy = b;
+                                // Flag is set only inside the row loop. An empty table (header only)
+                                // leaves Flag at "0" and leads to a new order.
                                 Flag = "1";
                             }
                             else if (split0[b] == "O_Id")
@@ -421,7 +212,8 @@ namespace Calvatro.Ivy
                         User_Oid = x11[zz];
                         User_Id = x11[yy];
                     }
-                    // Updates the stored order. See the self-booking branch for the field mapping.
+                    // Flag "1": an order id is already stored locally, so the order is posted with
+                    // that Id and Order_Id, and the local table is left as it is.
                     if (Flag == "1")
                     {
                         Order myorder = new Order();
@@ -432,10 +224,17 @@ namespace Calvatro.Ivy
 
                         string str_mobile = uservalues.Split('~')[0].ToString();
 
+                        // Query is built here but not used in this branch.
                         string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
                         RestClient<CartList> _restClient2 = new RestClient<CartList>();
+                        // Every cart line for the signed-in mobile becomes one order item. An empty
+                        // cart produces an order with no items, which is still posted.
                         foreach (var _items in await _restClient2.GetAsyncData("Cart/By_Mobile/" + str_mobile))
                         {
+                            // Field mapping as sent: Temp gets the item name, Item_Type the cart
+                            // Total_Price, Temp1 the unit Price, Address the chosen title,
+                            // Rec_Operation the entered email, and Modify_By the email from the stored
+                            // order row. Age is "number,unit", for example "25,Years".
                             new_item.Add(new Order_Item
                             {
                                 Id = 0,
@@ -457,7 +256,8 @@ namespace Calvatro.Ivy
                                 Temp2 = "P"
                             });
                         }
-
+                        // Convert.ToInt32 throws on non-numeric text. User_Id is whatever the stored
+                        // Id column holds.
                         myorder.Id = Convert.ToInt32(User_Id);
                         myorder.Order_Id = User_Oid;
                         myorder.User_Mobile = str_mobile;
@@ -475,7 +275,6 @@ namespace Calvatro.Ivy
                     }
                     else if (Flag == "0")
                     {
-
                         Order myorder = new Order();
                         List<Order_Item> new_item = new List<Order_Item>();
                         List<CartList> _page = new List<CartList>();
@@ -522,13 +321,18 @@ namespace Calvatro.Ivy
                         myorder.Items = new_item;
                         myorder.Temp = name.Text;
                         RestClient<Order> _restClient3 = new RestClient<Order>();
-                        // The reply must hold at least two comma-separated parts, the new Id then
-                        // the O_Id.
+                        // The reply is read, its quotes stripped, as comma-separated text: part 0 is the new Id and part 1
+                        // the new O_Id. A reply without a comma makes Split(',')[1] throw.
                         var obj_order = await _restClient3.PostAsyncDataUser(myorder);
                         obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
+                        // Builds one header row plus one data row in the same "#C#"/"~R~" format the
+                        // readers above parse. The column order Id, O_Id, Mobile, Email must match the
+                        // CREATE TABLE below.
                         string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
                         var var_dep_3 = DependencyService.Get<iMyInterface>();
+                        // The table is dropped and rebuilt, so only the newest order id is kept. The
+                        // next booking then finds Flag "1" and reuses this order.
                         var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
                         Query = "";
                         Query =
@@ -540,12 +344,221 @@ namespace Calvatro.Ivy
 
                         var_dep_3.db_non_query("Polo.db3", Query);
                         string values = Data3;
+                        // db_insert_bulk gets an open "VALUES (" prefix and the formatted rows, and
+                        // builds the full statement from them.
                         Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
                         var_dep_1.db_insert_bulk("Polo.db3", Query, values);
                     }
-                    // Returns home once the order is posted.
+                    // Replacing MainPage discards this page and its navigation stack.
                     Application.Current.MainPage = new MasterBasePage("1");
                 }
+                else
+                {
+                    // Checks run in order and stop at the first failure. Only presence is checked for
+                    // name, age and email, and mobile must be exactly 10 characters.
+                    if (name.Text == "" || name.Text == null)
+                    {
+                        // The alert is not awaited, so the handler returns at once and the form stays
+                        // editable.
+                        DisplayAlert("Error", "Please Enter Name", "Ok");
+                    }
+                    else if (age.Text == "" || age.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter Age", "Ok");
+                    }
+                    else if (mobile.Text == "" || mobile.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
+                    }
+                    else if (mobile.Text.Length > 10 || mobile.Text.Length < 10)
+                    {
+                        DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
+                    }
+                    else if (email.Text == "" || email.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter email ID", "Ok");
+                    }
+                    else
+                    {
+                        // From here the flow is the same as the self-booking branch above. Only the
+                        // source of the form values differs.
+                        ActivityIndicator indicator = new ActivityIndicator
+                        {
+                            HorizontalOptions = LayoutOptions.CenterAndExpand,
+                            Color = Color.Black,
+                            IsVisible = true,
+                            IsRunning = true
+                        };
+                        Content = indicator;
+                        Title = "Wait";
+                        var var_dep_1 = DependencyService.Get<iMyInterface>();
+                        string Flag = "0";
+                        int yy = 0, zz = 0, aa = 0, bb = 0;
+
+                        string qr = "Select * from tb_local_OrderTable";
+                        var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                        var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
+                        var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        for (int i = 1; i < _list.Length - 1; i++)
+                        {
+                            var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                            for (int b = 0; b < (split0.Length - 1); ++b)
+                            {
+                                if (split0[b] == "Id")
+                                {
+                                    yy = b;
+                                    Flag = "1";
+                                }
+                                else if (split0[b] == "O_Id")
+                                {
+                                    zz = b;
+                                }
+                                else if (split0[b] == "Email")
+                                {
+                                    aa = b;
+                                }
+                                else if (split0[b] == "Mobile")
+                                {
+                                    bb = b;
+                                }
+                            }
+                            User_mob = x11[bb];
+                            User_email = x11[aa];
+                            User_Oid = x11[zz];
+                            User_Id = x11[yy];
+                        }
+                        // Updates the stored order. See the self-booking branch for the field mapping.
+                        if (Flag == "1")
+                        {
+                            Order myorder = new Order();
+                            List<Order_Item> new_item = new List<Order_Item>();
+                            List<CartList> _page = new List<CartList>();
+                            String uservalues = getUSerValues();
+                            string str_email = uservalues.Split('~')[1].ToString();
+
+                            string str_mobile = uservalues.Split('~')[0].ToString();
+
+                            string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
+                            RestClient<CartList> _restClient2 = new RestClient<CartList>();
+                            foreach (var _items in await _restClient2.GetAsyncData("Cart/By_Mobile/" + str_mobile))
+                            {
+                                new_item.Add(new Order_Item
+                                {
+                                    Id = 0,
+                                    Item_Id = _items.Item_Id,
+                                    Temp = _items.Item_Name,
+                                    Item_Type = _items.Total_Price,
+                                    Patient_Name = name.Text,
+                                    Gender = gender.SelectedItem.ToString(),
+                                    Age = age.Text+","+age_picker.SelectedItem?.ToString(),
+                                    Address = title.SelectedItem.ToString(),
+                                    Mobile = mobile.Text,
+                                    Rec_State = "I",
+                                    Rec_Operation = email.Text,
+                                    Modify_By = User_email,
+                                    Modify_On = DateTime.Now.ToString(),
+                                    Order_Id = "",
+                                    Rec_Count = "",
+                                    Temp1 = _items.Price,
+                                    Temp2 = "P"
+                                });
+                            }
+
+                            myorder.Id = Convert.ToInt32(User_Id);
+                            myorder.Order_Id = User_Oid;
+                            myorder.User_Mobile = str_mobile;
+                            myorder.Modify_By = str_email;
+                            myorder.Modify_On = DateTime.Now.ToString();
+                            myorder.Collection_Charges = "0";
+                            myorder.Origin = "UserApp";
+                            myorder.Sub_Total = SubTotal;
+                            myorder.Discount_Amount = Discount;
+                            myorder.Total_Amount = TotalAmount;
+                            myorder.Temp = name.Text;
+                            myorder.Items = new_item;
+                            RestClient<Order> _restClient3 = new RestClient<Order>();
+                            await _restClient3.PostAsyncDataUser(myorder);
+                        }
+                        else if (Flag == "0")
+                        {
+
+                            Order myorder = new Order();
+                            List<Order_Item> new_item = new List<Order_Item>();
+                            List<CartList> _page = new List<CartList>();
+                            String uservalues = getUSerValues();
+                            string str_email = uservalues.Split('~')[1].ToString();
+
+                            string str_mobile = uservalues.Split('~')[0].ToString();
+
+                            string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
+                            RestClient<CartList> _restClient = new RestClient<CartList>();
+                            foreach (var _items in await _restClient.GetAsyncData("Cart/By_Mobile/" + str_mobile))
+                            {
+                                new_item.Add(new Order_Item
+                                {
+                                    Id = 0,
+                                    Item_Id = _items.Item_Id,
+                                    Temp = _items.Item_Name,
+                                    Item_Type = _items.Total_Price,
+                                    Patient_Name = name.Text,
+                                    Gender = gender.SelectedItem.ToString(),
+                                    Age = age.Text+","+age_picker.SelectedItem?.ToString(),
+                                    Address = title.SelectedItem.ToString(),
+                                    Mobile = mobile.Text,
+                                    Rec_State = "I",
+                                    Rec_Operation = email.Text,
+                                    Modify_By = User_email,
+                                    Modify_On = DateTime.Now.ToString(),
+                                    Order_Id = "",
+                                    Rec_Count = "",
+                                    Temp1 = _items.Price,
+                                    Temp2 = "P"
+                                });
+                            }
+                            myorder.Id = 0;
+                            myorder.Order_Id = "nothing";
+                            myorder.Sub_Total = SubTotal;
+                            myorder.Discount_Amount = Discount;
+                            myorder.Total_Amount = TotalAmount;
+                            myorder.User_Mobile = str_mobile;
+                            myorder.Modify_By = str_email;
+                            myorder.Collection_Charges = "0";
+                            myorder.Modify_On = DateTime.Now.ToString();
+                            myorder.Origin = "UserApp";
+                            myorder.Items = new_item;
+                            myorder.Temp = name.Text;
+                            RestClient<Order> _restClient3 = new RestClient<Order>();
+                            // The reply must hold at least two comma-separated parts, the new Id then
+                            // the O_Id.
+                            var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                            obj_order = obj_order.Substring(1, obj_order.Length - 2);
+
+                            string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
+                            var var_dep_3 = DependencyService.Get<iMyInterface>();
+                            var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                            Query = "";
+                            Query =
+                            "CREATE TABLE [tb_local_OrderTable]( " +
+                            "[Id] [bigint] PRIMARY KEY NOT NULL," +
+                            "[O_Id] [varchar](300) NULL," +
+                            "[Mobile] [varchar](300) NULL," +
+                            "[Email] [varchar](300) NULL)";
+
+                            var_dep_3.db_non_query("Polo.db3", Query);
+                            string values = Data3;
+                            Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
+                            var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                        }
+                        // Returns home once the order is posted.
+                        Application.Current.MainPage = new MasterBasePage("1");
+                    }
+                }
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                Content = form;
+                Title = "Patient Details";
             }
         }
 
@@ -569,7 +582,7 @@ namespace Calvatro.Ivy
             // have at least 3 characters or Substring throws.
             if (json.Substring(1, 2) == "IE")
             {
-                if (json.Substring(1, 2).Split('~')[1] == "A task was canceled.")
+                if (json.Split('~')[1] == "A task was canceled.")
                 {
                     await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
                 }
@@ -672,8 +685,10 @@ namespace Calvatro.Ivy
             if (e.Value == true)
             {
                 // This call is not awaited. The fields are disabled at once, and the values arrive
-                // when the request finishes.
+                // when the request finishes; the two buttons stay disabled until they do.
                 GetUserValueAsync();
+                proceed.IsEnabled = false;
+                add.IsEnabled = false;
                 title.IsEnabled = false;
                 name.IsEnabled = false;
                 age.IsEnabled = false;
@@ -702,6 +717,8 @@ namespace Calvatro.Ivy
                 mobile.IsEnabled = true;
                 age_picker.IsEnabled = true;
                 mob_code.IsEnabled = true;
+                proceed.IsEnabled = true;
+                add.IsEnabled = true;
             }
         }
 
@@ -723,7 +740,7 @@ namespace Calvatro.Ivy
             // first tell an error reply from a data reply.
             if (json.Substring(1, 2) == "IE")
             {
-                if (json.Substring(1, 2).Split('~')[1] == "A task was canceled.")
+                if (json.Split('~')[1] == "A task was canceled.")
                 {
                     await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
                 }
@@ -741,6 +758,8 @@ namespace Calvatro.Ivy
                 json = json.Replace("$$$$", "");
                 scr = new ScrollView();
                 Get_Data1(json);
+                proceed.IsEnabled = true;
+                add.IsEnabled = true;
             }
             else
             {
@@ -819,203 +838,11 @@ namespace Calvatro.Ivy
         /// </summary>
         async void Proceed_ClickedAsync(object sender, EventArgs e)
         {
-            if (check.IsToggled)
+            // The form is kept so that a failed call can put it back in place of the spinner.
+            View form = Content;
+            try
             {
-                ActivityIndicator indicator = new ActivityIndicator
-                {
-                    HorizontalOptions = LayoutOptions.CenterAndExpand,
-                    Color = Color.Black,
-                    IsVisible = true,
-                    IsRunning = true
-                };
-                Content = indicator;
-                Title = "Wait";
-                var var_dep_1 = DependencyService.Get<iMyInterface>();
-                string Flag = "0";
-                int yy = 0, zz = 0, aa = 0, bb = 0;
-
-                string qr = "Select * from tb_local_OrderTable";
-                var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
-                var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
-                var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                for (int i = 1; i < _list.Length - 1; i++)
-                {
-                    var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                    for (int b = 0; b < (split0.Length - 1); ++b)
-                    {
-                        if (split0[b] == "Id")
-                        {
-                            yy = b;
-                            Flag = "1";
-                        }
-                        else if (split0[b] == "O_Id")
-                        {
-                            zz = b;
-                        }
-                        else if (split0[b] == "Email")
-                        {
-                            aa = b;
-                        }
-                        else if (split0[b] == "Mobile")
-                        {
-                            bb = b;
-                        }
-                    }
-                    User_mob = x11[bb];
-                    User_email = x11[aa];
-                    User_Oid = x11[zz];
-                    User_Id = x11[yy];
-                }
-                // A stored order exists, so the order is posted with its Id and O_Id, and the
-                // local table is unchanged.
-                if (Flag == "1")
-                {
-                    Order myorder = new Order();
-                    List<Order_Item> new_item = new List<Order_Item>();
-                    List<CartList> _page = new List<CartList>();
-                    String uservalues = getUSerValues();
-                    string str_email = uservalues.Split('~')[1].ToString();
-
-                    string str_mobile = uservalues.Split('~')[0].ToString();
-
-                    string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
-                    RestClient<CartList> _restClient2 = new RestClient<CartList>();
-                    foreach (var _items in await _restClient2.GetAsyncData("Cart/By_Mobile/" + str_mobile))
-                    {
-                        new_item.Add(new Order_Item
-                        {
-                            Id = 0,
-                            Item_Id = _items.Item_Id,
-                            Temp = _items.Item_Name,
-                            Item_Type = _items.Total_Price,
-                            Patient_Name = name.Text,
-                            Gender = gender.SelectedItem.ToString(),
-                            Age = age.Text+","+age_picker.SelectedItem?.ToString(),
-                            Address = title.SelectedItem.ToString(),
-                            Mobile = mobile.Text,
-                            Rec_State = "I",
-                            Rec_Operation = email.Text,
-                            Modify_By = User_email,
-                            Modify_On = DateTime.Now.ToString(),
-                            Order_Id = "",
-                            Rec_Count = "",
-                            Temp1 = _items.Price,
-                            Temp2 = "P"
-                        });
-                    }
-                    myorder.Id = Convert.ToInt32(User_Id);
-                    myorder.Order_Id = User_Oid;
-                    myorder.User_Mobile = str_mobile;
-                    myorder.Modify_By = str_email;
-                    myorder.Modify_On = DateTime.Now.ToString();
-                    myorder.Collection_Charges = "0";
-                    myorder.Origin = "UserApp";
-                    myorder.Sub_Total = SubTotal;
-                    myorder.Discount_Amount = Discount;
-                    myorder.Total_Amount = TotalAmount;
-                    myorder.Temp = name.Text;
-                    myorder.Items = new_item;
-                    RestClient<Order> _restClient3 = new RestClient<Order>();
-                    await _restClient3.PostAsyncDataUser(myorder);
-                }
-                else if (Flag == "0")
-                {
-
-                    Order myorder = new Order();
-                    List<Order_Item> new_item = new List<Order_Item>();
-                    List<CartList> _page = new List<CartList>();
-                    String uservalues = getUSerValues();
-                    string str_email = uservalues.Split('~')[1].ToString();
-
-                    string str_mobile = uservalues.Split('~')[0].ToString();
-
-                    string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
-                    RestClient<CartList> _restClient = new RestClient<CartList>();
-                    foreach (var _items in await _restClient.GetAsyncData("Cart/By_Mobile/" + str_mobile))
-                    {
-                        new_item.Add(new Order_Item
-                        {
-                            Id = 0,
-                            Item_Id = _items.Item_Id,
-                            Temp = _items.Item_Name,
-                            Item_Type = _items.Total_Price,
-                            Patient_Name = name.Text,
-                            Gender = gender.SelectedItem.ToString(),
-                            Age = age.Text+","+age_picker.SelectedItem?.ToString(),
-                            Address = title.SelectedItem.ToString(),
-                            Mobile = mobile.Text,
-                            Rec_State = "I",
-                            Rec_Operation = email.Text,
-                            Modify_By = User_email,
-                            Modify_On = DateTime.Now.ToString(),
-                            Order_Id = "",
-                            Rec_Count = "",
-                            Temp1 = _items.Price,
-                            Temp2 = "P"
-                        });
-                    }
-                    myorder.Id = 0;
-                    myorder.Order_Id = "nothing";
-                    myorder.Sub_Total = SubTotal;
-                    myorder.Discount_Amount = Discount;
-                    myorder.Total_Amount = TotalAmount;
-                    myorder.User_Mobile = str_mobile;
-                    myorder.Modify_By = str_email;
-                    myorder.Collection_Charges = "0";
-                    myorder.Modify_On = DateTime.Now.ToString();
-                    myorder.Origin = "UserApp";
-                    myorder.Items = new_item;
-                    myorder.Temp = name.Text;
-                    RestClient<Order> _restClient3 = new RestClient<Order>();
-                    // The reply is expected as "Id,O_Id" in quotes, which are stripped first.
-                    var obj_order = await _restClient3.PostAsyncDataUser(myorder);
-                    obj_order = obj_order.Substring(1, obj_order.Length - 2);
-
-                    string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                    var var_dep_3 = DependencyService.Get<iMyInterface>();
-                    var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
-                    Query = "";
-                    Query =
-                    "CREATE TABLE [tb_local_OrderTable]( " +
-                    "[Id] [bigint] PRIMARY KEY NOT NULL," +
-                    "[O_Id] [varchar](300) NULL," +
-                    "[Mobile] [varchar](300) NULL," +
-                    "[Email] [varchar](300) NULL)";
-
-                    var_dep_3.db_non_query("Polo.db3", Query);
-                    string values = Data3;
-                    Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                    var_dep_1.db_insert_bulk("Polo.db3", Query, values);
-                }
-                // The Collection page starts with three empty strings, followed by the amounts and
-                // coupon code passed into this page.
-                Application.Current.MainPage = new NavigationPage(new Collection("", "", "", SubTotal, Discount, TotalAmount, CouponCode));
-            }
-            else
-            {
-                // Same validation order as Add_ClickedAsync. The first failing field shows an
-                // alert, and nothing is saved.
-                if (name.Text == "" || name.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter Name", "Ok");
-                }
-                else if (age.Text == "" || age.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter Age", "Ok");
-                }
-                else if (mobile.Text == "" || mobile.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
-                }
-                else if (mobile.Text.Length > 10 || mobile.Text.Length < 10)
-                {
-                    DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
-                }
-                else if (email.Text == "" || email.Text == null)
-                {
-                    DisplayAlert("Error", "Please Enter email ID", "Ok");
-                }
-                else
+                if (check.IsToggled)
                 {
                     ActivityIndicator indicator = new ActivityIndicator
                     {
@@ -1062,7 +889,8 @@ namespace Calvatro.Ivy
                         User_Oid = x11[zz];
                         User_Id = x11[yy];
                     }
-                    // Updates the stored order with the entered patient details.
+                    // A stored order exists, so the order is posted with its Id and O_Id, and the
+                    // local table is unchanged.
                     if (Flag == "1")
                     {
                         Order myorder = new Order();
@@ -1098,7 +926,6 @@ namespace Calvatro.Ivy
                                 Temp2 = "P"
                             });
                         }
-
                         myorder.Id = Convert.ToInt32(User_Id);
                         myorder.Order_Id = User_Oid;
                         myorder.User_Mobile = str_mobile;
@@ -1163,6 +990,7 @@ namespace Calvatro.Ivy
                         myorder.Items = new_item;
                         myorder.Temp = name.Text;
                         RestClient<Order> _restClient3 = new RestClient<Order>();
+                        // The reply is expected as "Id,O_Id" in quotes, which are stripped first.
                         var obj_order = await _restClient3.PostAsyncDataUser(myorder);
                         obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
@@ -1182,9 +1010,211 @@ namespace Calvatro.Ivy
                         Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
                         var_dep_1.db_insert_bulk("Polo.db3", Query, values);
                     }
-                    // Opens sample collection in a new navigation stack once the order is posted.
+                    // The Collection page starts with three empty strings, followed by the amounts and
+                    // coupon code passed into this page.
                     Application.Current.MainPage = new NavigationPage(new Collection("", "", "", SubTotal, Discount, TotalAmount, CouponCode));
                 }
+                else
+                {
+                    // Same validation order as Add_ClickedAsync. The first failing field shows an
+                    // alert, and nothing is saved.
+                    if (name.Text == "" || name.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter Name", "Ok");
+                    }
+                    else if (age.Text == "" || age.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter Age", "Ok");
+                    }
+                    else if (mobile.Text == "" || mobile.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
+                    }
+                    else if (mobile.Text.Length > 10 || mobile.Text.Length < 10)
+                    {
+                        DisplayAlert("Error", "Please Enter 10-digit Number", "Ok");
+                    }
+                    else if (email.Text == "" || email.Text == null)
+                    {
+                        DisplayAlert("Error", "Please Enter email ID", "Ok");
+                    }
+                    else
+                    {
+                        ActivityIndicator indicator = new ActivityIndicator
+                        {
+                            HorizontalOptions = LayoutOptions.CenterAndExpand,
+                            Color = Color.Black,
+                            IsVisible = true,
+                            IsRunning = true
+                        };
+                        Content = indicator;
+                        Title = "Wait";
+                        var var_dep_1 = DependencyService.Get<iMyInterface>();
+                        string Flag = "0";
+                        int yy = 0, zz = 0, aa = 0, bb = 0;
+
+                        string qr = "Select * from tb_local_OrderTable";
+                        var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                        var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
+                        var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        for (int i = 1; i < _list.Length - 1; i++)
+                        {
+                            var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                            for (int b = 0; b < (split0.Length - 1); ++b)
+                            {
+                                if (split0[b] == "Id")
+                                {
+                                    yy = b;
+                                    Flag = "1";
+                                }
+                                else if (split0[b] == "O_Id")
+                                {
+                                    zz = b;
+                                }
+                                else if (split0[b] == "Email")
+                                {
+                                    aa = b;
+                                }
+                                else if (split0[b] == "Mobile")
+                                {
+                                    bb = b;
+                                }
+                            }
+                            User_mob = x11[bb];
+                            User_email = x11[aa];
+                            User_Oid = x11[zz];
+                            User_Id = x11[yy];
+                        }
+                        // Updates the stored order with the entered patient details.
+                        if (Flag == "1")
+                        {
+                            Order myorder = new Order();
+                            List<Order_Item> new_item = new List<Order_Item>();
+                            List<CartList> _page = new List<CartList>();
+                            String uservalues = getUSerValues();
+                            string str_email = uservalues.Split('~')[1].ToString();
+
+                            string str_mobile = uservalues.Split('~')[0].ToString();
+
+                            string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
+                            RestClient<CartList> _restClient2 = new RestClient<CartList>();
+                            foreach (var _items in await _restClient2.GetAsyncData("Cart/By_Mobile/" + str_mobile))
+                            {
+                                new_item.Add(new Order_Item
+                                {
+                                    Id = 0,
+                                    Item_Id = _items.Item_Id,
+                                    Temp = _items.Item_Name,
+                                    Item_Type = _items.Total_Price,
+                                    Patient_Name = name.Text,
+                                    Gender = gender.SelectedItem.ToString(),
+                                    Age = age.Text+","+age_picker.SelectedItem?.ToString(),
+                                    Address = title.SelectedItem.ToString(),
+                                    Mobile = mobile.Text,
+                                    Rec_State = "I",
+                                    Rec_Operation = email.Text,
+                                    Modify_By = User_email,
+                                    Modify_On = DateTime.Now.ToString(),
+                                    Order_Id = "",
+                                    Rec_Count = "",
+                                    Temp1 = _items.Price,
+                                    Temp2 = "P"
+                                });
+                            }
+
+                            myorder.Id = Convert.ToInt32(User_Id);
+                            myorder.Order_Id = User_Oid;
+                            myorder.User_Mobile = str_mobile;
+                            myorder.Modify_By = str_email;
+                            myorder.Modify_On = DateTime.Now.ToString();
+                            myorder.Collection_Charges = "0";
+                            myorder.Origin = "UserApp";
+                            myorder.Sub_Total = SubTotal;
+                            myorder.Discount_Amount = Discount;
+                            myorder.Total_Amount = TotalAmount;
+                            myorder.Temp = name.Text;
+                            myorder.Items = new_item;
+                            RestClient<Order> _restClient3 = new RestClient<Order>();
+                            await _restClient3.PostAsyncDataUser(myorder);
+                        }
+                        else if (Flag == "0")
+                        {
+
+                            Order myorder = new Order();
+                            List<Order_Item> new_item = new List<Order_Item>();
+                            List<CartList> _page = new List<CartList>();
+                            String uservalues = getUSerValues();
+                            string str_email = uservalues.Split('~')[1].ToString();
+
+                            string str_mobile = uservalues.Split('~')[0].ToString();
+
+                            string Query = str_email + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile + "~" + str_mobile;
+                            RestClient<CartList> _restClient = new RestClient<CartList>();
+                            foreach (var _items in await _restClient.GetAsyncData("Cart/By_Mobile/" + str_mobile))
+                            {
+                                new_item.Add(new Order_Item
+                                {
+                                    Id = 0,
+                                    Item_Id = _items.Item_Id,
+                                    Temp = _items.Item_Name,
+                                    Item_Type = _items.Total_Price,
+                                    Patient_Name = name.Text,
+                                    Gender = gender.SelectedItem.ToString(),
+                                    Age = age.Text+","+age_picker.SelectedItem?.ToString(),
+                                    Address = title.SelectedItem.ToString(),
+                                    Mobile = mobile.Text,
+                                    Rec_State = "I",
+                                    Rec_Operation = email.Text,
+                                    Modify_By = User_email,
+                                    Modify_On = DateTime.Now.ToString(),
+                                    Order_Id = "",
+                                    Rec_Count = "",
+                                    Temp1 = _items.Price,
+                                    Temp2 = "P"
+                                });
+                            }
+                            myorder.Id = 0;
+                            myorder.Order_Id = "nothing";
+                            myorder.Sub_Total = SubTotal;
+                            myorder.Discount_Amount = Discount;
+                            myorder.Total_Amount = TotalAmount;
+                            myorder.User_Mobile = str_mobile;
+                            myorder.Modify_By = str_email;
+                            myorder.Collection_Charges = "0";
+                            myorder.Modify_On = DateTime.Now.ToString();
+                            myorder.Origin = "UserApp";
+                            myorder.Items = new_item;
+                            myorder.Temp = name.Text;
+                            RestClient<Order> _restClient3 = new RestClient<Order>();
+                            var obj_order = await _restClient3.PostAsyncDataUser(myorder);
+                            obj_order = obj_order.Substring(1, obj_order.Length - 2);
+
+                            string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
+                            var var_dep_3 = DependencyService.Get<iMyInterface>();
+                            var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                            Query = "";
+                            Query =
+                            "CREATE TABLE [tb_local_OrderTable]( " +
+                            "[Id] [bigint] PRIMARY KEY NOT NULL," +
+                            "[O_Id] [varchar](300) NULL," +
+                            "[Mobile] [varchar](300) NULL," +
+                            "[Email] [varchar](300) NULL)";
+
+                            var_dep_3.db_non_query("Polo.db3", Query);
+                            string values = Data3;
+                            Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
+                            var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                        }
+                        // Opens sample collection in a new navigation stack once the order is posted.
+                        Application.Current.MainPage = new NavigationPage(new Collection("", "", "", SubTotal, Discount, TotalAmount, CouponCode));
+                    }
+                }
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                Content = form;
+                Title = "Patient Details";
             }
         }
         /// <summary>
