@@ -108,6 +108,18 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Removing_an_item_while_the_lab_is_out_of_reach_keeps_it()
+        {
+            var app = CartWith("Lipid Profile");
+            app.LabDown(() => { app.Tap(InRow(app, "Lipid Profile", v => v is Button b && b.Text == "Remove")); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Ivy.Cart>(app.Page);
+            Assert.Contains("Label: Lipid Profile", app.Text);
+            Assert.Equal("1", Server("SELECT count(*) FROM cart WHERE User_Mob = '9876543266' AND Item_Id = '10'"));
+        }
+
+        [Fact]
         public void Coupon_must_be_given_and_known()
         {
             var app = CartWith("Lipid Profile");

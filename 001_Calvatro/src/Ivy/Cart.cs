@@ -695,7 +695,16 @@ namespace Calvatro.Ivy
                 var base64String1 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
 
 
-                var responseContent = await httpClient.PostAsync("https://cart-cms.example/api/polo/Post_Multiple_Data_Void/Tb_Add_To_Cart_Item_Delete_By_Pk_App", new StringContent(data));
+                HttpResponseMessage responseContent;
+                try
+                {
+                    responseContent = await httpClient.PostAsync("https://cart-cms.example/api/polo/Post_Multiple_Data_Void/Tb_Add_To_Cart_Item_Delete_By_Pk_App", new StringContent(data));
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    return;
+                }
                 if (responseContent.IsSuccessStatusCode)
                 {
                     txt_discount.Text = "0";
@@ -724,7 +733,16 @@ namespace Calvatro.Ivy
                 var base64String1 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
 
 
-                var responseContent = await httpClient.PostAsync("https://cart-cms.example/api/polo/Post_Multiple_Data_Void/Tb_Add_To_Cart_Delete_By_Pk_App", new StringContent(data));
+                HttpResponseMessage responseContent;
+                try
+                {
+                    responseContent = await httpClient.PostAsync("https://cart-cms.example/api/polo/Post_Multiple_Data_Void/Tb_Add_To_Cart_Delete_By_Pk_App", new StringContent(data));
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    return;
+                }
                 if (responseContent.IsSuccessStatusCode)
                 {
                     txt_discount.Text = "0";
