@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading;
 using Xamarin.Forms;
 using Xunit;
 using static Calvatro.Tests.SignInTests;
@@ -106,6 +108,33 @@ namespace Calvatro.Tests
             Assert.Equal("Invalid OTP. Please try again.", app.Alert);
             app.Answer("OK");
             Assert.DoesNotContain("Create Details", app.Text);
+        }
+
+        [Fact]
+        public void Sign_up_reports_an_otp_request_the_lab_drops()
+        {
+            var mobile = NewMobile();
+            var app = AppHarness.Start();
+            app.Tap("Not Registered Yet? Sign Up Now");
+            app.Type("Enter Mobile", mobile);
+            var send = app.Find<Button>("SEND OTP");
+            // The number's lookup gets through; the OTP request the same tap sends next is dropped. The main thread
+            // (where the request would start) is held until the server has logged the lookup, then the outage begins.
+            var run = Path.Combine(Here(), "../../stubs/Server/.run");
+            app.Ui(() => { app.Screen.Tap(send); return 0; });
+            app.Ui(() =>
+            {
+                for (int i = 0; i < 1500 && !File.ReadAllText(Path.Combine(run, "server.log")).Contains("Tb_User_Select_By_Pk_App [" + mobile + "]"); i++) Thread.Sleep(20);
+                File.WriteAllText(Path.Combine(run, "offline"), "");
+                return 0;
+            });
+            try { Loaded(app); }
+            finally { File.Delete(Path.Combine(run, "offline")); }
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer("Ok");
+            Assert.IsType<Ivy.OTP>(app.Page);
+            Assert.Equal("Sign Up", app.Title);
+            Assert.Null(Server("SELECT OTP FROM otps WHERE Mobile = @p1", mobile));
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using System.Text;
 using Xamarin.Forms;
 using System.Net.Http;
 using System.Net;
+using System.Threading.Tasks;
 using Plugin.FirebasePushNotification;
 
 
@@ -210,35 +211,43 @@ namespace Calvatro.Ivy
                     StringContent queryString1 = new StringContent(query_stringasd);
 
 
-                    var response = await client_.PostAsync(Url, queryString1);
-
-                    var x = await response.Content.ReadAsStringAsync();
-
-                    if (response.IsSuccessStatusCode)
+                    // A lost network or a timeout shows the Internet Error alert instead of a reply.
+                    try
                     {
-                        // A success status can still carry Fail in the body, which is treated as a
-                        // rejected number.
-                        if (x.Contains("Fail"))
-                        {
-                            await DisplayAlert("Error", "Please enter a valid mobile number.", "Ok");
+                        var response = await client_.PostAsync(Url, queryString1);
 
+                        var x = await response.Content.ReadAsStringAsync();
+
+                        if (response.IsSuccessStatusCode)
+                        {
+                            // A success status can still carry Fail in the body, which is treated as a
+                            // rejected number.
+                            if (x.Contains("Fail"))
+                            {
+                                await DisplayAlert("Error", "Please enter a valid mobile number.", "Ok");
+
+                            }
+                            else
+                            {
+                                await DisplayAlert("SUCCESS", "OTP has been sent to your mobile", "Ok");
+                                // Verify receives the number so the code can be checked against it.
+                                await Navigation.PushAsync(new Verify(mobile.Text));
+
+                            }
                         }
                         else
                         {
-                            await DisplayAlert("SUCCESS", "OTP has been sent to your mobile", "Ok");
-                            // Verify receives the number so the code can be checked against it.
-                            await Navigation.PushAsync(new Verify(mobile.Text));
-
+                            await DisplayAlert("Error", "Please try after some time", "Ok");
                         }
                     }
-                    else
+                    catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
                     {
-                        await DisplayAlert("Error", "Please try after some time", "Ok");
+                        await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
                     }
 
                     #region"Restore Old Stack Panel"
-                    // Reached after both the OTP success and failure alerts, so the form returns
-                    // even after navigating to Verify.
+                    // Reached after the OTP success, failure and Internet Error alerts, so the form
+                    // returns even after navigating to Verify.
                     Title = "Sign Up";
 
                     StackLayout stk_docs = new StackLayout
