@@ -351,8 +351,8 @@ namespace Calvatro.Ivy
             }
            else
             { 
-                // Replaces the whole form with the spinner. The form does not come back, because
-                // both outcomes of the upload leave this page.
+                // Replaces the whole form with the spinner. The form comes back only when the
+                // upload cannot be sent, because both replies of the server leave this page.
                 Content = indi;
       
                 // Not awaited: this handler returns at once, and any exception from the upload is
@@ -379,15 +379,15 @@ namespace Calvatro.Ivy
             
            // Tilde-separated fields in this order: name, photo file name, age unit index, age,
            // email, mobile, mobile. The age unit index follows the age_picker items: 0 years, 1
-           // months, 2 days. No field is escaped, so a "~" typed into any entry adds an extra
-           // field.
-           string js= "" + name.Text + "~" +
+           // months, 2 days. Each typed field is escaped for the URL path, which leaves "~" as it
+           // is, so a "~" typed into any entry still adds an extra field.
+           string js= "" + Uri.EscapeDataString(name.Text) + "~" +
                 "" + new_filename_photo + "~" +
                 "" + age_picker.SelectedIndex.ToString()+ "~" +
-                "" + age_entry.Text + "~" +
-                "" + email.Text + "~" +
-                "" + mobile.Text + "~" +
-                "" + mobile.Text;
+                "" + Uri.EscapeDataString(age_entry.Text) + "~" +
+                "" + Uri.EscapeDataString(email.Text) + "~" +
+                "" + Uri.EscapeDataString(mobile.Text) + "~" +
+                "" + Uri.EscapeDataString(mobile.Text);
 
             // The leading "~" makes the string start with an empty field before the name.
             var jsoninsert = "~"+js;
@@ -400,7 +400,18 @@ namespace Calvatro.Ivy
 
             // The body is the raw resized bytes with no multipart wrapper.
             var content = new ByteArrayContent(imgSmall);
-                var resp = await client.PostAsync(uri, content);
+                HttpResponseMessage resp;
+                try
+                {
+                    resp = await client.PostAsync(uri, content);
+                }
+                catch (Exception)
+                {
+                    // A lost network or a timeout: the form comes back for another try.
+                    await DisplayAlert("Error", "An Error Occured. Please try again later.", "OK");
+                    Content = scr;
+                    return;
+                }
 
                 if (resp.IsSuccessStatusCode)
             {
