@@ -224,6 +224,25 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void A_customized_package_the_lab_cannot_take_is_reported()
+        {
+            var app = Home();
+            Open(app, "Customize My Package");
+            app.Type("Your Name", "Neha");
+            app.Type("Age in Years", "32");
+            app.Tap("Proceed");
+            Loaded(app);
+            app.Tap(app.Find<Switch>());
+            app.Tap("Submit");
+            Loaded(app);
+            app.LabDown(() => { app.Tap("ADD TO CART"); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Ivy.Customize>(app.Page);
+            Assert.Null(CartRow("Customized Package"));
+        }
+
+        [Fact]
         public void A_prescription_photo_is_uploaded()
         {
             var photo = Path.Combine(Path.GetTempPath(), "h5-prescription-" + Guid.NewGuid().ToString("N") + ".png");

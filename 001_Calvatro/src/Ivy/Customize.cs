@@ -586,9 +586,18 @@ namespace Calvatro.Ivy
             string totals1 = "Tb_Add_To_Cart_Panel_Insert_App" + "~" + te;
             totals1 = totals1.Replace(".", "dot");
 
-            string fff = "http://labcart-cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
+            string fff = "https://labcart-cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
             var content1 = new StringContent(totals1);
-            var response = await client.PostAsync(fff, content1);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(fff, content1);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                return;
+            }
 
             if (response.IsSuccessStatusCode)
             {
