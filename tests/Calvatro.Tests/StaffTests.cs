@@ -180,6 +180,25 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Tests_left_with_back_stay_off_and_a_list_the_lab_cannot_send_opens_empty()
+        {
+            var app = OpenPatient("NW1103", "Meena Pillai");
+            app.LabDown(() => { app.Tap("Add Tests"); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.IsType<Ivy.TestList>(app.Page);
+            Assert.DoesNotContain("Switch:", app.Text);
+            app.Ui(() => { app.Page.Navigation.PopAsync(); });  // the navigation bar's back arrow
+            app.Tap("Add Tests");
+            Toggle(app, "Serum Iron");
+            app.Ui(() => { app.Page.Navigation.PopAsync(); });
+            Assert.IsType<Polo.Technician_User_Detail>(app.Page);
+            app.Tap("Add Tests");
+            var iron = app.Find<Label>("Serum Iron");
+            Assert.False(app.Ui(() => { Element e = iron; while (e is not ViewCell) e = e.Parent; return ((ViewCell)e).View.Descendants().OfType<Switch>().First().IsToggled; }));
+        }
+
+        [Fact]
         public void Collection_form_stops_at_its_first_failing_check()
         {
             var app = OpenPatient("NW1103", "Meena Pillai");

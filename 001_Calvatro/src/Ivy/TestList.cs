@@ -43,8 +43,8 @@ namespace Calvatro.Ivy
         StackLayout stk_left, stk_right, stk_main;
         ScrollView scr;
         /// <summary>
-        /// Patient items are shared, not copied. Toggling a test changes patient.Items too, because
-        /// new_item is that same list whenever it is non-null.
+        /// Patient items are copied, so toggling a test changes patient.Items only when Proceed hands
+        /// the copy on; leaving with Back keeps the patient's items as they were.
         /// </summary>
         public TestList(string id,Patient_Name patient,Order MyOrder)
         {
@@ -53,7 +53,7 @@ namespace Calvatro.Ivy
             myorder = MyOrder;
             if (patient.Items != null)
             {
-                new_item = patient.Items;
+                new_item = patient.Items.ToList();
             }
             this.Title = "Search Test";
             this.BackgroundColor = Color.White;
@@ -305,7 +305,15 @@ namespace Calvatro.Ivy
             this.Title = "Wait";
             scr = new ScrollView();
             var client = new RestClient<Tests>();
-            lst_data_main = await client.GetAsyncData("Tests/By_Id/"+city_Id);
+            try
+            {
+                lst_data_main = await client.GetAsyncData("Tests/By_Id/"+city_Id);
+            }
+            catch (Exception)
+            {
+                // The list stays empty, so the page still opens and Back returns.
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+            }
             // Every test starts off, so only the patient's existing items switch on again below.
             foreach (Tests item in lst_data_main)
             {
@@ -318,9 +326,12 @@ namespace Calvatro.Ivy
                     if (item.Item_Type == "Not Required")
                     {
                         // Existing items are matched to tests by panel name (Temp), not by Id. An
-                        // item whose name is not in this city's list makes FirstOrDefault return
-                        // null.
-                        lst_data_main.Where(x => x.Panel_Name == item.Temp).FirstOrDefault().IsToggeled = true;
+                        // item whose name is not in this city's list matches nothing and stays off.
+                        Tests selected = lst_data_main.Where(x => x.Panel_Name == item.Temp).FirstOrDefault();
+                        if (selected != null)
+                        {
+                            selected.IsToggeled = true;
+                        }
                     }
                 }
             }

@@ -46,12 +46,11 @@ namespace Calvatro.Ivy
             myPatient = patient;
             myorder = MyOrder;
 
-            // When the patient already has items, new_item becomes the same list object rather
-            // than a copy. Taps on this page therefore change patient.Items directly, even before
-            // Proceed is pressed.
+            // When the patient already has items, new_item becomes a copy of them. Taps on this
+            // page therefore reach patient.Items only when Proceed hands the list back.
             if (patient.Items != null)
             {
-                new_item = patient.Items;
+                new_item = patient.Items.ToList();
             }
 
             Title = "Search Test";
@@ -319,7 +318,15 @@ namespace Calvatro.Ivy
             // await. Everything after it runs once the data arrives, by which point the
             // constructor has built lv_List, stks and btn_search. Any code that reads those fields
             // must stay after the await.
-            lst_data_main = await resClient.GetAsyncData("Tests/By_Id/" + city_Id);
+            try
+            {
+                lst_data_main = await resClient.GetAsyncData("Tests/By_Id/" + city_Id);
+            }
+            catch (Exception)
+            {
+                // The list stays empty, so the page still opens and Back returns.
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+            }
 
 
             lv_List.ItemsSource = lst_data_main;

@@ -50,11 +50,11 @@ namespace Calvatro.Ivy
             city_Id = id;
             myPatient = patient;
             myorder = MyOrder;
-            // Assigning the list keeps a reference, so adding or removing tests here also changes
-            // patient.Items.
+            // The list is copied, so adding or removing tests here reaches the order only when
+            // Proceed hands the copy on; leaving with Back keeps patient.Items as it was.
             if (patient.Items != null)
             {
-                new_item = patient.Items;
+                new_item = patient.Items.ToList();
             }
             Title = "Search Test";
             BackgroundColor = Color.White;
@@ -262,7 +262,15 @@ namespace Calvatro.Ivy
             Title = "Wait";
             scr = new ScrollView();
             
-            lst_data_main = await new RestClient<Tests>().GetAsyncData("Tests/By_Id/" + city_Id);
+            try
+            {
+                lst_data_main = await new RestClient<Tests>().GetAsyncData("Tests/By_Id/" + city_Id);
+            }
+            catch (Exception)
+            {
+                // The list stays empty, so the page still opens and Back returns.
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+            }
 
             foreach (var item in lst_data_main)
             {
@@ -278,8 +286,12 @@ namespace Calvatro.Ivy
                     if (item.Item_Type == "Not Required")
                     {
                         // Existing items are matched to tests by the panel name stored in Temp,
-                        // not by Id.
-                        lst_data_main.Where(x => x.Panel_Name == item.Temp).FirstOrDefault().IsToggeled = true;
+                        // not by Id. A name missing from this city's list matches nothing.
+                        Tests selected = lst_data_main.Where(x => x.Panel_Name == item.Temp).FirstOrDefault();
+                        if (selected != null)
+                        {
+                            selected.IsToggeled = true;
+                        }
                     }
                 }
             }

@@ -46,7 +46,7 @@ namespace Calvatro.Ivy
             myorder = MyOrder;
             if (patient.Items != null)
             {
-                new_item = patient.Items;
+                new_item = patient.Items.ToList();
             }
             this.Title = "Select Package";
 			this.BackgroundColor = Color.White;
@@ -233,7 +233,7 @@ namespace Calvatro.Ivy
 			string full_url = "Tb_Add_To_Cart_Test_Insert_App" + "~" + url;
 			full_url = full_url.Replace(".", "dot");
             var resultData2 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(full_url));
-			string new_url = "http://orders-api.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
+			string new_url = "https://orders-api.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
 			var content = new StringContent(full_url);
 			HttpResponseMessage response = await httpClient.PostAsync(new_url, content);
 			if (response.IsSuccessStatusCode)
@@ -255,7 +255,7 @@ namespace Calvatro.Ivy
 
 
 			string full_url = "Tb_App_Insert" + "~" + test_id;
-			string new_url = "http://orders-api.example/api/polo/Insert_Data1/" + full_url;
+			string new_url = "https://orders-api.example/api/polo/Insert_Data1/" + full_url;
 			var content = new StringContent(full_url);
 
 			HttpResponseMessage response = await httpClient.PostAsync(new_url, content);
@@ -286,7 +286,15 @@ namespace Calvatro.Ivy
             Content = indicator;
             Title = "Wait";
             scr =new ScrollView();
-			lst_data_main = await new RestClient<Packages>().GetAsyncData("Package/By_CityId/"+city_Id);
+			try
+			{
+				lst_data_main = await new RestClient<Packages>().GetAsyncData("Package/By_CityId/"+city_Id);
+			}
+			catch (Exception)
+			{
+				// The list stays empty, so the page still opens and Back returns.
+				await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+			}
             if (lst_data_main != null)
             {
                 lst_data_main = lst_data_main.Where(x => x.Rate != "0").ToList();
@@ -308,7 +316,10 @@ namespace Calvatro.Ivy
                     {
 
                         var rates = lst_data_main.Where(x => x.Package_Name == item.Temp).FirstOrDefault();
-                        rates.IsToggeled = true;
+                        if (rates != null)
+                        {
+                            rates.IsToggeled = true;
+                        }
                     }
                     }
             }
