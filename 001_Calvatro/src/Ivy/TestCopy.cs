@@ -393,6 +393,8 @@ namespace Calvatro.Ivy
 				HorizontalOptions = LayoutOptions.End
 			};
 			btn_search.Clicked += Add_Clicked1;
+			stks.Children.Add(entSearch);
+			stks.Children.Add(btn_search);
 
 			new_tb = new ToolbarItem()
 			{
@@ -577,10 +579,19 @@ namespace Calvatro.Ivy
 
 			var content = Convert.ToBase64String(Encoding.UTF8.GetBytes(data));
 
-			var url1 = "http://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
+			var url1 = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
 
 			var jsonCtnt = new StringContent(data);
-			var response = await json_logs.PostAsync(url1, jsonCtnt);
+			HttpResponseMessage response;
+			try
+			{
+				response = await json_logs.PostAsync(url1, jsonCtnt);
+			}
+			catch (Exception)
+			{
+				await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+				return;
+			}
 
 			if (response.IsSuccessStatusCode)
 			{
@@ -607,7 +618,7 @@ namespace Calvatro.Ivy
 
 			var data = "Tb_App_Insert~" + test_id;
 
-			var url1 = "http://cms.example/api/lab/Insert_Data1/" + data;
+			var url1 = "https://cms.example/api/lab/Insert_Data1/" + data;
 
 			var jsonCtnt = new StringContent(data);
 			var response = await json_logs.PostAsync(url1, jsonCtnt);
