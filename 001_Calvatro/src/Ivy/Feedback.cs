@@ -52,6 +52,7 @@ namespace Calvatro.Ivy
             q3 = new Label { Text = "3. Were you promptly addressed by the reception staff?" }; 
             q31 = new Label { Margin = new Thickness(0, 7, 0, 0), Text = "Yes" };
             q32 = new Label { Margin = new Thickness(0, 7, 0, 0), Text = "No" };
+            q33 = new Label { Margin = new Thickness(0, 7, 0, 0), Text = "Yes" };
 //4
             q4 = new Label { Text = "4. Was the waiting period between registration and sample collection less than 15 minutes?" }; 
             q41 = new Label { Margin = new Thickness(0, 7, 0, 0), Text = "Yes" };

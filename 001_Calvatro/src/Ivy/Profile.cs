@@ -10,7 +10,7 @@ namespace Calvatro.Ivy
             Title = "Profile";
             DataTemplate Cell_Temp = new DataTemplate(typeof(ImageCell));
             Cell_Temp.SetBinding(TextCell.TextProperty, "Name");
-            Cell_Temp.SetBinding(TextCell.TextProperty, "DateN");
+            Cell_Temp.SetBinding(TextCell.DetailProperty, "DateN");
             Entry search = new Entry
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
