@@ -258,7 +258,7 @@ namespace Calvatro.Tests
 
             app.Tap("Pay Online");
             var url = app.Find<WebView>().Source as UrlWebViewSource;
-            Assert.Equal("http://lab-payments.example/app/payu_send_app.aspx?wid=Vikram Nair,vikram.nair@example.com,9876543266,750," + order[1], url.Url);
+            Assert.Equal("https://lab-payments.example/app/payu_send_app.aspx?wid=Vikram Nair,vikram.nair@example.com,9876543266,750," + order[1], url.Url);
             Assert.Contains("Status: Unpaid", new HttpClient().GetStringAsync(url.Url).Result);
 
             app.Tap("Cancel");

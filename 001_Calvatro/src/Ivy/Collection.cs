@@ -386,7 +386,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Collection_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -405,7 +405,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Collection_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -423,7 +423,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Collection_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -441,7 +441,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Collection_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -461,7 +461,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Address_Details_Order_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -480,7 +480,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Address_Details_Order_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -500,7 +500,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Address_Details_Order_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)
@@ -520,7 +520,7 @@ namespace Calvatro.Ivy
 
             string opearteion1 = ("Tb_Address_Details_Order_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
-            string url = "http://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
+            string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
             StringContent sd = new StringContent(opearteion1);
             var kj = await client.PostAsync(url, sd);
             if (!kj.IsSuccessStatusCode)

@@ -130,7 +130,7 @@ namespace Calvatro.Ivy
             // "dot" before sending.
             table = table.Replace(".", "dot");
 
-            var url = String.Format(@"http://cms.example/api/clinic/Post_Multiple_Data/Tb_Upload_Presc_Insert_App");
+            var url = String.Format(@"https://cms.example/api/clinic/Post_Multiple_Data/Tb_Upload_Presc_Insert_App");
             var body = new StringContent(table);
 
             var responseMessage = await httpClient.PostAsync(url, body);

@@ -210,7 +210,7 @@ namespace Calvatro.Ivy
                 }
                 DeleteUserOrderID();
                 DeleteUsrCartAsync(User_mob);
-                string url = "http://lab-payments.example/app/payu_send_app.aspx?wid=" + postData;
+                string url = "https://lab-payments.example/app/payu_send_app.aspx?wid=" + postData;
 
                 if (Device.OS == TargetPlatform.iOS)
                 {
@@ -242,7 +242,7 @@ namespace Calvatro.Ivy
             var data = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
 
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
-            var ApiUrl = "http://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_User_Discount_Insert_App";
+            var ApiUrl = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_User_Discount_Insert_App";
 
             string postValues = User_email + "~" + User_mob + "~" + CouponCode + "~" + User_name + "~" + User_email + "~" + User_name + "~" + User_email;
             string Banner_Company = "Tb_Add_To_User_Discount_Insert_App" + "~" + postValues;
@@ -453,7 +453,7 @@ namespace Calvatro.Ivy
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
 
             string postValues = oid + "~" + User_mob;
-            var ApiUrl = "http://cms.example/api/lab/Send_Cnfrm_Msg_Only/" + postValues;
+            var ApiUrl = "https://cms.example/api/lab/Send_Cnfrm_Msg_Only/" + postValues;
             var contents = new System.Net.Http.StringContent(postValues);
 
             var response = await client.PostAsync(ApiUrl, contents);

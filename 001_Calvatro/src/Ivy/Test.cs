@@ -386,7 +386,7 @@ namespace Calvatro.Ivy
 
             string values = "Tb_Add_To_Cart_Test_Insert_App~" + control;
             values = values.Replace(".", "dot");
-            var URL = "http://lab-api.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
+            var URL = "https://lab-api.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
             var content = new StringContent(values);
             var response = await client.PostAsync(URL, content);
             if (response.IsSuccessStatusCode)
@@ -410,7 +410,7 @@ namespace Calvatro.Ivy
             client.DefaultRequestHeaders.Authorization =
                 new AuthenticationHeaderValue("Basic", authInfo);
             string values = "Tb_App_Insert~" + test_id;
-            var URL1 = "http://lab-api.example/api/lab/Insert_Data1/" + values;
+            var URL1 = "https://lab-api.example/api/lab/Insert_Data1/" + values;
             var content = new StringContent(values);
             var response = await client.PostAsync(URL1, content);
             if (response.IsSuccessStatusCode)

@@ -173,7 +173,7 @@ namespace Calvatro.Ivy
             string my_data = "Tb_User_Update_By_Pk_App~" + name.Text + "~" + ag + "~" + se + "~" + email.Text + "~" + pass.Text + "~" + mob + "~" + picker_title.SelectedItem?.ToString();
             my_data = my_data.Replace(".", "dot");
             var plainText1 = Convert.ToBase64String(Encoding.UTF8.GetBytes(my_data));
-            string url = "http://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_By_Pk_App";
+            string url = "https://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_By_Pk_App";
             var content = new StringContent(my_data);
             var result = await client.PostAsync(url, content);
             if (result.IsSuccessStatusCode)

@@ -237,7 +237,7 @@ namespace Calvatro.Ivy
                 json = json.Replace(".", "dot");
 
                 var jsondata = Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
-                string url = "http://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_Pas_By_Mob_App";
+                string url = "https://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_Pas_By_Mob_App";
 
                 StringContent httpContent = new StringContent(json);
                 var result = await client.PostAsync(url, httpContent);

@@ -169,7 +169,7 @@ namespace Calvatro.Ivy
                     var base64 = Convert.ToBase64String(plainTextBytes);
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", base64);
                     string input = "Tb_App_Otp_Pwd_upd" + "~" + mobile.Text ;
-                    string u = "http://cms.example/api/lab/Insert_Data1/" +input ;
+                    string u = "https://cms.example/api/lab/Insert_Data1/" +input ;
                     var content = new StringContent(input);
 
                     HttpResponseMessage response = await client.PostAsync(u , content);

@@ -242,7 +242,7 @@ namespace Calvatro.Ivy
             string post_data = "Tb_Add_To_Cart_Panel_Insert_App~" + pk_id;
             post_data = post_data.Replace(".", "dot");
             string encoded_string_content = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(post_data));
-            string url = "http://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
+            string url = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
             var theContent = new StringContent(post_data);
             var response_auth = await client.PostAsync(url, theContent);
             if ((response_auth.IsSuccessStatusCode))

@@ -320,7 +320,7 @@ namespace Calvatro.Ivy
                 string[] split = abc.Split('~');
                 string oid = split[0];
                 HttpClient client = new HttpClient();
-                string PatientDetail_Url = "http://lab-orders.example/api/lab/Post_Multiple_Data/Tb_Order_Cancel_App";
+                string PatientDetail_Url = "https://lab-orders.example/api/lab/Post_Multiple_Data/Tb_Order_Cancel_App";
                 var authenticationString_web = string.Format("{0}:{1}", "YOUR_API_USER", "YOUR_API_PASSWORD");
                 var base64EncodedAuthenticationString_Web = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authenticationString_web));
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", base64EncodedAuthenticationString_Web);
@@ -352,7 +352,7 @@ namespace Calvatro.Ivy
             var base64EncodedAuthenticationString_Web = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authenticationString_web));
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", base64EncodedAuthenticationString_Web);
             string text = orderid + "~" + User_mob;
-            string PatientDetail_Url = "http://lab-orders.example/api/lab/Send_Cancel_Order_Msg_Only/"+ text;
+            string PatientDetail_Url = "https://lab-orders.example/api/lab/Send_Cancel_Order_Msg_Only/"+ text;
             StringContent web_content = new StringContent(text);
                 var response = await client.PostAsync(PatientDetail_Url,web_content);
                 string result = await response.Content.ReadAsStringAsync();
@@ -379,7 +379,7 @@ namespace Calvatro.Ivy
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", base64EncodedAuthenticationString_Web);
 
             string text = "Tb_App_Insert" + "~" + test_id;
-            string PatientDetail_Url = "http://lab-orders.example/api/lab/Insert_Data1/" + text;
+            string PatientDetail_Url = "https://lab-orders.example/api/lab/Insert_Data1/" + text;
             StringContent web_content = new StringContent(text);
             HttpResponseMessage response;
             response = await client.PostAsync(PatientDetail_Url, web_content);
