@@ -132,6 +132,28 @@ namespace Calvatro.Tests
             Assert.Equal("1", Server("SELECT count(*) FROM cart WHERE User_Mob = @p1 AND Item_Id = '244'", Mobile));
         }
 
+        /// <summary>The lab out of reach (the phone still online) when ADD TO CART is tapped.</summary>
+        static void AddWhileLabDown(AppHarness app, string row)
+        {
+            app.LabDown(() =>
+            {
+                TapIn(app, row, "ADD TO CART");
+                Assert.Equal("Internet Error", app.AlertTitle);
+                Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
+                app.Answer();
+            });
+        }
+
+        [Fact]
+        public void A_test_added_while_the_lab_is_out_of_reach_is_reported()
+        {
+            var app = Home();
+            Open(app, "Book a Test");
+            AddWhileLabDown(app, "Uric Acid");
+            Assert.IsType<Ivy.Test>(app.Page);
+            Assert.Null(CartRow("Uric Acid"));
+        }
+
         [Fact]
         public void Tests_for_a_condition_are_added_to_the_cart()
         {
@@ -188,6 +210,19 @@ namespace Calvatro.Tests
             var price = row.Split('|')[1];
             Assert.Contains("Rs " + price + "/-", app.Text);
             Assert.Equal((999 + int.Parse(price)).ToString(), Footer(app));
+        }
+
+        [Fact]
+        public void A_package_added_while_the_lab_is_out_of_reach_is_reported()
+        {
+            var app = Home();
+            Open(app, "Preventive Health Packages");
+            AddWhileLabDown(app, "Diabetes Care");
+            Assert.IsType<Ivy.Package>(app.Page);
+            Open(app, "Full Body Checkup");
+            AddWhileLabDown(app, "Full Body Checkup");
+            Assert.IsType<Ivy.package_details>(app.Page);
+            Assert.Equal("0", Server("SELECT count(*) FROM cart WHERE User_Mob = @p1", Mobile));
         }
 
         [Fact]

@@ -388,7 +388,16 @@ namespace Calvatro.Ivy
             values = values.Replace(".", "dot");
             var URL = "https://lab-api.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
             var content = new StringContent(values);
-            var response = await client.PostAsync(URL, content);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(URL, content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "OK");
+                return;
+            }
             if (response.IsSuccessStatusCode)
             {
 

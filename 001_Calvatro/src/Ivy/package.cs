@@ -244,7 +244,16 @@ namespace Calvatro.Ivy
             string encoded_string_content = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(post_data));
             string url = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
             var theContent = new StringContent(post_data);
-            var response_auth = await client.PostAsync(url, theContent);
+            HttpResponseMessage response_auth;
+            try
+            {
+                response_auth = await client.PostAsync(url, theContent);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "OK");
+                return;
+            }
             if ((response_auth.IsSuccessStatusCode))
             {
                 GetUserCart();

@@ -288,7 +288,17 @@ namespace Calvatro.Ivy
 		 
             // Any non-success status is reported as a duplicate entry. On success, the footer
             // total is fetched again from the server.
-            if ((await client.PostAsync(my_uri, content)).IsSuccessStatusCode)
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(my_uri, content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "OK");
+                return;
+            }
+            if (response.IsSuccessStatusCode)
 			{
 
 				GetUserCart();
