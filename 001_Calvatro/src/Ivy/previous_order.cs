@@ -75,16 +75,21 @@ namespace Calvatro.Ivy
                 Trans_id_lbl.SetBinding(Label.TextProperty, "Trans_id");
                 Trans_id_lbl.HorizontalOptions = LayoutOptions.FillAndExpand;
                 Trans_id_lbl.FontSize = 14;
-                if (Trans_id_lbl.Text == " " || Trans_id_lbl.Text == null)
+                // The row's Trans_id arrives with the binding context, so the label is shown or hidden then.
+                Trans_id_lbl.BindingContextChanged += (s, ev) =>
                 {
-                    Trans_id_lbl.IsVisible = false;
-                 
-                }
-                else
-                {
-                    Trans_id_lbl.IsVisible = true;
-                  
-                }
+                    var lbl = (Label)s;
+                    if (lbl.Text == " " || lbl.Text == null)
+                    {
+                        lbl.IsVisible = false;
+
+                    }
+                    else
+                    {
+                        lbl.IsVisible = true;
+
+                    }
+                };
               
 
                Rec_states = new Label();
@@ -329,7 +334,15 @@ namespace Calvatro.Ivy
                 var Url_Encode = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
                 StringContent web_content = new StringContent(text);
                 HttpResponseMessage response;
-                response = await client.PostAsync(PatientDetail_Url, web_content);
+                try
+                {
+                    response = await client.PostAsync(PatientDetail_Url, web_content);
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    return;
+                }
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -354,8 +367,18 @@ namespace Calvatro.Ivy
             string text = orderid + "~" + User_mob;
             string PatientDetail_Url = "https://lab-orders.example/api/lab/Send_Cancel_Order_Msg_Only/"+ text;
             StringContent web_content = new StringContent(text);
-                var response = await client.PostAsync(PatientDetail_Url,web_content);
-                string result = await response.Content.ReadAsStringAsync();
+                HttpResponseMessage response;
+                string result;
+                try
+                {
+                    response = await client.PostAsync(PatientDetail_Url,web_content);
+                    result = await response.Content.ReadAsStringAsync();
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Error", "Please try after some time", "OK");
+                    return;
+                }
 
                 if (response.IsSuccessStatusCode)
                 {
