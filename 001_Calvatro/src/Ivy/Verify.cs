@@ -175,7 +175,16 @@ namespace Calvatro.Ivy
             var plainText1 = Convert.ToBase64String(Encoding.UTF8.GetBytes(my_data));
             string url = "https://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_By_Pk_App";
             var content = new StringContent(my_data);
-            var result = await client.PostAsync(url, content);
+            HttpResponseMessage result;
+            try
+            {
+                result = await client.PostAsync(url, content);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                return;
+            }
             if (result.IsSuccessStatusCode)
             {
                 string data = "\"Id#C#Name#C#Mobile#C#Email#C#City#C#~R~40#C#" + name.Text + "#C#" + mob + "#C#" + email.Text + "#C#Mohali#C#~R~\"";

@@ -240,7 +240,16 @@ namespace Calvatro.Ivy
                 string url = "https://cms.example/api/app/Post_Multiple_Data/Tb_User_Update_Pas_By_Mob_App";
 
                 StringContent httpContent = new StringContent(json);
-                var result = await client.PostAsync(url, httpContent);
+                HttpResponseMessage result;
+                try
+                {
+                    result = await client.PostAsync(url, httpContent);
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
+                    return;
+                }
 
                 if (result.IsSuccessStatusCode == true)
                 {
