@@ -29,6 +29,7 @@ namespace Calvatro.Tests
             foreach (var t in tests)
             {
                 app.Tap(InRow(app, t, v => v is Button));
+                app.WaitFor(() => app.Screen.Dialogs.Count > 0);   // the reply's body may still be read when the taps settle
                 Assert.Equal("Added To Cart", app.Alert);
                 app.Answer();
             }
