@@ -92,6 +92,7 @@ namespace Calvatro.Tests
             app.LabDown(() =>
             {
                 app.Tap("Sign Up");
+                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
                 Assert.Equal("Internet Error", app.AlertTitle);
                 Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
                 app.Answer();
@@ -227,6 +228,7 @@ namespace Calvatro.Tests
             app.LabDown(() =>
             {
                 app.Tap("submit");
+                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
                 Assert.Equal("Internet Error", app.AlertTitle);
                 Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
                 app.Answer();

@@ -138,6 +138,7 @@ namespace Calvatro.Tests
             app.LabDown(() =>
             {
                 TapIn(app, row, "ADD TO CART");
+                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
                 Assert.Equal("Internet Error", app.AlertTitle);
                 Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
                 app.Answer();
