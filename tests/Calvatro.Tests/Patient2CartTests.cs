@@ -170,6 +170,52 @@ namespace Calvatro.Tests
         }
 
         [Fact]
+        public void Submit_and_pay_later_while_the_lab_is_out_of_reach_are_reported_and_can_be_done_again()
+        {
+            var app = CartWith("Lipid Profile");
+            var coupons = Server("SELECT count(*) FROM user_discounts WHERE Mobile = '9876543266' AND Coupon = 'CARE15'");
+            app.Type("Have a Coupon ?", "CARE15");
+            app.Tap("Apply");
+            BookForSelf(app);
+            var order = Server("SELECT Id, Order_Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1").Split('|');
+            app.Pick("Select Collection Type", "Home Collection");
+            app.Type("Address", "Flat 9"); app.Type("Street", "Baner Road"); app.Type("Locality", "Baner"); app.Type("Pincode", "411045");
+            app.LabDown(() =>
+            {
+                app.Tap("SUBMIT");
+                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
+                Assert.Equal("An Error Occured", app.Alert);
+                app.Answer();
+            });
+            Assert.Equal("Collection Details", app.Title);
+            Assert.Equal("Flat 9", app.Find<Entry>("Address").Text);
+            app.Tap("SUBMIT");
+            Assert.IsType<Ivy.Summary>(app.Page);
+
+            app.LabDown(() =>
+            {
+                app.Tap("Pay Later");
+                // the cart's removal and the order's update each report the failure
+                for (int i = 0; i < 2; i++)
+                {
+                    app.WaitFor(() => app.Screen.Dialogs.Count > 0);
+                    Assert.Equal("Please try after some time", app.Alert);
+                    app.Answer();
+                }
+            });
+            Assert.Equal("", Server("SELECT ifnull(Status, '') FROM orders WHERE Id = @p1", order[0]));
+            app.Ui(() => { app.Page.Navigation.PopAsync(); });   // the sign-in page the cart's failure opened
+            Assert.IsType<Ivy.Summary>(app.Page);
+            Assert.Equal("Summary", app.Title);
+            app.Tap("Pay Later");
+            app.WaitFor(() => app.Screen.Dialogs.Count > 0);
+            Assert.StartsWith("Order Placed Successfully.", app.Alert);
+            app.Answer();
+            Assert.Equal("Pending", Server("SELECT Status FROM orders WHERE Id = @p1", order[0]));
+            Assert.Equal(int.Parse(coupons) + 1, int.Parse(Server("SELECT count(*) FROM user_discounts WHERE Mobile = '9876543266' AND Coupon = 'CARE15'")));
+        }
+
+        [Fact]
         public void Checkout_at_a_centre_of_the_city()
         {
             var app = CartWith("Lipid Profile");
@@ -271,6 +317,28 @@ namespace Calvatro.Tests
             app.Answer("Yes");
             Assert.IsType<Ivy.Home>(app.Page);
             Assert.Equal("Cancelled|D", Server("SELECT Status, Rec_state FROM orders WHERE Id = @p1", order[0]));
+        }
+
+        [Fact]
+        public void Cancel_while_the_lab_is_out_of_reach_is_reported()
+        {
+            var app = CartWith("Lipid Profile");
+            BookForSelf(app);
+            HomeCollection(app);
+            var order = Server("SELECT Id FROM orders WHERE User_Mobile = '9876543266' ORDER BY Id DESC LIMIT 1");
+            app.LabDown(() =>
+            {
+                app.Tap("Cancel");
+                app.Answer("Yes");
+                for (int i = 0; i < 2; i++)
+                {
+                    app.WaitFor(() => app.Screen.Dialogs.Count > 0);
+                    Assert.Equal("Please try after some time", app.Alert);
+                    app.Answer();
+                }
+            });
+            Assert.IsType<Ivy.Home>(app.Page);
+            Assert.Equal("", Server("SELECT ifnull(Status, '') FROM orders WHERE Id = @p1", order));
         }
     }
 }

@@ -278,7 +278,17 @@ namespace Calvatro.Ivy
             }
             if (chkrows == "1")
             {
-                await AddData(User_mob, User_email, User_Oid, User_TableOid);
+                var form = Content;
+                try
+                {
+                    await AddData(User_mob, User_email, User_Oid, User_TableOid);
+                }
+                catch (Exception)
+                {
+                    await DisplayAlert("Error", "An Error Occured", "OK");
+                    Title = "Collection Details";
+                    Content = form;
+                }
             }
         }
 

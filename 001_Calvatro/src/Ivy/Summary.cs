@@ -250,7 +250,15 @@ namespace Calvatro.Ivy
             var myContent = Banner_Company;
             var contents = new System.Net.Http.StringContent(myContent);
 
-            var response = await client.PostAsync(ApiUrl, contents);
+            System.Net.Http.HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsync(ApiUrl, contents);
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
             //For Response
             bool result = response.IsSuccessStatusCode;
@@ -422,41 +430,52 @@ namespace Calvatro.Ivy
         }
         async void UpdateOrderAsync(string oid, string id)
         {
-            Calvatro.Model.Order d_order = new Calvatro.Model.Order();
-            RestClient<Calvatro.Model.Order> rest = new RestClient<Calvatro.Model.Order>();
-            d_order = await rest.GetAsyncDataNoList("api/Orders/" + id);
-            d_order.Status = "Pending";
-            RestClient<Calvatro.Model.Order> rest1 = new RestClient<Calvatro.Model.Order>();
-            await rest1.PostAsyncDataUser(d_order);
+            System.Net.Http.HttpResponseMessage response;
+            try
+            {
+                Calvatro.Model.Order d_order = new Calvatro.Model.Order();
+                RestClient<Calvatro.Model.Order> rest = new RestClient<Calvatro.Model.Order>();
+                d_order = await rest.GetAsyncDataNoList("api/Orders/" + id);
+                d_order.Status = "Pending";
+                RestClient<Calvatro.Model.Order> rest1 = new RestClient<Calvatro.Model.Order>();
+                await rest1.PostAsyncDataUser(d_order);
 
-            Calvatro.Model.Payment Payment = new Calvatro.Model.Payment();
+                Calvatro.Model.Payment Payment = new Calvatro.Model.Payment();
             
-                Payment.Order_Id = oid;
-                Payment.Payment_Amount = "0";
-                 Payment.Mode = "COD";
-                Payment.Reference = "";
-                Payment.Status = "Pending";
-                Payment.Date = DateTime.Now.ToString("dd/MM/yyyy");
-                Payment.Rec_State = "I";
-                Payment.Rec_Operation = "Insert";
-                Payment.Modify_By = User_email;
-                Payment.Modify_On = DateTime.Now.ToString();
-                RestClient<Calvatro.Model.Payment> rest3 = new RestClient<Calvatro.Model.Payment>();
-                await rest3.PostAsyncDataNo(Payment, "api/Payments/");
+                    Payment.Order_Id = oid;
+                    Payment.Payment_Amount = "0";
+                     Payment.Mode = "COD";
+                    Payment.Reference = "";
+                    Payment.Status = "Pending";
+                    Payment.Date = DateTime.Now.ToString("dd/MM/yyyy");
+                    Payment.Rec_State = "I";
+                    Payment.Rec_Operation = "Insert";
+                    Payment.Modify_By = User_email;
+                    Payment.Modify_On = DateTime.Now.ToString();
+                    RestClient<Calvatro.Model.Payment> rest3 = new RestClient<Calvatro.Model.Payment>();
+                    await rest3.PostAsyncDataNo(Payment, "api/Payments/");
 
             
-            var client = new System.Net.Http.HttpClient();
-            //Prepare authorization. 
-            var authValue = string.Format("{0}:{1}", clLogin_constant.username, clLogin_constant.password);
-            var data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
+                var client = new System.Net.Http.HttpClient();
+                //Prepare authorization. 
+                var authValue = string.Format("{0}:{1}", clLogin_constant.username, clLogin_constant.password);
+                var data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
 
-            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
 
-            string postValues = oid + "~" + User_mob;
-            var ApiUrl = "https://cms.example/api/lab/Send_Cnfrm_Msg_Only/" + postValues;
-            var contents = new System.Net.Http.StringContent(postValues);
+                string postValues = oid + "~" + User_mob;
+                var ApiUrl = "https://cms.example/api/lab/Send_Cnfrm_Msg_Only/" + postValues;
+                var contents = new System.Net.Http.StringContent(postValues);
 
-            var response = await client.PostAsync(ApiUrl, contents);
+                response = await client.PostAsync(ApiUrl, contents);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Please try after some time", "OK");
+                Title = "Summary";
+                Content = new StackLayout { Children = { stk, stk_collection, stk_btn } };
+                return;
+            }
 
             //For Response
             bool result = response.IsSuccessStatusCode;
@@ -484,11 +503,19 @@ namespace Calvatro.Ivy
         {
             Calvatro.Model.Order d_order = new Calvatro.Model.Order();
             RestClient<Calvatro.Model.Order> rest = new RestClient<Calvatro.Model.Order>();
-            d_order = await rest.GetAsyncDataNoList("api/Orders/" + id);
-            d_order.Status = "Cancelled";
-            d_order.Rec_state = "D";
-            RestClient<Calvatro.Model.Order> rest1 = new RestClient<Calvatro.Model.Order>();
-            await rest1.PostAsyncDataUser(d_order);
+            try
+            {
+                d_order = await rest.GetAsyncDataNoList("api/Orders/" + id);
+                d_order.Status = "Cancelled";
+                d_order.Rec_state = "D";
+                RestClient<Calvatro.Model.Order> rest1 = new RestClient<Calvatro.Model.Order>();
+                await rest1.PostAsyncDataUser(d_order);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Please try after some time", "OK");
+                return;
+            }
             Application.Current.MainPage = new MasterBasePage("1");
 
         }
