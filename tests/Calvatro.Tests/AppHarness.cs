@@ -31,6 +31,10 @@ namespace Calvatro.Tests
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("HOME", home);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(home, true); } catch (IOException) { } };
+            // Enough pool threads from the start, so a web call a tap starts begins at once even on a busy machine (the
+            // pool adds threads only slowly, and Settle takes half a second without one as nothing coming).
+            System.Threading.ThreadPool.GetMinThreads(out var workers, out var io);
+            System.Threading.ThreadPool.SetMinThreads(Math.Max(workers, 16), Math.Max(io, 16));
             Main = Looper.StartMain();
             Android.App.Activity.Finished += () => current.Closed = true;
             Android.OS.Process.Exit = code => current.Closed = true;
