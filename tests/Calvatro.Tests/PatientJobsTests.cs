@@ -304,6 +304,11 @@ namespace Calvatro.Tests
                 app.Answer("Ok");
                 app.Tap(app.Find<Image>());   // camera
                 Loaded(app);
+                // the upload cannot reach the lab: its alert, and the filled form stays to submit again
+                app.LabDown(() => { app.Tap("Submit"); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
+                Assert.Equal("An Error Occured. Please try again later.", app.Alert);
+                app.Answer();
+                Assert.Null(Server("SELECT Name FROM prescriptions WHERE Email = @p1", email));
                 app.Tap("Submit");
                 Loaded(app);
                 Assert.Equal("Your prescription has been submitted successfully. ", app.Alert);
@@ -313,38 +318,6 @@ namespace Calvatro.Tests
                 Assert.StartsWith("Neha Joshi|32|Years|9876543220|9876543220|PhotoMem-", row);
                 var file = Path.Combine(Here(), "../../stubs/Server/.run/uploads", row.Split('|')[6]);
                 Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(file).Take(2));   // the resized JPEG
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CALVATRO_PHOTO", null);
-                File.Delete(photo);
-            }
-        }
-
-        [Fact]
-        public void A_prescription_the_lab_cannot_take_leaves_the_form_filled()
-        {
-            var photo = Path.Combine(Path.GetTempPath(), "h5-prescription-" + Guid.NewGuid().ToString("N") + ".png");
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAFklEQVR4nGP8z8DAwMDAxMDAwMDAAAANHQEDasKb6QAAAABJRU5ErkJggg=="));
-            Environment.SetEnvironmentVariable("CALVATRO_PHOTO", photo);
-            try
-            {
-                var app = Home();
-                Open(app, "Upload My Prescription");
-                var email = "h5." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-                app.Type("Enter Name", "Neha Joshi");
-                app.Type("Age", "32");
-                app.Type("Enter Email", email);
-                app.Type("Enter Mobile", Mobile);
-                app.Tap(app.Find<Image>());   // camera
-                Loaded(app);
-                app.LabDown(() => { app.Tap("Submit"); Assert.True(app.WaitFor(() => app.Screen.Dialogs.Count > 0), app.Text); });
-                Assert.Equal("An Error Occured. Please try again later.", app.Alert);
-                app.Answer();
-                Assert.IsType<Ivy.Upload>(app.Page);
-                Assert.Equal("Neha Joshi", app.Find<Entry>("Enter Name").Text);
-                Assert.NotNull(app.Find<Button>("Submit"));
-                Assert.Null(Server("SELECT Name FROM prescriptions WHERE Email = @p1", email));
             }
             finally
             {

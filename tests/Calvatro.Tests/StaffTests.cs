@@ -359,14 +359,7 @@ namespace Calvatro.Tests
         [Fact]
         public void Package_tests_of_a_new_collection_report_a_lost_network()
         {
-            var app = SignIn("Phlebotomist", "9123456780", "tech123");
-            app.TapRow("Add New Collection");
-            app.Type("Enter Name", "Nisha Kale");
-            app.Pick("Title", "Ms.");
-            app.Type("Age", "27");
-            app.Pick("Gender", "Female");
-            app.Type("Enter Mobile", "9811100107");
-            app.Type("Enter Email", "nisha.kale@example.com");
+            var app = NewCollection("Nisha Kale", "9811100107");
             app.Tap("Add Packages");
             Toggle(app, "Diabetes Care");
             app.Tap("Proceed");
