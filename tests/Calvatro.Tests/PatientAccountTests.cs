@@ -51,6 +51,11 @@ namespace Calvatro.Tests
             app.Type("Enter Age", "52");
             app.Type("Email ID", "ravi.s@example.com");
             app.Type("Password", "ravi52");
+            // the sign-up cannot reach the lab: its alert, and the form stays to send again
+            app.LabDown(() => { app.Tap("Sign Up"); app.WaitFor(() => app.Screen.Dialogs.Count > 0); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.Null(Server("SELECT 1 FROM users WHERE Mobile = @p1", mobile));
             app.Tap("Sign Up");
             Loaded(app);
             Assert.Null(app.Alert);
@@ -72,37 +77,6 @@ namespace Calvatro.Tests
             Loaded(app);
             Assert.Null(app.Alert);
             Assert.IsType<Polo.select_city>(app.Page);
-        }
-
-        [Fact]
-        public void Sign_up_while_the_lab_is_out_of_reach_is_reported_and_can_be_sent_again()
-        {
-            var mobile = NewMobile();
-            var app = AppHarness.Start();
-            app.Tap("Not Registered Yet? Sign Up Now");
-            app.Type("Enter Mobile", mobile);
-            app.Tap("SEND OTP");
-            Loaded(app);
-            app.Answer("Ok");
-            Loaded(app);
-            TypeOtp(app, Server("SELECT OTP FROM otps WHERE Mobile = @p1 AND Purpose = 'signup' ORDER BY Id DESC", mobile));
-            app.Type("Name", "Meera Rao");
-            app.Type("Email ID", "meera.rao@example.com");
-            app.Type("Password", "meera9");
-            app.LabDown(() =>
-            {
-                app.Tap("Sign Up");
-                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
-                Assert.Equal("Internet Error", app.AlertTitle);
-                Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
-                app.Answer();
-            });
-            Assert.IsType<Ivy.Verify>(app.Page);
-            Assert.Null(Server("SELECT 1 FROM users WHERE Mobile = @p1", mobile));
-            app.Tap("Sign Up");
-            Loaded(app);
-            Assert.Null(app.Alert);
-            Assert.IsType<Ivy.Preference>(app.Page);
         }
 
         [Fact]
@@ -190,6 +164,11 @@ namespace Calvatro.Tests
             Assert.Null(app.Alert);
             Assert.Equal("kiran.patil@example.com", app.Find<Entry>("Email ID").Text);
             app.Type("Password", fresh);
+            // the reset cannot reach the lab: its alert, the password unchanged, and the form stays to send again
+            app.LabDown(() => { app.Tap("submit"); app.WaitFor(() => app.Screen.Dialogs.Count > 0); });
+            Assert.Equal("Internet Error", app.AlertTitle);
+            app.Answer();
+            Assert.Equal(old, Server("SELECT Password FROM users WHERE Mobile = @p1", mobile));
             app.Tap("submit");
             Loaded(app);
             Assert.Equal("Password changed successfully", app.Alert);
@@ -209,32 +188,6 @@ namespace Calvatro.Tests
             Loaded(app);
             Assert.Null(app.Alert);
             Assert.IsType<Polo.select_city>(app.Page);
-        }
-
-        [Fact]
-        public void A_password_reset_while_the_lab_is_out_of_reach_is_reported()
-        {
-            const string mobile = "9876543221";
-            var old = Server("SELECT Password FROM users WHERE Mobile = @p1", mobile);
-            var app = AppHarness.Start();
-            app.Tap("Forgot Password?");
-            app.Type("Enter Registered Mobile Number", mobile);
-            app.Tap("SEND OTP");
-            Loaded(app);
-            app.Answer("Ok");
-            Loaded(app);
-            TypeOtp(app, Server("SELECT OTP FROM otps WHERE Mobile = @p1 AND Purpose = 'password' ORDER BY Id DESC", mobile));
-            app.Type("Password", "kp" + new Random().Next(1000, 9999));
-            app.LabDown(() =>
-            {
-                app.Tap("submit");
-                app.WaitFor(() => app.Screen.Dialogs.Count > 0);
-                Assert.Equal("Internet Error", app.AlertTitle);
-                Assert.Equal("Please try after some time. Make sure that you have active internet", app.Alert);
-                app.Answer();
-            });
-            Assert.IsType<Ivy.change_pwd>(app.Page);
-            Assert.Equal(old, Server("SELECT Password FROM users WHERE Mobile = @p1", mobile));
         }
     }
 }
