@@ -32,6 +32,7 @@ var cert = req.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.N
 // The store, afresh from schema.sql + seed.sql on every start.
 Lab.DbPath = Path.Combine(run, "lab.db");
 foreach (var f in new[] { Lab.DbPath, Lab.DbPath + "-wal", Lab.DbPath + "-journal" }) File.Delete(f);
+File.Delete(Path.Combine(run, "offline"));   // no outage left over from an earlier run
 if (Directory.Exists(Path.Combine(run, "uploads"))) Directory.Delete(Path.Combine(run, "uploads"), true);
 using (var db = Lab.Open())
 {
