@@ -389,8 +389,7 @@ namespace Calvatro.Droid
             var fileInfo = new FileInfo(imageLocation);
             var length = fileInfo.Length;
             // The length is cast to int, so files over int.MaxValue bytes are not supported.
-            var bitmap = new BinaryReader(new FileStream(imageLocation, FileMode.Open, System.IO.FileAccess.Read)).ReadBytes((int)length);
-            return bitmap;
+            return new BinaryReader(new FileStream(imageLocation, FileMode.Open, System.IO.FileAccess.Read)).ReadBytes((int)length);
         }
 
         public byte[] ResizeImage(byte[] imageData, float width, float height)

@@ -2,7 +2,6 @@ using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 
 using Xamarin.Forms;
-using DORDAVIO.Android.Renderers;
 
 namespace DORDAVIO.Android.Renderers
 {
@@ -19,8 +18,7 @@ namespace DORDAVIO.Android.Renderers
             // Runs only on first attach, not when an element is swapped out.
             if (e.OldElement == null)
             {
-                var iconFont = Typeface.CreateFromAsset(Forms.Context.Assets, "FontAwesome.ttf");
-                Control.Typeface = iconFont;
+                Control.Typeface = Typeface.CreateFromAsset(Forms.Context.Assets, "FontAwesome.ttf");
             }
 
         }
