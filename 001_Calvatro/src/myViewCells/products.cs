@@ -19,13 +19,13 @@ namespace Calvatro.myViewCells
             };
             test.SetBinding(Label.TextProperty, new Binding("Test"));
 
-            Label who = new Label
+            Label panel = new Label
             {
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 FontAttributes = FontAttributes.Bold
             };
-            who.SetBinding(Label.TextProperty, new Binding("Panel"));
+            panel.SetBinding(Label.TextProperty, new Binding("Panel"));
 
             Label rate = new Label
             {
@@ -75,7 +75,7 @@ namespace Calvatro.myViewCells
             {
                 Spacing = 20,
                 Orientation = StackOrientation.Horizontal,
-                Children = { who, rate }
+                Children = { panel, rate }
             };
 
             StackLayout sl_report = new StackLayout
@@ -122,12 +122,12 @@ namespace Calvatro.myViewCells
             };
             test.SetBinding(Label.TextProperty, new Binding("Test"));
 
-            Label who = new Label
+            Label panel = new Label
             {
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            who.SetBinding(Label.TextProperty, new Binding("Panel"));
+            panel.SetBinding(Label.TextProperty, new Binding("Panel"));
 
             Label rate = new Label
             {
@@ -185,7 +185,7 @@ namespace Calvatro.myViewCells
                 Padding = new Thickness(20, 20, 20, 20),
 
 
-                Children = { sl_test, who, precaution, sl_remove }
+                Children = { sl_test, panel, precaution, sl_remove }
             };
 
             this.View = sl_details;
@@ -378,7 +378,7 @@ namespace Calvatro.myViewCells
                     new Setter { Property = Label.TextColorProperty, Value = Color.Black },
                 }
             };
-            Style test_id = new Style(typeof(Label))
+            Style icon_style = new Style(typeof(Label))
             {
 
                 Setters =
@@ -390,26 +390,25 @@ namespace Calvatro.myViewCells
             };
 
 
+            Label user = new Label
+            {
+               
+                
+            };
+            user.SetBinding(Label.TextProperty, new Binding("User"));
+
+
             Label test = new Label
             {
                
                 
             };
-            test.SetBinding(Label.TextProperty, new Binding("User"));
+            test.SetBinding(Label.TextProperty, new Binding("Test"));
 
-
-            Label test_id_number = new Label
-            {
-               
-                
-            };
-            test_id_number.SetBinding(Label.TextProperty, new Binding("Test"));
-
-            // Despite its name, this label shows the bound Amount; the left margin keeps it apart
-            // from the test column.
-            Label delete = new Label { Margin=new Thickness(10,0,0,0) };
+            // The left margin keeps the amount apart from the test column.
+            Label amount = new Label { Margin=new Thickness(10,0,0,0) };
            
-            delete.SetBinding(Label.TextProperty, new Binding("Amount"));
+            amount.SetBinding(Label.TextProperty, new Binding("Amount"));
 
             Grid gd = new Grid();
             // A single star row fills the height of the cell.
@@ -421,9 +420,9 @@ namespace Calvatro.myViewCells
             gd.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
             // Children.Add takes the column index before the row index, so these three labels go
             // into columns 0, 1 and 2 of row 0.
-            gd.Children.Add(test, 0, 0);
-            gd.Children.Add(test_id_number, 1, 0);
-            gd.Children.Add(delete, 2, 0);
+            gd.Children.Add(user, 0, 0);
+            gd.Children.Add(test, 1, 0);
+            gd.Children.Add(amount, 2, 0);
 
 
            
