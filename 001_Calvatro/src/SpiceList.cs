@@ -30,40 +30,37 @@ namespace Calvatro
             };
             label.SetBinding(Label.TextProperty, "Name");
 
-            // The iclabel_time and label_time names carry over from RecipeList, but here they show
-            // weight.
-            var iclabel_time = new Label { FontFamily = "FontAwesome", Text = "\uf24e" };
-            var label_time = new Label { FontSize = 14 };
-            label_time.SetBinding(Label.TextProperty, "Weight");
+            var iclabel_weight = new Label { FontFamily = "FontAwesome", Text = "\uf24e" };
+            var label_weight = new Label { FontSize = 14 };
+            label_weight.SetBinding(Label.TextProperty, "Weight");
 
-            // The serve names likewise hold the price glyph and the Price binding.
-            var iclabel_serve = new Label { FontFamily = "FontAwesome", Text = "\uf156" };
-            var label_serve = new Label { FontSize = 14 };
-            label_serve.SetBinding(Label.TextProperty, "Price");
+            var iclabel_price = new Label { FontFamily = "FontAwesome", Text = "\uf156" };
+            var label_price = new Label { FontSize = 14 };
+            label_price.SetBinding(Label.TextProperty, "Price");
 
             // Individual StackLayouts
-            var timeWrapper = new StackLayout
+            var weightWrapper = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
-                Children = { iclabel_time, label_time }
+                Children = { iclabel_weight, label_weight }
             };
 
             // EndAndExpand, with no third item present, pushes the price group to the right edge.
-            var serveWrapper = new StackLayout
+            var priceWrapper = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
-                Children = { iclabel_serve, label_serve }
+                Children = { iclabel_price, label_price }
             };
 
 
             var iconRatingWrapper = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
-                Children = { timeWrapper, serveWrapper }
+                Children = { weightWrapper, priceWrapper }
             };
 
             //Wrapper for labels
