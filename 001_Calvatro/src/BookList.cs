@@ -47,18 +47,17 @@ namespace Calvatro
             };
             author.SetBinding(Label.TextProperty, "Author");
 
-            var calenderIcon = new Label
+            var priceIcon = new Label
             {
                 FontFamily = "FontAwesome",
                 Text = "\uF156",
             };
 
-            var publishDate = new Label
+            var price = new Label
             {
                 FontSize = 14,
             };
-            // The label named publishDate is bound to Price, so it displays whatever Price holds.
-            publishDate.SetBinding(Label.TextProperty, "Price");
+            price.SetBinding(Label.TextProperty, "Price");
 
             // ratingIcon and linkImage are built but never added to any layout, so they do not
             // appear in the cell.
@@ -87,13 +86,13 @@ namespace Calvatro
             };
             vblayout.HorizontalOptions = LayoutOptions.StartAndExpand;
 
-            var PubLayout = new StackLayout
+            var PriceLayout = new StackLayout
             {
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
-                Children = { calenderIcon, publishDate }
+                Children = { priceIcon, price }
             };
-            PubLayout.HorizontalOptions = LayoutOptions.StartAndExpand;
+            PriceLayout.HorizontalOptions = LayoutOptions.StartAndExpand;
 
             // logo wraps only vblayout, so it adds one extra horizontal layer around the author
             // row.
@@ -111,7 +110,7 @@ namespace Calvatro
 
             verticalLayout.Children.Add(logo);
 
-            verticalLayout.Children.Add(PubLayout);
+            verticalLayout.Children.Add(PriceLayout);
 
             // Row layout: a fixed 60x60 circular image on the left, then title, author row and
             // price row stacked on the right.
