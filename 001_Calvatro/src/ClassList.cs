@@ -23,7 +23,7 @@ namespace Calvatro
 
             // Icon labels hold a private-use code point, so they show a glyph only when a font
             // named FontAwesome is available on the device.
-            var fa_mic = new Label
+            var fa_calendar = new Label
             {
                 FontFamily = "FontAwesome",
                 Text = "\uF073",
@@ -44,14 +44,14 @@ namespace Calvatro
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
                 Children = {
-                    fa_mic,
+                    fa_calendar,
                     dateLabel
                 }
             };
 
             dateStack.HorizontalOptions = LayoutOptions.StartAndExpand;
 
-            var fa_user = new Label
+            var fa_clock = new Label
             {
                 FontFamily = "FontAwesome",
                 Text = "\uF017",
@@ -69,13 +69,13 @@ namespace Calvatro
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
                 Children = {
-                    fa_user,
+                    fa_clock,
                     timingsLabel
                 }
             };
             timingsStack.HorizontalOptions = LayoutOptions.StartAndExpand;
 
-            var fa_present = new Label
+            var fa_location = new Label
             {
                 FontFamily = "FontAwesome",
                 Text = "\uF124",
@@ -93,7 +93,7 @@ namespace Calvatro
                 Spacing = 3,
                 Orientation = StackOrientation.Horizontal,
                 Children = {
-                    fa_present,
+                    fa_location,
                     addressLabel
                 }
             };
