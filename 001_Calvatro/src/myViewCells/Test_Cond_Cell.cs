@@ -44,7 +44,7 @@ namespace Calvatro.myViewCells
 
             // Fixed 75-unit grey column holding the icon, so test names line up regardless of icon
             // width.
-            StackLayout summaryTotal = new StackLayout
+            StackLayout iconBox = new StackLayout
             {
 
                 WidthRequest=75,
@@ -95,7 +95,7 @@ namespace Calvatro.myViewCells
                     Orientation = StackOrientation.Horizontal,
                     Children =
                             {
-                                summaryTotal,horiz,Id
+                                iconBox,horiz,Id
                                
                             },
                     VerticalOptions = LayoutOptions.FillAndExpand

@@ -77,7 +77,7 @@ namespace Calvatro.myViewCells
 
 			// Child order sets the top-to-bottom reading order. The top margin of 10 separates
 			// consecutive cards.
-			StackLayout HorizontalGreenStack = new StackLayout {
+			StackLayout card = new StackLayout {
 				BackgroundColor=Color.White,
 				Children = {
 					Id,
@@ -91,7 +91,7 @@ namespace Calvatro.myViewCells
 				Margin=new Thickness(0,10,0,0)
 			};
 
-			View=HorizontalGreenStack;
+			View=card;
 		}
 	}
 }
