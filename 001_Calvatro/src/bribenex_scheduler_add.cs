@@ -142,7 +142,7 @@ namespace Calvatro
                 HorizontalOptions = LayoutOptions.FillAndExpand,
             };
 
-            Grid CoffeeGrid = new Grid
+            Grid grid1 = new Grid
             {
                 ColumnSpacing = 5, RowSpacing = 5,
                 Children = {
@@ -159,7 +159,7 @@ namespace Calvatro
 
             StackLayout stack1 = new StackLayout
             {
-                Children = { img1, CoffeeGrid, btn_first, lbl_msg1 },
+                Children = { img1, grid1, btn_first, lbl_msg1 },
                 Spacing = 15
             };
 
