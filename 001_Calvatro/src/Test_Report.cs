@@ -67,7 +67,7 @@ namespace Calvatro
 
         public List<list_data> Get_Data(string data)
         {
-            List<list_data> list_return = new List<list_data>() {
+            return new List<list_data>() {
                 new list_data(){ Name ="Visit Date",DateN="11 June 2017"},
                 new list_data(){ Name ="Visit Date",DateN="11 July 2017"},
                 new list_data(){ Name ="Visit Date",DateN="11 August 2017"},
@@ -75,7 +75,6 @@ namespace Calvatro
                  new list_data(){ Name ="Visit Date",DateN="11 October 2017"},
 
             };
-            return list_return;
         }
 
         public class list_data

@@ -40,7 +40,7 @@ namespace Calvatro
                 String[] a2 = a1[i].Split(new String[] { "#C#" }, StringSplitOptions.None);
                 Switch s = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand };
                 // Only the first column is shown, and that same text is what Save stores.
-                Label t = new Label { HorizontalOptions = LayoutOptions.StartAndExpand, Text = (String)a2[0] };
+                Label t = new Label { HorizontalOptions = LayoutOptions.StartAndExpand, Text = a2[0] };
                 switches.Add(s);
                 labels.Add(t);
                 l1.Children.Add(new StackLayout

@@ -84,8 +84,7 @@ namespace Calvatro
                    {
                        // img_name is declared inside the loop, so each tap handler opens its own
                        // image's URL.
-                       String a = img_name;
-                       CrossShare.Current.OpenBrowser(a);
+                       CrossShare.Current.OpenBrowser(img_name);
                    };
 
                    mainImage.GestureRecognizers.Add(tapGestureRecognizer);

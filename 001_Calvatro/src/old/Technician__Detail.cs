@@ -355,11 +355,10 @@ namespace Calvatro.old
                     Children = { lbl_grp, centerlabel, Icon }
                 };
 
-                ViewCell viewCell = new ViewCell()
+                return new ViewCell()
                 {
                     View = _RealLay
                 };
-                return viewCell;
             });
 
             lv_test = new ListView
@@ -770,7 +769,7 @@ namespace Calvatro.old
                     // comma throws here.
                     result = result.Substring(1, result.Length - 2);
                     string form_no1 = result.Split(',')[0];
-                    string total_cost = result.Split(',')[1].ToString();
+                    string total_cost = result.Split(',')[1];
 
 
                     // The existing payments are passed on so billing can account for amounts
