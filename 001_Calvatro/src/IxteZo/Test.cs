@@ -293,12 +293,12 @@ namespace Calvatro.IxteZo
             string query = "Select * from tb_local_user";
             int int_mobile = 0, int_Email = 0, int_Name = 0;
             string str_row = obj.db_data_reader_with_column("Polo.db3", query);
-            string[] int_row_Count = str_row.Split(new[] { "~R~" }, StringSplitOptions.None);
-            string[] str_col = int_row_Count[0].Split(new[] { "#C#" }, StringSplitOptions.None);
+            string[] str_rows = str_row.Split(new[] { "~R~" }, StringSplitOptions.None);
+            string[] str_col = str_rows[0].Split(new[] { "#C#" }, StringSplitOptions.None);
 
-            for (int row_count = 1; row_count < int_row_Count.Length - 1; row_count++)
+            for (int row_count = 1; row_count < str_rows.Length - 1; row_count++)
             {
-                string[] str_values = int_row_Count[row_count].Split(new[] { "#C#" }, StringSplitOptions.None);
+                string[] str_values = str_rows[row_count].Split(new[] { "#C#" }, StringSplitOptions.None);
                 for (int col_tittle = 0; col_tittle < str_col.Length - 1; col_tittle++)
                 {
                     if (str_col[col_tittle] == "Id")
@@ -332,7 +332,7 @@ namespace Calvatro.IxteZo
             lv_List.ItemsSource = lst_data_main.Where(x => x.Panel.ToLower().Contains((entSearch.Text).ToLower()));
             scr = new ScrollView();
             Title = "Search Test";
-            var sharpnoise = new StackLayout
+            var stk_main = new StackLayout
             {
                 Children =
                     {
@@ -423,7 +423,7 @@ namespace Calvatro.IxteZo
             lv_List.ItemsSource = lst_data_main.Where(x => x.Panel.ToLower().Contains((entSearch.Text).ToLower())).ToList();
             scr = new ScrollView();
             Title = "Search Test";
-            var sharpnoise = new StackLayout
+            var stk_main = new StackLayout
             {
                 Children =
                     {
@@ -432,7 +432,7 @@ namespace Calvatro.IxteZo
                         gtotal,
                     }
             };
-            scr.Content = sharpnoise;
+            scr.Content = stk_main;
             this.Content = scr;
 
         }
@@ -453,22 +453,16 @@ namespace Calvatro.IxteZo
                     string[] arr = str_results_test.Split('~');
                     if (arr.Length > 1 && arr[1] == "A task was canceled.")
                     {
-                        string ia = "Internet Error";
-                        string a = "Please try after some time. Make sure that you have active internet";
-                        await DisplayAlert(ia, a, "Ok");
+                        await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
                     }
                     else
                     {
-                        string ie = "Error";
-                        string e = "Please try after some time";
-                        await DisplayAlert(ie, e, "Ok");
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
                     }
 
                     break;
                 case "Fa":
-                    string ic = "Error";
-                    string c = "Please try after some time. Error Text:" + str_results_test;
-                    await DisplayAlert(ic, c, "Ok");
+                    await DisplayAlert("Error", "Please try after some time. Error Text:" + str_results_test, "Ok");
                     break;
                 default:
                     {
@@ -478,7 +472,7 @@ namespace Calvatro.IxteZo
                             scr = new ScrollView();
                             lv_List.ItemsSource = Get_Data(str_results_test.Replace("$$$$", ""));
                             Title = "Search Test";
-                            var sharpn = new StackLayout
+                            var stk_main = new StackLayout
                             {
                                 Children =
                                 {
@@ -487,7 +481,7 @@ namespace Calvatro.IxteZo
                                     gtotal,
                                 }
                             };
-                            scr.Content = sharpn;
+                            scr.Content = stk_main;
                             this.Content = scr;
                         }
                         else
@@ -506,12 +500,12 @@ namespace Calvatro.IxteZo
             int int_City_Id = 0;
             string query = "Select * from tb_local_CityTable";
             string str_row = obj.db_data_reader_with_column("Polo.db3", query);
-            string[] int_row_Count = str_row.Split(new[] { "~R~" }, StringSplitOptions.None);
-            string[] str_col = int_row_Count[0].Split(new[] { "#C#" }, StringSplitOptions.None);
+            string[] str_rows = str_row.Split(new[] { "~R~" }, StringSplitOptions.None);
+            string[] str_col = str_rows[0].Split(new[] { "#C#" }, StringSplitOptions.None);
 
-            for (int row_count = 1; row_count < int_row_Count.Length - 1; row_count++)
+            for (int row_count = 1; row_count < str_rows.Length - 1; row_count++)
             {
-                string[] str_values = int_row_Count[row_count].Split(new[] { "#C#" }, StringSplitOptions.None);
+                string[] str_values = str_rows[row_count].Split(new[] { "#C#" }, StringSplitOptions.None);
                 for (int col_tittle = 0; col_tittle < str_col.Length - 1; col_tittle++)
                 {
                     if (str_col[col_tittle] == "Id")
@@ -591,9 +585,8 @@ namespace Calvatro.IxteZo
         {
             string Api_jsonContent = "Tb_Add_To_Cart_Select_By_Mob_App~" + User_mob;
             clWebService wb = new clWebService();
-            Task<string> hot = wb.GetRest_Async_Main("GetData_singlevar", Api_jsonContent);
-            string datavar = "";
-            datavar = await hot;
+            Task<string> task = wb.GetRest_Async_Main("GetData_singlevar", Api_jsonContent);
+            string datavar = await task;
             string label = datavar.PadRight(3).Substring(1, 2);
             switch (label)
             {
@@ -601,22 +594,16 @@ namespace Calvatro.IxteZo
                     string[] arr = datavar.Split('~');
                     if (arr.Length > 1 && arr[1] == "A task was canceled.")
                     {
-                        string ia = "Internet Error";
-                        string a = "Please try after some time. Make sure that you have active internet";
-                        await DisplayAlert(ia, a, "Ok");
+                        await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
                     }
                     else
                     {
-                        string ie = "Error";
-                        string e = "Please try after some time";
-                        await DisplayAlert(ie, e, "Ok");
+                        await DisplayAlert("Error", "Please try after some time", "Ok");
                     }
 
                     break;
                 case "Fa":
-                    string ic = "Error";
-                    string c = "Please try after some time. Error Text:" + datavar;
-                    await DisplayAlert(ic, c, "Ok");
+                    await DisplayAlert("Error", "Please try after some time. Error Text:" + datavar, "Ok");
                     break;
                 default:
                     {
