@@ -79,11 +79,11 @@ namespace Calvatro.IxteZo
 
                     return;
                 }
-                var s_emp = (list_data)e.SelectedItem;
+                var s_doc = (list_data)e.SelectedItem;
                 // The last argument is empty because no joint person has been chosen.
                 // select_employee_all2 fills that slot with the chosen person's name. Replacing
                 // MainPage drops the current navigation stack.
-                Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new Add_Other_Call( s_emp.Test, city_name, city_id, s_emp.Id,""));
+                Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new Add_Other_Call( s_doc.Test, city_name, city_id, s_doc.Id,""));
                 ((ListView)sender).SelectedItem = null;//Now Selected Item is removed
 
             }; 
@@ -103,28 +103,26 @@ namespace Calvatro.IxteZo
                 IsVisible = true,
                 IsRunning = true
             };
-            ActivityIndicator ai2 = ai;
-            this.Content = ai2;
+            this.Content = ai;
             Title = "Wait";
             // The request is a procedure name and its parameter joined by '~'.
-            string abc = "Tb_Select_Doctors_ffs_By_City_App~" + city_id;
-            clWebService abc1 = new clWebService();
-            Task<string> abc2 = abc1.GetRest_Async_Main("GetData_singlevar", abc);
-            string abc3 = "";
-            abc3 = await abc2;
+            string data_to_send = "Tb_Select_Doctors_ffs_By_City_App~" + city_id;
+            clWebService Webservice_obj = new clWebService();
+            Task<string> task = Webservice_obj.GetRest_Async_Main("GetData_singlevar", data_to_send);
+            string result = await task;
 
             string title;
             string msg;
             // A response shorter than 3 characters is padded. Characters 1–2
             // pick the outcome: "IE" means an internet error, "Fa" means a failure, and "$$$$"
             // anywhere means data. Anything else means no records.
-            string abc5 = abc3.PadRight(3).Substring(1, 2);
-            int value5 = (abc5 == "IE" ? 1 : (abc5 == "Fa" ? 2 : (abc3.Contains("$$$$") ? 3 : 0)));
-            if (value5 == 1)
+            string status = result.PadRight(3).Substring(1, 2);
+            int outcome = (status == "IE" ? 1 : (status == "Fa" ? 2 : (result.Contains("$$$$") ? 3 : 0)));
+            if (outcome == 1)
             {
                 // For "IE" responses, the text after the first '~' carries the exception message.
                 // A cancelled task is reported as a connection problem.
-                if (abc3.Split('~')[1] == "A task was canceled.") {
+                if (result.Split('~')[1] == "A task was canceled.") {
                     title = "Internet Error";
                     msg = "Please try after some time. Make sure that you have active internet";
                     await DisplayAlert(title, msg, "Ok");
@@ -135,18 +133,18 @@ namespace Calvatro.IxteZo
                     await DisplayAlert(title, msg, "Ok");
                 }
             }
-            else if (value5 == 2)
+            else if (outcome == 2)
             {
                 title = "Error";
-                msg = "Please try after some time. Error Text:" + abc3;
+                msg = "Please try after some time. Error Text:" + result;
                 await DisplayAlert(title, msg, "Ok");
             }
-            else if (value5 == 3)
+            else if (outcome == 3)
             {
                 // The "$$$$" marker is removed before parsing so it does not end up inside a cell.
-                abc3 = abc3.Replace("$$$$", "");
+                result = result.Replace("$$$$", "");
                 scr = new ScrollView();
-                this.lv_List.ItemsSource = Get_Data(abc3);
+                this.lv_List.ItemsSource = Get_Data(result);
                 StackLayout sl_main = new StackLayout()
                 {
                     Children = { entSearch,

@@ -96,27 +96,25 @@ namespace Calvatro.IxteZo
                 IsVisible = true,
                 IsRunning = true
             };
-            ActivityIndicator ai2 = ai;
-            this.Content = ai2;
+            this.Content = ai;
             Title = "Wait";
             // This query takes no city, so all users are listed whatever city_id is.
-            string abc = "Tb_User_ffs_Select_All_App";
-            clWebService abc1 = new clWebService();
-            Task<string> abc2 = abc1.GetRest_Async_Main("GetData_novar", abc);
-            string abc3 = "";
-            abc3 = await abc2;
+            string data_to_send = "Tb_User_ffs_Select_All_App";
+            clWebService Webservice_obj = new clWebService();
+            Task<string> task = Webservice_obj.GetRest_Async_Main("GetData_novar", data_to_send);
+            string result = await task;
 
             string title;
             string msg;
             // Padded to 3 characters. "IE" means an internet error, "Fa" means a failure,
             // "$$$$" means data, and anything else means no records.
-            string abc5 = abc3.PadRight(3).Substring(1, 2);
-            int value5 = (abc5 == "IE" ? 1 : (abc5 == "Fa" ? 2 : (abc3.Contains("$$$$") ? 3 : 0)));
-            if (value5 == 1)
+            string status = result.PadRight(3).Substring(1, 2);
+            int outcome = (status == "IE" ? 1 : (status == "Fa" ? 2 : (result.Contains("$$$$") ? 3 : 0)));
+            if (outcome == 1)
             {
                 // The exception message follows the first '~'. A cancelled task is treated as lost
                 // connectivity.
-                if (abc3.Split('~')[1] == "A task was canceled.") {
+                if (result.Split('~')[1] == "A task was canceled.") {
                     title = "Internet Error";
                     msg = "Please try after some time. Make sure that you have active internet";
                     await DisplayAlert(title, msg, "Ok");
@@ -127,17 +125,17 @@ namespace Calvatro.IxteZo
                     await DisplayAlert(title, msg, "Ok");
                 }
             }
-            else if (value5 == 2)
+            else if (outcome == 2)
             {
                 title = "Error";
-                msg = "Please try after some time. Error Text:" + abc3;
+                msg = "Please try after some time. Error Text:" + result;
                 await DisplayAlert(title, msg, "Ok");
             }
-            else if (value5 == 3)
+            else if (outcome == 3)
             {
-                abc3 = abc3.Replace("$$$$", "");
+                result = result.Replace("$$$$", "");
                 scr = new ScrollView();
-                this.lv_List.ItemsSource = Get_Data(abc3);
+                this.lv_List.ItemsSource = Get_Data(result);
                 StackLayout sl_main = new StackLayout()
                 {
                     Children = { entSearch,
