@@ -74,9 +74,7 @@ namespace Calvatro.IxteZo
             Title = "Wait";
             string data_to_send = "Tb_City_Select_All_ffs_App";
             clWebService Webservice_obj = new clWebService();
-            string text = await Webservice_obj.GetRest_Async_Main("GetData_novar", data_to_send);
-            string value1 = "";
-            value1 = text;
+            string value1 = await Webservice_obj.GetRest_Async_Main("GetData_novar", data_to_send);
             string s1, s2;
             // The status code is taken from characters 1 and 2, as on the sign-in page. A response
             // under 3 characters is padded, so it reads as no records.
@@ -130,7 +128,7 @@ namespace Calvatro.IxteZo
             List<list_data> info = new List<list_data>();
             String[] result = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             String[] headerResult = result[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int indexheaderE = 0, val = 0;
+            int id_index = 0, city_index = 0;
             // The last header cell is never checked, and neither is the last row in the loop
             // below. This matches a format where each row and each record ends with its separator.
             // If "Id" or "City" is not found, column 0 is used.
@@ -138,11 +136,11 @@ namespace Calvatro.IxteZo
             {
                 if (headerResult[t] == "Id")
                 {
-                    indexheaderE = t;
+                    id_index = t;
                 }
                 else if (headerResult[t] == "City")
                 {
-                    val = t;
+                    city_index = t;
                 }
             }
             // Example: "Id#C#City#C#~R~5#C#Pune#C#~R~" splits into 3 parts, giving one row with Id
@@ -152,8 +150,8 @@ namespace Calvatro.IxteZo
                 String[] childResult = result[k].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 info.Add(new list_data
                 {
-                    Id = childResult[indexheaderE],
-                    Test = childResult[val].Replace("\\n", "").Replace("\\r", "")
+                    Id = childResult[id_index],
+                    Test = childResult[city_index].Replace("\\n", "").Replace("\\r", "")
                 });
             }
             lst_data_main = info;

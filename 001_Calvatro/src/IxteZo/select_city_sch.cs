@@ -94,12 +94,8 @@ namespace Calvatro.IxteZo
             string serv1 = "Tb_City_Select_All_ffs_App";
 
             var serv = new clWebService();
-            var ans1 = serv.GetRest_Async_Main("GetData_novar", serv1);
-            string data = "";
-
-
-
-            data = await ans1;
+            var task = serv.GetRest_Async_Main("GetData_novar", serv1);
+            string data = await task;
             if (data.PadRight(3).Substring(1, 2) == "IE")
             {
                 if (data.Split(new char[] { '~' })[1] == "A task was canceled.")
@@ -147,7 +143,7 @@ namespace Calvatro.IxteZo
             string[] recs = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] reccol = recs[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             int id_No = 0;
-            int img_no = 0;
+            int city_no = 0;
             for (int idx = 0; idx < reccol.Length - 1; idx++)
             {
 
@@ -157,7 +153,7 @@ namespace Calvatro.IxteZo
                 }
                 else if (reccol[idx] == "City")
                 {
-                    img_no = idx;
+                    city_no = idx;
                 }
 
             }
@@ -166,7 +162,7 @@ namespace Calvatro.IxteZo
             for (int idx1 = 1; idx1 < recs.Length - 1; idx1++)
             {
                 string[] reccol2 = recs[idx1].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                misc.Add(new list_data { Id = reccol2[id_No], Test = reccol2[img_no].Replace("\\n","").Replace("\\r", "") });
+                misc.Add(new list_data { Id = reccol2[id_No], Test = reccol2[city_no].Replace("\\n","").Replace("\\r", "") });
 
             }
             lst_data_main = misc;

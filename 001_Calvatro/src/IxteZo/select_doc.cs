@@ -74,9 +74,7 @@ namespace Calvatro.IxteZo
             Title = "Wait";
             string data_to_send = "Tb_Select_Doctors_ffs_By_City_App" + "~" + city_id;
             clWebService Webservice_obj = new clWebService();
-            string text = await Webservice_obj.GetRest_Async_Main("GetData_singlevar", data_to_send);
-            string value = "";
-            value = text;
+            string value = await Webservice_obj.GetRest_Async_Main("GetData_singlevar", data_to_send);
             string s1, s2;
             // Characters 1 and 2 carry the status. Responses shorter than 3 characters are padded,
             // so they read as no records.
@@ -136,16 +134,16 @@ namespace Calvatro.IxteZo
             List<list_data> info = new List<list_data>();
             String[] result = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             String[] headerResult = result[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int indexheaderE = 0, val = 0;
+            int id_index = 0, name_index = 0;
             for (int t = 0; t < headerResult.Length - 1; t++)
             {
                 if (headerResult[t] == "Id")
                 {
-                    indexheaderE = t;
+                    id_index = t;
                 }
                 else if (headerResult[t] == "Name")
                 {
-                    val = t;
+                    name_index = t;
                 }
             }
             // The last element is skipped because a trailing "~R~" leaves an empty string after
@@ -155,8 +153,8 @@ namespace Calvatro.IxteZo
                 String[] childResult = result[k].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 info.Add(new list_data
                 {
-                    Id = childResult[indexheaderE],
-                    Test = childResult[val].Replace("\\n", "").Replace("\\r", "")
+                    Id = childResult[id_index],
+                    Test = childResult[name_index].Replace("\\n", "").Replace("\\r", "")
                 });
             }
             lst_data_main = info;
