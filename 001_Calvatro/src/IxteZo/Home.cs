@@ -324,17 +324,15 @@ namespace Calvatro.IxteZo
 			obj_MyInterface.
 			db_non_query("Polo.db3", "DROP TABLE tb_local_CityTable");
 
-			string query = "";
-			query = "CREATE TABLE [tb_local_CityTable]( [Id] [bigint] PRIMARY KEY NOT NULL,"
+			string query = "CREATE TABLE [tb_local_CityTable]( [Id] [bigint] PRIMARY KEY NOT NULL,"
 				+ "[City_Id] [varchar](300) NULL,[City_Name] [varchar](300) NULL)";
 
 			obj_MyInterface.
 			db_non_query("Polo.db3", query); 
 
-			string _data = data;
 			query = "INSERT INTO [tb_local_CityTable] VALUES (";
 			obj_MyInterface.db_insert_bulk
-			("Polo.db3", query, _data);
+			("Polo.db3", query, data);
 		}
 
 		private void New_tb_ClickedAsync(object sender, EventArgs e)

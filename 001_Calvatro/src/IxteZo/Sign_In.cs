@@ -84,9 +84,7 @@ namespace Calvatro.IxteZo
                 // service receives.
                 string data_to_send = "Tb_Users_ByCred_Select_FFS_App" + "~" + name.Text + "~" + pass.Text;
                 clWebService Webservice_obj = new clWebService();
-                string text = await Webservice_obj.GetRest_Async_Main("GetData_twovar", data_to_send);
-                string value = "";
-                value = text;
+                string value = await Webservice_obj.GetRest_Async_Main("GetData_twovar", data_to_send);
                 string s1, s2;
                 // The status is read from characters 1 and 2, skipping the first character of the
                 // response. A reply shorter than 3 characters is padded, so it reads as no profile.
@@ -142,19 +140,17 @@ namespace Calvatro.IxteZo
         {
             iMyInterface userService = Xamarin.Forms.DependencyService.Get<iMyInterface>();
             userService.db_non_query("Polo.db3", "DROP TABLE tb_local_user_ffs");
-            string data_to_send = "";
-            data_to_send = "CREATE TABLE [tb_local_user_ffs]( " +
+            string data_to_send = "CREATE TABLE [tb_local_user_ffs]( " +
                "[Id] [bigint] PRIMARY KEY NOT NULL," +
                "[Name] [varchar](300) NULL," +
                "[Phone_no] [varchar](300) NULL," +
                "[Email_Id] [varchar](300) NULL," +
                "[Designation] [varchar](300) NULL)";
             userService.db_non_query("Polo.db3", data_to_send);
-            string S = data;
             data_to_send = "INSERT INTO [tb_local_user_ffs] VALUES (";
             // Only the opening of the INSERT statement is passed. db_insert_bulk receives the raw
             // row data as its third argument.
-            userService.db_insert_bulk("Polo.db3", data_to_send, S);
+            userService.db_insert_bulk("Polo.db3", data_to_send, data);
             Application.Current.MainPage = new MasterBasePage("11");
         }
 
