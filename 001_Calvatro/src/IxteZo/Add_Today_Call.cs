@@ -262,8 +262,8 @@ namespace Calvatro.IxteZo
             var qry = "Select * from tb_local_user_ffs";
             int iid = 0, iname = 0, iemail = 0, iphoneno = 0;
             string[] s2 = null;
-            var DataSet = DL.db_data_reader_with_column("Polo.db3", qry);
-            string[] rows = DataSet.Split(new[] { "~R~" }, StringSplitOptions.None);
+            var data = DL.db_data_reader_with_column("Polo.db3", qry);
+            string[] rows = data.Split(new[] { "~R~" }, StringSplitOptions.None);
             string[] cols;
 
 
@@ -298,15 +298,14 @@ namespace Calvatro.IxteZo
 
             string wr = "Tb_Select_Doctors_ffs_By_City_App~" + lbl_hidden_City_ffs_Id.Text;
             var cs = new clWebService();
-            var collection = cs.GetRest_Async_Main("GetData_singlevar", wr);
+            var task = cs.GetRest_Async_Main("GetData_singlevar", wr);
 
-            string wr1 = "";
-            wr1 = await collection;
+            string wr1 = await task;
             string title, body;
-            string act1;
+            string status;
 
-            act1 = wr1.PadRight(3).Substring(1, 2);
-            if (act1 == "IE")
+            status = wr1.PadRight(3).Substring(1, 2);
+            if (status == "IE")
             {
                 string[] ieParts = wr1.Split('~');
                 if (ieParts.Length > 1 && ieParts[1].Trim('"') == "A task was canceled.")
@@ -325,7 +324,7 @@ namespace Calvatro.IxteZo
 
                 }
             }
-            else if (act1 == "Fa")
+            else if (status == "Fa")
             {
                 title = "Error";
 
