@@ -80,7 +80,7 @@ namespace Calvatro.IxteZo
             var queryresult1 = dbHelper.db_data_reader_with_column("Polo.db3", qry);
             var arrReadData = queryresult1.Split(new string[] { "~R~" }, StringSplitOptions.None);
             String[] headings, values1;
-            int n = 0, m = 0, o = 0, w = 0;
+            int id_index = 0, name_index = 0, email_index = 0, mob_index = 0;
             headings = arrReadData[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int j = 1; j < arrReadData.Length - 1; j++)
             {
@@ -90,25 +90,25 @@ namespace Calvatro.IxteZo
                 {
                     if (headings[i] == "Id")
                     {
-                        n = i;
+                        id_index = i;
                     }
                     else if (headings[i] == "Name")
                     {
-                        m = i;
+                        name_index = i;
                     }
                     else if (headings[i] == "Email_Id")
                     {
-                        o = i;
+                        email_index = i;
                     }
                     else if (headings[i] == "Phone_no")
                     {
-                        w = i;
+                        mob_index = i;
                     }
                 }
-                user_id = values1[n];
-                user_mob = values1[w];
-                user_email = values1[o];
-                user_name = values1[m];
+                user_id = values1[id_index];
+                user_mob = values1[mob_index];
+                user_email = values1[email_index];
+                user_name = values1[name_index];
             }
         }
 
