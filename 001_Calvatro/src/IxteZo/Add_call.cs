@@ -171,7 +171,7 @@ namespace Calvatro.IxteZo
                 ts = new TimeSpan(1, 12, 23, 62);
             var locator = CrossGeolocator.Current;
             locator.DesiredAccuracy = 50;
-            var position = locator.IsGeolocationEnabled;
+            var is_enabled = locator.IsGeolocationEnabled;
             // Both conditions must hold before the planned call page opens. lbl_City_Hidden.Text
             // is null if no schedule row was parsed.
             if (locator.IsGeolocationAvailable == true && locator.IsGeolocationEnabled == true)
@@ -367,7 +367,7 @@ namespace Calvatro.IxteZo
                
             else if (str_results_test.Contains("$$$$"))
             {
-                ((ListView)lv_List1).ItemsSource = Get_Data11(str_results_test.Replace("$$$$", ""));
+                lv_List1.ItemsSource = Get_Data11(str_results_test.Replace("$$$$", ""));
                 Title = "Today's Schedule";
                 StackLayout stk = new StackLayout { Spacing = 5, Margin = new Thickness(10, 10, 10, 10), Children = { stk_all_up } };
                 Content = stk;

@@ -314,10 +314,10 @@ namespace Calvatro.IxteZo
         private void GetUserData()
         {
 
-            var data__interface2 = DependencyService.Get<iMyInterface>();
+            var db_interface = DependencyService.Get<iMyInterface>();
             string lst_text_query2 = "Select * from tb_local_user_ffs";
             int flag = 0, flag_name = 0, flag_email = 0, flag_mob = 0;
-            string str2 = data__interface2.db_data_reader_with_column("Polo.db3", lst_text_query2);
+            string str2 = db_interface.db_data_reader_with_column("Polo.db3", lst_text_query2);
             string[] words22 = str2.Split(new[] { "~R~" }, StringSplitOptions.None);
             string[] words2 = words22[0].Split(new[] { "#C#" }, StringSplitOptions.None);
             // With several user rows, each one overwrites the fields, so the last row wins. With
@@ -371,9 +371,7 @@ namespace Calvatro.IxteZo
                 IsRunning = true
             };
 
-            var progress = ai;
-
-            Content = progress;
+            Content = ai;
             Title = "Wait";
 
 
@@ -509,14 +507,14 @@ namespace Calvatro.IxteZo
 
             {
 
-                string[] shift2_lst = words23[i].Split(new[] { "#C#" }, StringSplitOptions.None);
+                string[] row_data = words23[i].Split(new[] { "#C#" }, StringSplitOptions.None);
 
                     list.Add(new list_data1()
                     {
-                        lbl_city1 = shift2_lst[City_Flag].Replace("\\n","").Replace("\\r",""),
-                        lbl_no_Doc1 = "Dr. "+shift2_lst[Name_Flag].ToUpper(),
-                        list_desc1 = shift2_lst[Description_Flag],
-                        Date1 = shift2_lst[Call_Details_time_Flag].Split(' ')[0] + Environment.NewLine + shift2_lst[Call_Details_time_Flag].Split(' ')[1].ToUpper(),
+                        lbl_city1 = row_data[City_Flag].Replace("\\n","").Replace("\\r",""),
+                        lbl_no_Doc1 = "Dr. "+row_data[Name_Flag].ToUpper(),
+                        list_desc1 = row_data[Description_Flag],
+                        Date1 = row_data[Call_Details_time_Flag].Split(' ')[0] + Environment.NewLine + row_data[Call_Details_time_Flag].Split(' ')[1].ToUpper(),
                     });
 
             }
