@@ -588,7 +588,7 @@ namespace Calvatro.Polo
                         // app already wrote as dd/MM/yyyy (a Proceed on this page does) is read in
                         // that form; any other form is parsed with a fixed time of day appended,
                         // which depends on the device culture accepting it.
-                        DateTime convert = DateTime.TryParseExact(MyOrder.Date, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime own) ? own : Convert.ToDateTime(MyOrder.Date + " 3:30:00 PM");
+                        DateTime convert = DateTime.TryParseExact(MyOrder.Date, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime parsed) ? parsed : Convert.ToDateTime(MyOrder.Date + " 3:30:00 PM");
                         MyOrder.Date = convert.ToString("dd/MM/yyyy");
 
 
@@ -1038,7 +1038,7 @@ namespace Calvatro.Polo
                                     // in that form (an earlier Proceed wrote it) is read as such;
                                     // any other form is parsed with midnight appended, which
                                     // depends on the device culture.
-                                    MyOrder.Date = (DateTime.TryParseExact(dt, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime own) ? own : Convert.ToDateTime(dt+" 12:00:00 AM")).ToString("dd/MM/yyyy");
+                                    MyOrder.Date = (DateTime.TryParseExact(dt, "dd/MM/yyyy", null, DateTimeStyles.None, out DateTime parsed) ? parsed : Convert.ToDateTime(dt+" 12:00:00 AM")).ToString("dd/MM/yyyy");
                                     MyOrder.Collection_Date = DateTime.Now.ToString("dd/MM/yyyy");
                                     MyOrder.Collection_Time = DateTime.Now.ToString("hh:mm tt");
                                     MyOrder.Total_Amount = lbl_total_val.Text;
@@ -1191,7 +1191,7 @@ namespace Calvatro.Polo
             lbl_sub_val.Text = Math.Round(Convert.ToDouble(Sub_Tot)).ToString();
             // A subtotal of 1000 or more gets no home-visit charge. Anything lower adds 50. For
             // example, a subtotal of 999 gives a total of 1049, while 1000 gives a total of 1000.
-            if (Convert.ToDouble(lbl_sub_val.Text) >= Convert.ToDouble(1000))
+            if (Convert.ToDouble(lbl_sub_val.Text) >= 1000)
             {
                  lbl_home_val.Text = "0";
             }
