@@ -546,14 +546,13 @@ namespace Calvatro.Polo
 
         void Icon_Clicked(object sender, EventArgs e)
         {
-            var Item = (Button)sender;
-            var temp = Item.CommandParameter.ToString();
+            var button = (Button)sender;
+            var temp = button.CommandParameter.ToString();
             if (MyItemsLocal != null)
             {
                 // The removal matches on Temp. Every item sharing that display name is removed,
                 // not only the tapped row. GetData then recomputes all three amounts.
-                var offer_check = MyItemsLocal.Where(x => x.Temp != temp);
-                MyItemsLocal = offer_check.ToList();
+                MyItemsLocal = MyItemsLocal.Where(x => x.Temp != temp).ToList();
                 lv_test.ItemsSource = GetData();
             }
         }
@@ -570,10 +569,10 @@ namespace Calvatro.Polo
         void GetUserData()
         {
             iMyInterface IMyInterface = DependencyService.Get<iMyInterface>();
+            int i_Id = 0;
             int i_Indicator = 0;
-            int i_Code = 0;
             int i_Mobile = 0;
-            int i_Stud_Code = 0;
+            int i_Centre_Id = 0;
             int i_City_Id = 0;
             string SelQuery = "Select * from tb_local_user_Tech";
             string RetData = IMyInterface.db_data_reader_with_column("Polo.db3", SelQuery);
@@ -590,15 +589,15 @@ namespace Calvatro.Polo
                 {
                     if (col[j] == "Id")
                     {
-                        i_Indicator = j;
+                        i_Id = j;
                     }
                     else if (col[j] == "Centre_Id")
                     {
-                        i_Stud_Code = j;
+                        i_Centre_Id = j;
                     }
                     else if (col[j] == "Indicator")
                     {
-                        i_Code = j;
+                        i_Indicator = j;
                     }
                     else if (col[j] == "Phone_no")
                     {
@@ -610,9 +609,9 @@ namespace Calvatro.Polo
                     }
                 }
                 User_mob = str1[i_Mobile];
-                Centre_Id = str1[i_Stud_Code];
-                User_Id = str1[i_Indicator];
-                User_Indic = str1[i_Code];
+                Centre_Id = str1[i_Centre_Id];
+                User_Id = str1[i_Id];
+                User_Indic = str1[i_Indicator];
                 User_City_Id = str1[i_City_Id];
             }
         }
@@ -767,15 +766,15 @@ namespace Calvatro.Polo
                                     MyOrder.Items = Items;
 
 
-                                    var result = new RestClient<Order>();
-                                    var hid = await result.PostAsyncData(MyOrder);
+                                    var client = new RestClient<Order>();
+                                    var id = await client.PostAsyncData(MyOrder);
                                     // The response is expected to carry one wrapper character at
                                     // each end, such as surrounding quotes, followed by at least
                                     // two comma-separated values. For example, "A,B" with its
                                     // quotes becomes A,B, and A and B are passed to billing. A
                                     // shorter reply throws.
-                                    hid = hid.Substring(1, hid.Length - 2);
-                                    await Navigation.PushAsync(new Technician_Billing(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments, mySnrList, Order1));
+                                    id = id.Substring(1, id.Length - 2);
+                                    await Navigation.PushAsync(new Technician_Billing(id.Split(',')[0], id.Split(',')[1].ToString(), Payments, mySnrList, Order1));
                                     // Billing is pushed on top of this page; the form is put back
                                     // for when the technician comes back to it.
                                     this.Title = "User Details";
@@ -821,10 +820,10 @@ namespace Calvatro.Polo
                                     MyOrder.Items = Items;
                                     MyOrder.Temp = ent_name.Text;
                                     MyOrder.Collection_Charges = lbl_home_val.Text;
-                                    var result = new RestClient<Order>();
-                                    var hid = await result.PostAsyncData(MyOrder);
-                                    hid = hid.Substring(1, hid.Length - 2);
-                                    await Navigation.PushAsync(new Technician_Billing(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments, mySnrList, Order1));
+                                    var client = new RestClient<Order>();
+                                    var id = await client.PostAsyncData(MyOrder);
+                                    id = id.Substring(1, id.Length - 2);
+                                    await Navigation.PushAsync(new Technician_Billing(id.Split(',')[0], id.Split(',')[1].ToString(), Payments, mySnrList, Order1));
                                     this.Title = "User Details";
                                     this.Content = scr;
                                 }
@@ -883,10 +882,10 @@ namespace Calvatro.Polo
                                     MyOrder.Items = Items;
 
 
-                                    var result = new RestClient<Order>();
-                                    var hid = await result.PostAsyncData(MyOrder);
-                                    hid = hid.Substring(1, hid.Length - 2);
-                                    await Navigation.PushAsync(new Technician_Billing1(hid.Split(',')[0], hid.Split(',')[1].ToString(), Payments));
+                                    var client = new RestClient<Order>();
+                                    var id = await client.PostAsyncData(MyOrder);
+                                    id = id.Substring(1, id.Length - 2);
+                                    await Navigation.PushAsync(new Technician_Billing1(id.Split(',')[0], id.Split(',')[1].ToString(), Payments));
                                     this.Title = "User Details";
                                     this.Content = scr;
                                 }
