@@ -127,8 +127,7 @@ namespace Calvatro.Polo
                     Orientation = StackOrientation.Horizontal
 
                 };
-                var viewCell = new ViewCell { View=stk_main};
-                return viewCell;
+                return new ViewCell { View=stk_main};
             });
             lv_bill = new ListView
             {
@@ -316,7 +315,7 @@ namespace Calvatro.Polo
         /// Looks up the patient by name, mobile and gender. When none is found, it creates a new
         /// user with an empty UHID.
         /// </summary>
-        private async void GetUserUHIDAsync(Order_Item pName)
+        private async void GetUserUHIDAsync(Order_Item patient_item)
         {
             // A spinner replaces the page while the lookup runs. The real content is restored at
             // the end, even after an exception.
@@ -326,7 +325,7 @@ namespace Calvatro.Polo
 
             // The lookup key is these three values joined with commas and placed into the URL path
             // as is.
-            string UserDetails = pName.Patient_Name + "," + pName.Mobile + "," + pName.Gender;
+            string UserDetails = patient_item.Patient_Name + "," + patient_item.Mobile + "," + patient_item.Gender;
 
             Tb_User tb_User1 = new Tb_User();
             try
@@ -335,12 +334,12 @@ namespace Calvatro.Polo
                 if (tb_User1 == null)
                 {
                     UHID1 = "";
-                    tb_User.Name = pName.Patient_Name;
-                    tb_User.Age = pName.Age;
+                    tb_User.Name = patient_item.Patient_Name;
+                    tb_User.Age = patient_item.Age;
                     tb_User.City = "";
-                    tb_User.Email = pName.Patient_Name;
-                    tb_User.Gender = pName.Gender;
-                    tb_User.Mobile = pName.Mobile;
+                    tb_User.Email = patient_item.Patient_Name;
+                    tb_User.Gender = patient_item.Gender;
+                    tb_User.Mobile = patient_item.Mobile;
                     tb_User.Modify_By = "Technician id =" + User_Id;
                     tb_User.Modify_On = DateTime.Now.ToString();
                     tb_User.OTP = "Technician App";
@@ -349,7 +348,7 @@ namespace Calvatro.Polo
                     tb_User.Rec_Operation = null;
                     tb_User.Rec_State = "I";
                     tb_User.Temp = "A";
-                    tb_User.Temp1 = pName.Address;
+                    tb_User.Temp1 = patient_item.Address;
                     tb_User.Temp2 = "Temp2";
                     Tb_User newUser = await new RestClient<Tb_User>().PostAsyncDataNewUser(tb_User);
                     // The created user's Id is kept so the later update after registration targets
@@ -372,9 +371,9 @@ namespace Calvatro.Polo
                 }
 
             }
-            catch (Exception _x)
+            catch (Exception ex)
             {
-                _x.Message.ToString();
+                ex.Message.ToString();
                 await DisplayAlert("Error", "Please try after some time", "Ok");
             }
 
@@ -408,12 +407,12 @@ namespace Calvatro.Polo
         {
             iMyInterface database = DependencyService.Get<iMyInterface>();
 
-            int k = 0;
-            int l = 0;
-            int m = 0;
-            int n = 0;
-            int o = 0;
-            int p = 0;
+            int id_index = 0;
+            int centre_index = 0;
+            int mobile_index = 0;
+            int indicator_index = 0;
+            int centre_code_index = 0;
+            int city_name_index = 0;
             string GetUser_Detail = "Select * from tb_local_user_Tech";
             string[] get_data = database.db_data_reader_with_column("Polo.db3", GetUser_Detail).Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] Column = get_data[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
@@ -428,7 +427,7 @@ namespace Calvatro.Polo
                 {
                     if (Column[i] == "Id")
                     {
-                        k = i;
+                        id_index = i;
                     }
                     else if (Column[i] == "Tech_Name")
                     {
@@ -436,34 +435,34 @@ namespace Calvatro.Polo
 
                     else if (Column[i] == "Indicator")
                     {
-                        n = i;
+                        indicator_index = i;
                     }
                     else if (Column[i] == "Centre_Id")
                     {
-                        l = i;
+                        centre_index = i;
                     }
                     else if (Column[i] == "Phone_no")
                     {
-                        m = i;
+                        mobile_index = i;
                     }
                     else if (Column[i] == "Centre_code")
                     {
-                        o = i;
+                        centre_code_index = i;
                     }
                     else if (Column[i] == "City_Name")
                     {
-                        p = i;
+                        city_name_index = i;
                     }
                 }
 
-                User_mob = Column_Data[m];
-                Centre_Id = Column_Data[l];
-                User_Id = Column_Data[k];
+                User_mob = Column_Data[mobile_index];
+                Centre_Id = Column_Data[centre_index];
+                User_Id = Column_Data[id_index];
 
-                User_type = Column_Data[n];
+                User_type = Column_Data[indicator_index];
 
-                CentreCode = Column_Data[o];
-                User_City_Name = Column_Data[p];
+                CentreCode = Column_Data[centre_code_index];
+                User_City_Name = Column_Data[city_name_index];
             }
         }
         private async void Btn_proceed_ClickedAsync(object sender, EventArgs e)
@@ -773,13 +772,12 @@ namespace Calvatro.Polo
         /// </summary>
         public List<Billing_Data> Get_Data()
         {
-            var lst = new List<Billing_Data>
+            return new List<Billing_Data>
             {
                 new Billing_Data { Id = 1, Method = "Cash", Image = "cash.png" },
                 new Billing_Data { Id = 2, Method = "Credit or Debit Card", Image = "credit.png" },
                 new Billing_Data { Id = 3, Method = "CHEQUE", Image = "mwallet.png" },
             };
-            return lst;
         }
         private async void GetOrderDetailAsync(string id, string OID)
         {
