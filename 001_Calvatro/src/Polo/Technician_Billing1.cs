@@ -43,16 +43,15 @@ namespace Calvatro.Polo
             this.BackgroundColor = Color.White;
             this.Title = "Billing";
 
-            DataTemplate template;
-            template = new DataTemplate(() =>
+            DataTemplate template = new DataTemplate(() =>
             {
-                Image img_country = new Image()
+                Image img_method = new Image()
                 {
                     HorizontalOptions = LayoutOptions.Start,
                     WidthRequest = 60,
                     HeightRequest = 60
                 };
-                img_country.SetBinding(Image.SourceProperty, "Image");
+                img_method.SetBinding(Image.SourceProperty, "Image");
 
                 Label Name_lbl = new Label()
                 {
@@ -71,7 +70,7 @@ namespace Calvatro.Polo
                     Orientation = StackOrientation.Horizontal,
                     Children =
                {
-                   img_country,Name_lbl
+                   img_method,Name_lbl
                }
                 };
                 return new ViewCell { View = stack };
@@ -139,8 +138,8 @@ namespace Calvatro.Polo
             {
                 if (e.SelectedItem == null)
                     return;
-                var PK = (Billing_Data)e.SelectedItem;
-                if (PK.Id == 1)
+                var Mybill = (Billing_Data)e.SelectedItem;
+                if (Mybill.Id == 1)
                 {
 
                     mode = "COD";
@@ -151,7 +150,7 @@ namespace Calvatro.Polo
                     ent_Reference.IsEnabled = false;
                     ent_Reference.IsVisible = false;
                 }
-                else if (PK.Id == 2)
+                else if (Mybill.Id == 2)
                 {
                     mode = "Credit/Debit Card";
                     btn_proceed.IsEnabled = true;
@@ -161,7 +160,7 @@ namespace Calvatro.Polo
                     ent_Reference.IsEnabled = true;
                     ent_Reference.IsVisible = true;
                 }
-                else if (PK.Id == 3)
+                else if (Mybill.Id == 3)
                 {
                     mode = "M-Wallet";
                     btn_proceed.IsEnabled = true;
@@ -370,7 +369,7 @@ namespace Calvatro.Polo
         /// </summary>
         public List<Billing_Data> Get_Data()
         {
-            List<Billing_Data> bk_data = new List<Billing_Data>()
+            return new List<Billing_Data>()
             {
                 new Billing_Data()
                 {
@@ -385,7 +384,6 @@ namespace Calvatro.Polo
                     Id=3,Method="Mobile Wallet",Image="mwallet.png",
                 },
             };
-            return bk_data;
         }
 
         public class Billing_Data
