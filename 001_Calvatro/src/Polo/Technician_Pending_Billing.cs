@@ -152,8 +152,8 @@ namespace Calvatro.Polo
 
 
                 if (e.SelectedItem == null) return;
-                var Applicationpersoddn = (Billing_Data)e.SelectedItem;
-                if (Applicationpersoddn.Id == 1)
+                var Mybill = (Billing_Data)e.SelectedItem;
+                if (Mybill.Id == 1)
                 {
                     // Cash needs no reference, so the reference entry is hidden. Any text typed
                     // earlier under another method stays in it and is still posted.
@@ -165,7 +165,7 @@ namespace Calvatro.Polo
                     ent_Reference.IsEnabled = false;
                     ent_Reference.IsVisible = false;
                 }
-                else if (Applicationpersoddn.Id == 2)
+                else if (Mybill.Id == 2)
                 {
                     mode = "Credit/Debit Card";
                     btn_proceed.IsEnabled = true;
@@ -175,7 +175,7 @@ namespace Calvatro.Polo
                     ent_Reference.IsEnabled = true;
                     ent_Reference.IsVisible = true;
                 }
-                else if (Applicationpersoddn.Id == 3)
+                else if (Mybill.Id == 3)
                 {
                     mode = "M-Wallet";
                     btn_proceed.IsEnabled = true;
@@ -201,40 +201,40 @@ namespace Calvatro.Polo
                 iMyInterface imy = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
                 int cl1 = 0, cl2 = 0, cl3 = 0, cl4 = 0;
 
-                string q11 = "Select * from tb_local_user_Tech";
+                string query = "Select * from tb_local_user_Tech";
 
                 
-                    string p12 = imy.db_data_reader_with_column("Polo.db3", q11);
-                    string[] r2 = p12.Split(new string[] { "~R~" }, StringSplitOptions.None);
-                    string[] c2 = r2[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                    for (int j = 1; j < r2.Length - (1); j++)
+                    string local_user = imy.db_data_reader_with_column("Polo.db3", query);
+                    string[] rows = local_user.Split(new string[] { "~R~" }, StringSplitOptions.None);
+                    string[] columns = rows[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                    for (int j = 1; j < rows.Length - 1; j++)
                     {
-                        string[] b2 = r2[j].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                        for (int i4 = 0; i4 < c2.Length - (1); i4++)
+                        string[] row_data = rows[j].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        for (int i = 0; i < columns.Length - 1; i++)
                         {
 
-                            if (c2[i4] == "Id")
+                            if (columns[i] == "Id")
                             {
-                                cl1 = i4;
+                                cl1 = i;
                             }
-                            else if (c2[i4] == "Centre_Id")
+                            else if (columns[i] == "Centre_Id")
                             {
-                                cl3 = i4;
+                                cl3 = i;
                             }
-                            else if (c2[i4] == "Indicator")
+                            else if (columns[i] == "Indicator")
                             {
-                                cl2 = i4;
+                                cl2 = i;
                             }
-                            else if (c2[i4] == "Phone_no")
+                            else if (columns[i] == "Phone_no")
                             {
-                                cl4 = i4;
+                                cl4 = i;
                             }
                         }
 
-                        User_mob = b2[cl4];
-                        Centre_Id = b2[cl3];
-                        User_Id = b2[cl1];
-                    User_type = b2[cl2];
+                        User_mob = row_data[cl4];
+                        Centre_Id = row_data[cl3];
+                        User_Id = row_data[cl1];
+                    User_type = row_data[cl2];
 
                 }
 
