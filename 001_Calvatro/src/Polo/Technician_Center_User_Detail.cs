@@ -263,12 +263,10 @@ namespace Calvatro.Polo
                     }
                 };
 
-                var viewCell = new ViewCell
+                return new ViewCell
                 {
                     View = sublayout
                 };
-
-                return viewCell;
             });
 
             lv_test = new ListView
@@ -426,46 +424,46 @@ namespace Calvatro.Polo
             iMyInterface obj = DependencyService.Get<iMyInterface>();
             int id = 0, centreid = 0, mob = 0;
 
-            string query23 = "Select * from tb_local_user_Tech";
-            string value23 = obj.db_data_reader_with_column("Polo.db3", query23);
+            string query = "Select * from tb_local_user_Tech";
+            string local_user = obj.db_data_reader_with_column("Polo.db3", query);
 
             // The reader returns one string: rows are separated by "~R~" and columns by "#C#". Row
             // 0 holds the column names, so columns are found by name rather than by a fixed
             // position.
-            string[] rows23 = value23.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            string[] rows = local_user.Split(new string[] { "~R~" }, StringSplitOptions.None);
 
-            string[] position23 = rows23[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+            string[] columns = rows[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
             // The loop starts at 1 to skip the header row and stops before the last element. Each
             // data row overwrites the three fields, so the last row read wins.
-            for (int i = 1; i < rows23.Length - 1; i++)
+            for (int i = 1; i < rows.Length - 1; i++)
             {
-                string[] columns23 = rows23[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                string[] row_data = rows[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 // The header index is matched by name on every row. If a name is not found, its
                 // index stays 0 and that field takes column 0's value.
-                for (int j = 0; j < position23.Length - 1; j++)
+                for (int j = 0; j < columns.Length - 1; j++)
                 {
-                    if (position23[j] == "Id")
+                    if (columns[j] == "Id")
                     {
                         id = j;
                     }
-                    else if (position23[j] == "Tech_Name")
+                    else if (columns[j] == "Tech_Name")
                     {
                     }
-                    else if (position23[j] == "Centre_Id")
+                    else if (columns[j] == "Centre_Id")
                     {
                         centreid = j;
                     }
-                    else if (position23[j] == "Phone_no")
+                    else if (columns[j] == "Phone_no")
                     {
                         mob = j;
                     }
                 }
                 // The indices come from the header, so a row with fewer columns than the header
                 // would throw IndexOutOfRangeException here.
-                User_mob = columns23[mob];
-                Centre_Id = columns23[centreid];
-                User_Id = columns23[id];
+                User_mob = row_data[mob];
+                Centre_Id = row_data[centreid];
+                User_Id = row_data[id];
             }
         }
 
