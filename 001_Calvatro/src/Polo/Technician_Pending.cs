@@ -172,9 +172,9 @@ namespace Calvatro.Polo
 			if (e.SelectedItem == null)
 				return;
 
-			var techie_details = (Pending_Payments)e.SelectedItem;
+			var pending_bill = (Pending_Payments)e.SelectedItem;
 
-			await Navigation.PushAsync(new Technician_Pending_Billing(techie_details));
+			await Navigation.PushAsync(new Technician_Pending_Billing(pending_bill));
 
 			((ListView)sender).SelectedItem = null;
 		}
