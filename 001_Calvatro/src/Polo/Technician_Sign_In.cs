@@ -97,10 +97,10 @@ namespace Calvatro.Polo
                     Content = loading;
                     this.Title = "Wait";
                     var data = new Calvatro.Model.Tech_Login();
-                    var customersApi = new Plugin.RestClient.RestClient<Calvatro.Model.Tech_Login>();
+                    var loginApi = new Plugin.RestClient.RestClient<Calvatro.Model.Tech_Login>();
                     try
                     {
-                        data = await customersApi.GetAsyncDataNoList("Technician/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
+                        data = await loginApi.GetAsyncDataNoList("Technician/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
                     }
                     catch (Exception)
                     {
@@ -136,10 +136,10 @@ namespace Calvatro.Polo
                     Content = loading;
                     this.Title = "Wait";
                     var data = new Calvatro.Model.CollectionCentre();
-                    var customersApi = new Plugin.RestClient.RestClient<Calvatro.Model.CollectionCentre>();
+                    var loginApi = new Plugin.RestClient.RestClient<Calvatro.Model.CollectionCentre>();
                     try
                     {
-                        data = await customersApi.GetAsyncDataNoList("Center/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
+                        data = await loginApi.GetAsyncDataNoList("Center/Login/" + Uri.EscapeDataString(name.Text) + "/" + Uri.EscapeDataString(pass.Text) + "");
                     }
                     catch (Exception)
                     {
@@ -179,15 +179,13 @@ namespace Calvatro.Polo
                     string serviceName = "Tb_Users_ByCred_Select_FFS_App~" + Uri.EscapeDataString(name.Text) + "~" + Uri.EscapeDataString(pass.Text) + "";
                     clWebService objWebservice = new clWebService();
                     Task<string> t2 = objWebservice.GetRest_Async_Main("GetData_twovar", serviceName);
-                    string r1 = "";
-
-                    r1 = await t2;
-                    var rch5 = "";
+                    string r1 = await t2;
+                    var err_msg = "";
                     var errr = r1.Substring(1, 2);
                     if (errr == "IE")
                     {
-                        rch5 = r1.Split('~')[1];
-                        if (rch5 == "A task was canceled.")
+                        err_msg = r1.Split('~')[1];
+                        if (err_msg == "A task was canceled.")
                         {
                             string title = "Internet Error";
                             string messsage = "Please try after some time. Make sure that you have an active internet connection";
@@ -234,8 +232,7 @@ namespace Calvatro.Polo
         {
             iMyInterface propertyInterface = DependencyService.Get<iMyInterface>();
             propertyInterface.db_non_query("Polo.db3", "DROP TABLE tb_local_user_Tech");
-            string qry = "";
-            qry = "CREATE TABLE [tb_local_user_Tech]( [Id] [bigint] PRIMARY KEY NOT NULL,[Tech_Name] [varchar](300) NULL,[Indicator] [varchar](300) NULL,[Phone_no] [varchar](300) NULL,[Centre_Id] [varchar](300) NULL,[City_Id] [varchar](300) NULL,[Centre_code] [varchar](300) NULL,[City_Name] [varchar](300) NULL)";
+            string qry = "CREATE TABLE [tb_local_user_Tech]( [Id] [bigint] PRIMARY KEY NOT NULL,[Tech_Name] [varchar](300) NULL,[Indicator] [varchar](300) NULL,[Phone_no] [varchar](300) NULL,[Centre_Id] [varchar](300) NULL,[City_Id] [varchar](300) NULL,[Centre_code] [varchar](300) NULL,[City_Name] [varchar](300) NULL)";
             propertyInterface.db_non_query("Polo.db3", qry);
             string bulkdata = data;
             qry = "INSERT INTO [tb_local_user_Tech] VALUES (";
@@ -247,8 +244,7 @@ namespace Calvatro.Polo
         {
             iMyInterface propertyInterface = DependencyService.Get<iMyInterface>();
             propertyInterface.db_non_query("Polo.db3", "DROP TABLE tb_local_user_ffs");
-            string qry = "";
-            qry = "CREATE TABLE [tb_local_user_ffs]( [Id] [bigint] PRIMARY KEY NOT NULL,[Name] [varchar](300) NULL,[Phone_no] [varchar](300) NULL,[Email_Id] [varchar](300) NULL,[Designation] [varchar](300) NULL)";
+            string qry = "CREATE TABLE [tb_local_user_ffs]( [Id] [bigint] PRIMARY KEY NOT NULL,[Name] [varchar](300) NULL,[Phone_no] [varchar](300) NULL,[Email_Id] [varchar](300) NULL,[Designation] [varchar](300) NULL)";
             propertyInterface.db_non_query("Polo.db3", qry);
             string bulkdata = data;
             qry = "INSERT INTO [tb_local_user_ffs] VALUES (";
