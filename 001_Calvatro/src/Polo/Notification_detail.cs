@@ -136,9 +136,7 @@ namespace Calvatro.Polo
 
 				Task<String> list_data_mobile = obj_Web_service_class.GetRest_Async_Main("GetData_singlevar", tb_name);
 
-				string response_data = "";
-
-				response_data = await list_data_mobile;
+				string response_data = await list_data_mobile;
 
 				string error;
 
@@ -187,11 +185,11 @@ namespace Calvatro.Polo
 					scr = new ScrollView();
 
 					Get_Data(response_data);
-					var stk_Isolations = new StackLayout
+					var stk_detail = new StackLayout
 					{
 						Children = { stk_Combine }
 					};
-					scr.Content = stk_Isolations;
+					scr.Content = stk_detail;
 
 					Title = "Notification";
 

@@ -83,9 +83,7 @@ namespace Calvatro.Polo
 
 				Task<String> list_data_mobile = obj_Web_service_class.GetRest_Async_Main("GetData_novar", tb_name);
 
-				string response_data = "";
-
-				response_data = await list_data_mobile;
+				string response_data = await list_data_mobile;
 
 				string error;
 
@@ -135,14 +133,14 @@ namespace Calvatro.Polo
 
 					lv_List.ItemsSource = Get_Data(response_data);
 
-					var stk_Isolations = new StackLayout
+					var stk_list = new StackLayout
 					{
 						Children = {lv_List}
 					};
 
 					Title = "Locations";
 
-					scr.Content = stk_Isolations;
+					scr.Content = stk_list;
 
 					Content = scr;
 
