@@ -249,7 +249,7 @@ namespace Calvatro.Polo
             lv_List.ItemSelected += (sender, e) =>
             {
                 if (e.SelectedItem == null) return;
-                var Applicationperson = (Packages)e.SelectedItem;
+                var selected_package = (Packages)e.SelectedItem;
                 ((ListView)sender).SelectedItem = null;
             };
         }

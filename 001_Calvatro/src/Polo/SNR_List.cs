@@ -264,14 +264,14 @@ namespace Calvatro.Polo
         /// </summary>
         private void GetUserData()
         {
-            iMyInterface nat = DependencyService.Get<iMyInterface>();
+            iMyInterface service = DependencyService.Get<iMyInterface>();
             var Id_tech = 0;
             var Name_tech = 0;
             var centre_id = 0;
             var mobile = 0;
             string Sqcmd = "Select * from tb_local_user_Tech";
-            var CountInfo = nat.db_data_reader_with_column("Polo.db3", Sqcmd);
-            string[] rowsper = CountInfo.Split(new[] { "~R~" }, StringSplitOptions.None);
+            var user_data = service.db_data_reader_with_column("Polo.db3", Sqcmd);
+            string[] rowsper = user_data.Split(new[] { "~R~" }, StringSplitOptions.None);
             string[] colpitper1 = rowsper[0].Split(new[] { "#C#" }, StringSplitOptions.None);
             // The last split piece is skipped, so a trailing row separator gives no empty row. If
             // several users are stored, the last row read wins.

@@ -32,7 +32,7 @@ namespace Calvatro.Polo
         Order_Item selected_item = new Order_Item();
         Order order = new Order();
         Order myorder = new Order();
-        Order_Item thsiOrderI = new Order_Item();
+        Order_Item order_item = new Order_Item();
         Button add, btn_search;
 
         List<Snr_list> new_snr_list = new List<Snr_list>();
@@ -52,7 +52,7 @@ namespace Calvatro.Polo
         /// </summary>
         public SNR_List1(Patient_Name patient, Order MyOrder, Order_Item orderI, string type, List<Snr_list> mysnrlist)
         {
-            thsiOrderI = orderI;
+            order_item = orderI;
             Items_Id = orderI.Item_Id;
             Item_Type = type;
             if (mysnrlist.Count != 0)
@@ -241,33 +241,32 @@ namespace Calvatro.Polo
             string quryry = "Select * from tb_local_user_Tech";
             string ss = service.db_data_reader_with_column("Polo.db3", quryry);
             string[] ss1 = ss.Split(new[] { "~R~" }, StringSplitOptions.None);
-            var new_values = ss1[0];
-            string[] new_users = new_values.Split(new[] { "#C#" }, StringSplitOptions.None);
+            string[] column_names = ss1[0].Split(new[] { "#C#" }, StringSplitOptions.None);
             // Skips the header row and the segment after the last "~R~". When there are several
             // rows, the fields keep the values of the last row.
             for (int x = 1; x < ss1.Length - 1; x++)
             {
-                string[] mynews = ss1[x].Split(new[] { "#C#" }, StringSplitOptions.None);
+                string[] user_row = ss1[x].Split(new[] { "#C#" }, StringSplitOptions.None);
                 // Finds each column index by its header name. Any name that is not found leaves
                 // its index at 0.
-                for (int u = 0; u < new_users.Length - 1; u++)
+                for (int u = 0; u < column_names.Length - 1; u++)
                 {
-                    if (new_users[u] == "Id")
+                    if (column_names[u] == "Id")
                     {
                         coloumn_id = u;
 
                     }
-                    else if (new_users[u] == "Tech_Name")
+                    else if (column_names[u] == "Tech_Name")
                     {
                         coloumn_Name = u;
 
                     }
-                    else if (new_users[u] == "Centre_Id")
+                    else if (column_names[u] == "Centre_Id")
                     {
                         coloumn_Centre = u;
 
                     }
-                    else if (new_users[u] == "Phone_no")
+                    else if (column_names[u] == "Phone_no")
                     {
                         coloumn_Mob = u;
 
@@ -275,10 +274,10 @@ namespace Calvatro.Polo
 
                 }
 
-                User_mob = mynews[coloumn_Mob];
-                Centre_Id = mynews[coloumn_Centre];
-                User_Id = mynews[coloumn_id];
-                User_name = mynews[coloumn_Name];
+                User_mob = user_row[coloumn_Mob];
+                Centre_Id = user_row[coloumn_Centre];
+                User_Id = user_row[coloumn_id];
+                User_name = user_row[coloumn_Name];
             }
 
 
