@@ -93,15 +93,13 @@ namespace Calvatro.Polo
         }
         async void DeleteUsrCartAsync(string usrmob)
         {
-            string s_Json;
-            s_Json = "Tb_Add_To_Cart_Delete_By_Mob_App~" + usrmob;
+            string s_Json = "Tb_Add_To_Cart_Delete_By_Mob_App~" + usrmob;
             clWebService clWebService = new clWebService();
             var response = clWebService.GetRest_Async_Main("GetData_singlevar",s_Json);
-            string xy = "";
-            xy = await response;
-            if (xy.Substring(1, 2) == "IE")
+            string response_data = await response;
+            if (response_data.Substring(1, 2) == "IE")
             {
-                if (xy.Split('~')[1] == "A task was canceled.")
+                if (response_data.Split('~')[1] == "A task was canceled.")
                 {
                     string title = "Internet Error";
                     string message = "Please try after some time. Make sure that you have active internet";
@@ -116,10 +114,10 @@ namespace Calvatro.Polo
                     await Navigation.PushAsync(new Calvatro.Ivy.Sign_In());
                 }
             }
-            else if (xy.Substring(1, 2) == "Fa")
+            else if (response_data.Substring(1, 2) == "Fa")
             {
                 string title = "Error";
-                string message = "Please try after some time. Error Text:" + xy;
+                string message = "Please try after some time. Error Text:" + response_data;
                 await DisplayAlert(title, message, "Ok");
                 await Navigation.PushAsync(new Calvatro.Ivy.Sign_In());
             }
