@@ -217,8 +217,7 @@ namespace Calvatro.Polo
             lv_List.ItemsSource = lst_data_main.Where(x => x.Tech_Name.ToLower().Contains(entSearch.Text.ToLower())).ToList();
             scr = new ScrollView();
             Title = "Search Technician";
-            var new_img_scrlview = new StackLayout { Children = { stks, lv_List } };
-            scr.Content = new_img_scrlview;
+            scr.Content = new StackLayout { Children = { stks, lv_List } };
             Content = scr;
         }
 
@@ -245,8 +244,7 @@ namespace Calvatro.Polo
             Title = "Search Technician";
             // The search row sits above the list inside one scroll view, replacing the activity
             // indicator.
-            var new_img_scrlview = new StackLayout { Children = { stks, lv_List } };
-            scr.Content = new_img_scrlview;
+            scr.Content = new StackLayout { Children = { stks, lv_List } };
             Content = scr;
         }
     }
