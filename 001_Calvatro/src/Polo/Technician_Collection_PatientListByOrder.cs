@@ -63,12 +63,12 @@ namespace Calvatro.Polo
                     FontSize = 15,
                 };
                 details.SetBinding(Label.TextProperty, "Patient_Name");
-                var address = new Label()
+                var mobile = new Label()
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     FontSize = 15,
                 };
-                address.SetBinding(Label.TextProperty, "Mobile");
+                mobile.SetBinding(Label.TextProperty, "Mobile");
                 var second_col = new StackLayout()
                 {
                     Padding=new Thickness(2,5,0,5),
@@ -78,7 +78,7 @@ namespace Calvatro.Polo
                     {
                         details,
 
-                        address,
+                        mobile,
                     }
                 };
 
@@ -122,20 +122,20 @@ namespace Calvatro.Polo
                 if (e.SelectedItem == null)
                     return;
 
-                var Cfa = (Order_Item)e.SelectedItem;
+                var selected_item = (Order_Item)e.SelectedItem;
                 // Temp2 "A" marks an item that is finished or deleted. Rec_State then chooses the
                 // message, and any other state shows nothing.
-                if (Cfa.Temp2 != "A")
+                if (selected_item.Temp2 != "A")
                 {
                     // new_snr_list is passed while still empty, since nothing in this page fills
                     // it.
-                    await Navigation.PushAsync(new Technician_User_Detail(Orders, Cfa.Patient_Name, new_snr_list));
+                    await Navigation.PushAsync(new Technician_User_Detail(Orders, selected_item.Patient_Name, new_snr_list));
                 }
-                else if (Cfa.Temp2 == "A" && Cfa.Rec_State == "D")
+                else if (selected_item.Temp2 == "A" && selected_item.Rec_State == "D")
                 {
                     await DisplayAlert("Alert", "Order has been deleted.", "OK");
                 }
-                else if(Cfa.Temp2 == "A" && Cfa.Rec_State == "I")
+                else if(selected_item.Temp2 == "A" && selected_item.Rec_State == "I")
                 {
                     await DisplayAlert("Alert", "Order Completed Successfully.", "OK");
                 }
