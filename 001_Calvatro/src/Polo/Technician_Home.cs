@@ -116,8 +116,8 @@ namespace Calvatro.Polo
 		void GetUSerData(){iMyInterface dependency_get;int Id=0;
 			int Indicator=0;int Centre=0;int phone=0;string columns="";
 			dependency_get = DependencyService.Get<iMyInterface> ();
-			string QueryResult ="Select *"+columns+" from "+"tb_local_user_Tech";
-			string dataString =dependency_get .db_data_reader_with_column ("Polo.db3",QueryResult);
+			string query ="Select *"+columns+" from "+"tb_local_user_Tech";
+			string dataString =dependency_get .db_data_reader_with_column ("Polo.db3",query);
 			string[] tbls = dataString.Split(new string[] { "~R~" }, StringSplitOptions.None);
 			string[] columnNames = tbls[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 			for (int i = 1; i < tbls.Length-1; i++)
