@@ -15,7 +15,7 @@ namespace Calvatro.Polo
 		Label lbl_header, lbl_footer;
 		Button btn_LogOut,btn_Cancel,btn_confirm;
 		Editor edt_reason;
-        string Panme;
+        string patient_name;
         Order myOrder = new Order();
         Tb_OrderCancel cancel = new Tb_OrderCancel();
         List<Order_Item> item = new List<Order_Item>();
@@ -92,14 +92,14 @@ namespace Calvatro.Polo
                 resulting = resulting.Substring(1, resulting.Length - 2);
                 cancel.Order_Id = myOrder.Order_Id;
                 cancel.Reason = edt_reason.Text;
-                Order_Item practice = new Order_Item();
+                Order_Item deleted_item = new Order_Item();
                 foreach (Order_Item list in item)
                 {
-                    practice = item.Where(x => x.Rec_State == "D").FirstOrDefault();
+                    deleted_item = item.Where(x => x.Rec_State == "D").FirstOrDefault();
                 }
-                Panme = practice.Patient_Name;
-                cancel.Total_Price = Panme;
-                cancel.Disc_Price = practice.Mobile;
+                patient_name = deleted_item.Patient_Name;
+                cancel.Total_Price = patient_name;
+                cancel.Disc_Price = deleted_item.Mobile;
                 var res1 = new Plugin.RestClient.RestClient<Tb_OrderCancel>();
                 await res1.PostAsyncCancelData(cancel);
             }
