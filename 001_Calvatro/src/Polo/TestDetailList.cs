@@ -331,12 +331,12 @@ namespace Calvatro.Polo
             var auth = string.Format("{0}:{1}", "API_USER_PLACEHOLDER", "API_PASSWORD_PLACEHOLDER");
             var val = Convert.ToBase64String(Encoding.UTF8.GetBytes(auth));
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", val);
-            var Str_costList = "Tb_Add_To_Cart_Test_Insert_App~" + str_Sd;
+            var str_post_data = "Tb_Add_To_Cart_Test_Insert_App~" + str_Sd;
 
             // Every "." in the posted string is sent as "dot".
-            Str_costList = Str_costList.Replace(".", "dot");
-            var basicauthval = Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(Str_costList));
-            string Input_String3 = Str_costList;
+            str_post_data = str_post_data.Replace(".", "dot");
+            var basicauthval = Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(str_post_data));
+            string Input_String3 = str_post_data;
             var url2 = "https://cms-service.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Test_Insert_App";
             var content = new StringContent(Input_String3);
             var response = await client.PostAsync(url2, content);
@@ -360,9 +360,9 @@ namespace Calvatro.Polo
             var auth = string.Format("{0}:{1}", "API_USER_PLACEHOLDER", "API_PASSWORD_PLACEHOLDER");
             var val = Convert.ToBase64String(Encoding.UTF8.GetBytes(auth));
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", val);
-            var Str_costList = "Tb_App_Insert~" + test_id;
-            var url2 = "https://cms-service.example/api/lab/Insert_Data1/"+ Str_costList;
-            var content = new StringContent(Str_costList);
+            var str_post_data = "Tb_App_Insert~" + test_id;
+            var url2 = "https://cms-service.example/api/lab/Insert_Data1/"+ str_post_data;
+            var content = new StringContent(str_post_data);
             var response = await client.PostAsync(url2, content);
             if (response.IsSuccessStatusCode)
             {
