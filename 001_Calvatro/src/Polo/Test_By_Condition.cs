@@ -70,10 +70,9 @@ namespace Calvatro.Polo
             string Url = "Tb_Condition_Select_All";
 
             clWebService ws = new clWebService();
-            string res = "";
 
             Task<string> tsk = ws.GetRest_Async_Main("GetData_novar", Url);
-            res = await tsk;
+            string res = await tsk;
 
 
             // Error either no internet or error from server
