@@ -232,10 +232,9 @@ namespace Calvatro.Polo
             iMyInterface objiMyInterface = DependencyService.Get<iMyInterface>();
 
             string strQuery = "Select * from tb_local_user";
-            int id = 0, email = 0, mob = 0;
+            int name = 0, email = 0, mob = 0;
             string strLineUser = objiMyInterface.db_data_reader_with_column("Polo.db3", strQuery);
-            string[] strSplitSyncUser;
-            strSplitSyncUser = strLineUser.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            string[] strSplitSyncUser = strLineUser.Split(new string[] { "~R~" }, StringSplitOptions.None);
 
             //---to get column ids --- table FROM local db ------
             string[] column_array = strSplitSyncUser[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
@@ -249,7 +248,7 @@ namespace Calvatro.Polo
                     }
                     else if (column_array[k] == "Name")
                     {
-                        id = k;
+                        name = k;
                     }
                     else if (column_array[k] == "Email")
                     {
@@ -263,7 +262,7 @@ namespace Calvatro.Polo
 
                 User_mob = dataSave0[mob];
                 User_email = dataSave0[email];
-                User_name = dataSave0[id];
+                User_name = dataSave0[name];
             }
         }
 
@@ -317,14 +316,13 @@ namespace Calvatro.Polo
             iMyInterface objiMyInterface = DependencyService.Get<iMyInterface>();
 
             string table_not_empty = "0";
-            int str_CityId = 0;
+            int city_id_index = 0;
             string strQuery = "Select * from tb_local_CityTable";
             string strLineCity = objiMyInterface.db_data_reader_with_column("Polo.db3", strQuery);
 
 
             //---to get column ids --- table FROM local db ------
-            string[] strSplitSyncRecordCity;
-            strSplitSyncRecordCity = strLineCity.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            string[] strSplitSyncRecordCity = strLineCity.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] column_array_temp = strSplitSyncRecordCity[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int j = 1; j < strSplitSyncRecordCity.Length - 1; j++)
             {
@@ -340,11 +338,11 @@ namespace Calvatro.Polo
                     }
                     else if (column_array_temp[k] == "City_Id")
                     {
-                        str_CityId = k;
+                        city_id_index = k;
                     }
 
                 }
-                str_city_id = dataSave0[str_CityId];
+                str_city_id = dataSave0[city_id_index];
             }
         }
 
@@ -365,10 +363,9 @@ namespace Calvatro.Polo
 
             clWebService rest1 = new clWebService();
 
-            Task<string> Add = rest1.GetRest_Async_Main("GetData_twovar", Http_Content);
+            Task<string> task = rest1.GetRest_Async_Main("GetData_twovar", Http_Content);
 
-            string str = "";
-            str = await Add;
+            string str = await task;
 
             var chk = str.Substring(1, 2);
             if (chk == "IE")
@@ -502,10 +499,9 @@ namespace Calvatro.Polo
 
             clWebService rest1 = new clWebService();
 
-            Task<string> Add = rest1.GetRest_Async_Main("GetData_singlevar", Http_Content);
+            Task<string> task = rest1.GetRest_Async_Main("GetData_singlevar", Http_Content);
 
-            string str = "";
-            str = await Add;
+            string str = await task;
 
             var chk = str.Substring(1, 2);
             if (chk == "IE")
