@@ -156,13 +156,13 @@ namespace Calvatro.Polo
 
                 string mobile_number = "oid~" + entry_mobileno.Text;
                 string restApiurl = "https://otp-service.example/api/app/Send_Otp_Only/" + Uri.EscapeDataString(mobile_number);
-                StringContent client = new StringContent(mobile_number);
+                StringContent post_content = new StringContent(mobile_number);
 
                 HttpResponseMessage response;
                 string content;
                 try
                 {
-                    response = await c.PostAsync(restApiurl, client);
+                    response = await c.PostAsync(restApiurl, post_content);
                     content = await response.Content.ReadAsStringAsync();
                 }
                 catch (Exception)
@@ -182,7 +182,7 @@ namespace Calvatro.Polo
                         return;
                     }
                     await DisplayAlert("SUCCESS", "OTP has been sent to the mobile", "Ok");
-                    mob_Otp =  content.Replace('"',' ').ToString().Trim();
+                    mob_Otp =  content.Replace('"',' ').Trim();
                    
                    Title = "OTP Authentication";
                    Content = stck_main2;
@@ -274,19 +274,19 @@ namespace Calvatro.Polo
         }
         async public void Get_DataAsync(string data)
         {
-            List<Model.CollectionCentre> advertiserLists = new List<Model.CollectionCentre>();
+            List<Model.CollectionCentre> centre_list = new List<Model.CollectionCentre>();
             Content = new ActivityIndicator { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.Black, IsVisible = true, IsRunning = true };
             Title = "Wait";
             var client = new Plugin.RestClient.RestClient<Model.CollectionCentre>();
             try
             {
-                advertiserLists = await client.GetAsyncData("Center/By_CityId/"+data);
+                centre_list = await client.GetAsyncData("Center/By_CityId/"+data);
             }
             catch (Exception)
             {
                 await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
             }
-            lv_List.ItemsSource = advertiserLists;
+            lv_List.ItemsSource = centre_list;
             Content = lv_List;
         }
     }
@@ -378,8 +378,7 @@ namespace Calvatro.Polo
         {
             iMyInterface db = DependencyService.Get<iMyInterface>();
             db.db_non_query("Polo.db3", "DROP TABLE tb_local_CityTable");
-            string sql_cmd = "";
-            sql_cmd = "CREATE TABLE [tb_local_CityTable](" +
+            string sql_cmd = "CREATE TABLE [tb_local_CityTable](" +
                 "[Id] [bigint] PRIMARY KEY NOT NULL," +
                "[City_Id] [varchar](300) NULL," +
                "[City_Name] [varchar](300) NULL)";
@@ -394,12 +393,11 @@ namespace Calvatro.Polo
             var data = "Tb_Add_To_Cart_Delete_By_Mob_App~" + usrmob;
             clWebService ws = new clWebService();
             var response = ws.GetRest_Async_Main("GetData_singlevar", data);
-            string List_data = "";
-            List_data = await response;
-            string check_error = List_data.Substring(1, 2);
+            string response_data = await response;
+            string check_error = response_data.Substring(1, 2);
             if (check_error == "IE")
             {
-                string erro_msg = List_data.Split('~')[1];
+                string erro_msg = response_data.Split('~')[1];
                 if (erro_msg == "A task was canceled.")
                 {
                     await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
@@ -415,7 +413,7 @@ namespace Calvatro.Polo
             }
             else if (check_error == "Fa")
             {
-                await DisplayAlert("Error", "Please try after some time. Error Text:" + List_data, "Ok");
+                await DisplayAlert("Error", "Please try after some time. Error Text:" + response_data, "Ok");
                 await Navigation.PushAsync(new Calvatro.Ivy.Sign_In());
                 return;
             }
@@ -427,12 +425,11 @@ namespace Calvatro.Polo
             var data = "Tb_City_Select_All_App";
             clWebService ws = new clWebService();
             var response = ws.GetRest_Async_Main("GetData_novar", data);
-            string HomeCategoriesList_Data = "";
-            HomeCategoriesList_Data = await response;           
-            string check_error = HomeCategoriesList_Data.Substring(1, 2);
+            string response_data = await response;           
+            string check_error = response_data.Substring(1, 2);
             if (check_error == "IE")
             {
-                string erro_msg = HomeCategoriesList_Data.Split('~')[1];
+                string erro_msg = response_data.Split('~')[1];
                 if (erro_msg == "A task was canceled.")
                 {
                     await DisplayAlert("Internet Error", "Please try after some time. Make sure that you have active internet", "Ok");
@@ -448,15 +445,15 @@ namespace Calvatro.Polo
             }
             else if (check_error == "Fa")
             {
-                await DisplayAlert("Error", "Please try after some time. Error Text:" + HomeCategoriesList_Data, "Ok");
+                await DisplayAlert("Error", "Please try after some time. Error Text:" + response_data, "Ok");
                 Content = lv_List;
                 return;
             }
-            else if (HomeCategoriesList_Data.Contains("$$$$"))
+            else if (response_data.Contains("$$$$"))
             {
-                HomeCategoriesList_Data = HomeCategoriesList_Data.Replace("$$$$", "");
+                response_data = response_data.Replace("$$$$", "");
                 scr = new ScrollView();
-                lv_List.ItemsSource = Get_Data(HomeCategoriesList_Data);
+                lv_List.ItemsSource = Get_Data(response_data);
                 var Content_Layout = new StackLayout { Children = { lv_List } };
                 scr.Content = Content_Layout;
                 Content = scr;
@@ -471,8 +468,7 @@ namespace Calvatro.Polo
         public List<list_data> Get_Data(string data)
         {
             var newdata = new List<list_data>();
-            string List_data = data;
-            var split = List_data.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            var split = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             var header = split[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             int index_id = 0, index_name = 0;
             for (int i = 0; i < header.Length - 1; i++)
