@@ -48,11 +48,11 @@ namespace Calvatro.Polo
 				await CrossShare.Current.OpenBrowser(url);
 			}else
 			{
-                                WebView x = new WebView();
-                                x.Source = url;
-				x.VerticalOptions = LayoutOptions.FillAndExpand;
-				x.HorizontalOptions = LayoutOptions.FillAndExpand;
-				Content = x;
+                                WebView browser = new WebView();
+                                browser.Source = url;
+				browser.VerticalOptions = LayoutOptions.FillAndExpand;
+				browser.HorizontalOptions = LayoutOptions.FillAndExpand;
+				Content = browser;
          
 					Title = "Reports";
 			}
