@@ -28,9 +28,9 @@ namespace Calvatro.Ivy
         /// <summary>
         /// SubTotal, Discount, TotalAmount and CouponCode come from the caller and are sent
         /// unchanged. User_mob, User_Oid, User_Id and User_email hold the last row read from
-        /// tb_local_OrderTable. vc keeps the last "mobile~email" pair built by getUSerValues.
+        /// tb_local_OrderTable. user_values keeps the last "mobile~email" pair built by getUSerValues.
         /// </summary>
-        string vc, SubTotal, Discount, TotalAmount, CouponCode, User_mob, User_Oid, User_Id, User_email;
+        string user_values, SubTotal, Discount, TotalAmount, CouponCode, User_mob, User_Oid, User_Id, User_email;
         ScrollView scr;
         /// <summary>
         /// The amounts arrive as strings and are copied into the order and the next page as given.
@@ -109,10 +109,10 @@ namespace Calvatro.Ivy
         /// </summary>
         void ChaeckOrderId()
         {
-            var var_dep_2 = DependencyService.Get<iMyInterface>();
+            var db_local = DependencyService.Get<iMyInterface>();
             string Flag = "0";
             string qr = "Select * from tb_local_OrderTable";
-            var SQL_data_output = var_dep_2.db_data_reader_with_column("Polo.db3", qr);
+            var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
             // Rows are separated by "~R~" and columns by "#C#". Row 0 is the header, and the text
             // ends with a separator, so the last split element is empty. That is why the loops
             // start at 1 and stop one short of Length.
@@ -120,7 +120,7 @@ namespace Calvatro.Ivy
             var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int i = 1; i < _list.Length - 1; i++)
             {
-                var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 for (int b = 0; b < (split0.Length - 1); ++b)
                 {
                     if (split0[b] == "Id")
@@ -168,49 +168,49 @@ namespace Calvatro.Ivy
                     // run. Only a failed web call puts the form back (the catch at the end).
                     Content = indicator;
                     Title = "Wait";
-                    var var_dep_1 = DependencyService.Get<iMyInterface>();
+                    var db_local = DependencyService.Get<iMyInterface>();
                     string Flag = "0";
-                    // yy, zz, aa and bb are column positions for Id, O_Id, Email and Mobile. They
-                    // default to 0, so a missing header name reads column 0.
-                    int yy = 0, zz = 0, aa = 0, bb = 0;
+                    // The column positions for Id, O_Id, Email and Mobile default to 0, so a
+                    // missing header name reads column 0.
+                    int id_index = 0, oid_index = 0, email_index = 0, mobile_index = 0;
 
                     string qr = "Select * from tb_local_OrderTable";
-                    var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                    var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
                     var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
                     var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
                     // If several rows exist, each one overwrites the User_* fields, so the last row
                     // wins. After the table is rebuilt below it holds exactly one row.
                     for (int i = 1; i < _list.Length - 1; i++)
                     {
-                        var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                         // Column positions are found again for every row. The loop bound skips the
                         // trailing empty header element created by the final "#C#".
                         for (int b = 0; b < (split0.Length - 1); ++b)
                         {
                             if (split0[b] == "Id")
                             {
-                                yy = b;
+                                id_index = b;
                                 // Flag is set only inside the row loop. An empty table (header only)
                                 // leaves Flag at "0" and leads to a new order.
                                 Flag = "1";
                             }
                             else if (split0[b] == "O_Id")
                             {
-                                zz = b;
+                                oid_index = b;
                             }
                             else if (split0[b] == "Email")
                             {
-                                aa = b;
+                                email_index = b;
                             }
                             else if (split0[b] == "Mobile")
                             {
-                                bb = b;
+                                mobile_index = b;
                             }
                         }
-                        User_mob = x11[bb];
-                        User_email = x11[aa];
-                        User_Oid = x11[zz];
-                        User_Id = x11[yy];
+                        User_mob = row[mobile_index];
+                        User_email = row[email_index];
+                        User_Oid = row[oid_index];
+                        User_Id = row[id_index];
                     }
                     // Flag "1": an order id is already stored locally, so the order is posted with
                     // that Id and Order_Id, and the local table is left as it is.
@@ -330,10 +330,10 @@ namespace Calvatro.Ivy
                         // readers above parse. The column order Id, O_Id, Mobile, Email must match the
                         // CREATE TABLE below.
                         string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                        var var_dep_3 = DependencyService.Get<iMyInterface>();
+                        var db_order_table = DependencyService.Get<iMyInterface>();
                         // The table is dropped and rebuilt, so only the newest order id is kept. The
                         // next booking then finds Flag "1" and reuses this order.
-                        var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                        db_order_table.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
                         Query = "";
                         Query =
                         "CREATE TABLE [tb_local_OrderTable]( " +
@@ -342,12 +342,12 @@ namespace Calvatro.Ivy
                         "[Mobile] [varchar](300) NULL," +
                         "[Email] [varchar](300) NULL)";
 
-                        var_dep_3.db_non_query("Polo.db3", Query);
+                        db_order_table.db_non_query("Polo.db3", Query);
                         string values = Data3;
                         // db_insert_bulk gets an open "VALUES (" prefix and the formatted rows, and
                         // builds the full statement from them.
                         Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                        var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                        db_local.db_insert_bulk("Polo.db3", Query, values);
                     }
                     // Replacing MainPage discards this page and its navigation stack.
                     Application.Current.MainPage = new MasterBasePage("1");
@@ -391,41 +391,41 @@ namespace Calvatro.Ivy
                         };
                         Content = indicator;
                         Title = "Wait";
-                        var var_dep_1 = DependencyService.Get<iMyInterface>();
+                        var db_local = DependencyService.Get<iMyInterface>();
                         string Flag = "0";
-                        int yy = 0, zz = 0, aa = 0, bb = 0;
+                        int id_index = 0, oid_index = 0, email_index = 0, mobile_index = 0;
 
                         string qr = "Select * from tb_local_OrderTable";
-                        var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                        var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
                         var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
                         var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
                         for (int i = 1; i < _list.Length - 1; i++)
                         {
-                            var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                            var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                             for (int b = 0; b < (split0.Length - 1); ++b)
                             {
                                 if (split0[b] == "Id")
                                 {
-                                    yy = b;
+                                    id_index = b;
                                     Flag = "1";
                                 }
                                 else if (split0[b] == "O_Id")
                                 {
-                                    zz = b;
+                                    oid_index = b;
                                 }
                                 else if (split0[b] == "Email")
                                 {
-                                    aa = b;
+                                    email_index = b;
                                 }
                                 else if (split0[b] == "Mobile")
                                 {
-                                    bb = b;
+                                    mobile_index = b;
                                 }
                             }
-                            User_mob = x11[bb];
-                            User_email = x11[aa];
-                            User_Oid = x11[zz];
-                            User_Id = x11[yy];
+                            User_mob = row[mobile_index];
+                            User_email = row[email_index];
+                            User_Oid = row[oid_index];
+                            User_Id = row[id_index];
                         }
                         // Updates the stored order. See the self-booking branch for the field mapping.
                         if (Flag == "1")
@@ -534,8 +534,8 @@ namespace Calvatro.Ivy
                             obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                             string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                            var var_dep_3 = DependencyService.Get<iMyInterface>();
-                            var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                            var db_order_table = DependencyService.Get<iMyInterface>();
+                            db_order_table.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
                             Query = "";
                             Query =
                             "CREATE TABLE [tb_local_OrderTable]( " +
@@ -544,10 +544,10 @@ namespace Calvatro.Ivy
                             "[Mobile] [varchar](300) NULL," +
                             "[Email] [varchar](300) NULL)";
 
-                            var_dep_3.db_non_query("Polo.db3", Query);
+                            db_order_table.db_non_query("Polo.db3", Query);
                             string values = Data3;
                             Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                            var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                            db_local.db_insert_bulk("Polo.db3", Query, values);
                         }
                         // Returns home once the order is posted.
                         Application.Current.MainPage = new MasterBasePage("1");
@@ -573,11 +573,8 @@ namespace Calvatro.Ivy
             // The request text is the procedure name and its argument joined by "~".
             string message = "Tb_Add_To_Cart_Select_By_Mob_App" + "~" + str_mobile;
             clWebService _webservice = new clWebService();
-            Task<string> oPostVPShareTask = _webservice.GetRest_Async_Main("GetData_singlevar", message);
-            string json = "";
-            {
-                json = await oPostVPShareTask;
-            }
+            Task<string> task = _webservice.GetRest_Async_Main("GetData_singlevar", message);
+            string json = await task;
             // The reply is classified by its two characters after the first one, so the reply must
             // have at least 3 characters or Substring throws.
             if (json.Substring(1, 2) == "IE")
@@ -602,7 +599,7 @@ namespace Calvatro.Ivy
                 string[] _list = (json.Split(new string[] { "~R~" }, StringSplitOptions.None));
                 string[] split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
-                int xx = 0;
+                int price_index = 0;
                 // Only the Price column position is used. The other header names are matched but
                 // ignored.
                 for (int j3 = 0; j3 < split0.Length - 1; ++j3)
@@ -618,15 +615,15 @@ namespace Calvatro.Ivy
                     }
                     else if (split0[j3] == "Price")
                     {
-                        xx = j3;
+                        price_index = j3;
                     }
                 }
                 for (int i = 1; i < _list.Length - 1; i++)
                 {
-                    var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                    var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                     // Convert.ToInt32 throws on decimal or empty prices, so a price such as
                     // "99.50" fails here.
-                    rate1 = (Convert.ToInt32(rate1) + Convert.ToInt32(x11[xx])).ToString();
+                    rate1 = (Convert.ToInt32(rate1) + Convert.ToInt32(row[price_index])).ToString();
                 }
             }
             else
@@ -639,20 +636,20 @@ namespace Calvatro.Ivy
 
         /// <summary>
         /// Reads tb_local_user and returns "mobile~email" from its last row. With no data rows it
-        /// returns whatever vc held before, which is null on first use.
+        /// returns whatever user_values held before, which is null on first use.
         /// </summary>
         String getUSerValues()
         {
-            var var_dep_2 = DependencyService.Get<iMyInterface>();
+            var db_local = DependencyService.Get<iMyInterface>();
 
-            int _p_id = 0, xx11 = 0;
+            int email_index = 0, mobile_index = 0;
             string qr = "Select * from tb_local_user";
-            var SQL_data_output = var_dep_2.db_data_reader_with_column("Polo.db3", qr);
+            var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
             var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
             var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int i = 1; i < _list.Length - 1; i++)
             {
-                var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 for (int b = 0; b < (split0.Length - 1); ++b)
                 {
                     if (split0[b] == "Id")
@@ -663,18 +660,18 @@ namespace Calvatro.Ivy
                     }
                     else if (split0[b] == "Mobile")
                     {
-                        // xx11 is the Mobile column and _p_id is the Email column, despite its
-                        // name. Both default to column 0 if the header lacks them.
-                        xx11 = b;
+                        // mobile_index and email_index both default to column 0 if the header
+                        // lacks them.
+                        mobile_index = b;
                     }
                     else if (split0[b] == "Email")
                     {
-                        _p_id = b;
+                        email_index = b;
                     }
                 }
-                vc = x11[xx11] + "~" + x11[_p_id];
+                user_values = row[mobile_index] + "~" + row[email_index];
             }
-            return vc;
+            return user_values;
         }
         /// <summary>
         /// Switching on fills the form from the server profile and locks every field. Switching off
@@ -731,11 +728,8 @@ namespace Calvatro.Ivy
             string User_mob = getUSerValues().Split('~')[0].ToString();
             string message = "Tb_User_Select_By_Pk_App" + "~" + User_mob;
             clWebService _webservice = new clWebService();
-            Task<string> oPostVPShareTask = _webservice.GetRest_Async_Main("GetData_singlevar", message);
-            string json = "";
-            {
-                json = await oPostVPShareTask;
-            }
+            Task<string> task = _webservice.GetRest_Async_Main("GetData_singlevar", message);
+            string json = await task;
             // Same reply classification as getCartTotalPriceAsync: the two characters after the
             // first tell an error reply from a data reply.
             if (json.Substring(1, 2) == "IE")
@@ -781,7 +775,7 @@ namespace Calvatro.Ivy
             string[] _list = (data.Split(new string[] { "~R~" }, StringSplitOptions.None));
             string[] split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
-            int xx = 0, nm = 0, age_ = 0, gndr = 0, email_ = 0, moob_ = 0;
+            int title_index = 0, nm = 0, age_ = 0, gndr = 0, email_ = 0, moob_ = 0;
             for (int j2 = 0; j2 < split0.Length - 1; ++j2)
             {
                 if (split0[j2] == "Id")
@@ -806,7 +800,7 @@ namespace Calvatro.Ivy
                 else if (split0[j2] == "Temp1")
                 {
                     // The Temp1 column fills the title picker.
-                    xx = j2;
+                    title_index = j2;
                 }
                 else if (split0[j2] == "Mobile")
                 {
@@ -817,18 +811,18 @@ namespace Calvatro.Ivy
             // With more than one data row, the last one ends up in the form.
             for (int i = 1; i < _list.Length - 1; i++)
             {
-                var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                title.SelectedItem = x11[xx];
-                name.Text = x11[nm];
+                var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                title.SelectedItem = row[title_index];
+                name.Text = row[nm];
                 // Age is stored as "number,unit", for example "25,Years": part 0 goes to the entry
                 // and part 1 to the unit picker. A value without a comma makes [1] throw.
-                age.Text = x11[age_].Split(',')[0].ToString();
+                age.Text = row[age_].Split(',')[0].ToString();
                 // Setting SelectedItem to text not in the list (Years or Days) leaves the picker
                 // without a match.
-                age_picker.SelectedItem = (x11[age_].Split(',')[1].ToString());
-                gender.SelectedItem = x11[gndr];
-                email.Text = x11[email_];
-                mobile.Text = x11[moob_];
+                age_picker.SelectedItem = (row[age_].Split(',')[1].ToString());
+                gender.SelectedItem = row[gndr];
+                email.Text = row[email_];
+                mobile.Text = row[moob_];
             }
             return _elements;
         }
@@ -853,41 +847,41 @@ namespace Calvatro.Ivy
                     };
                     Content = indicator;
                     Title = "Wait";
-                    var var_dep_1 = DependencyService.Get<iMyInterface>();
+                    var db_local = DependencyService.Get<iMyInterface>();
                     string Flag = "0";
-                    int yy = 0, zz = 0, aa = 0, bb = 0;
+                    int id_index = 0, oid_index = 0, email_index = 0, mobile_index = 0;
 
                     string qr = "Select * from tb_local_OrderTable";
-                    var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                    var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
                     var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
                     var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
                     for (int i = 1; i < _list.Length - 1; i++)
                     {
-                        var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                        var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                         for (int b = 0; b < (split0.Length - 1); ++b)
                         {
                             if (split0[b] == "Id")
                             {
-                                yy = b;
+                                id_index = b;
                                 Flag = "1";
                             }
                             else if (split0[b] == "O_Id")
                             {
-                                zz = b;
+                                oid_index = b;
                             }
                             else if (split0[b] == "Email")
                             {
-                                aa = b;
+                                email_index = b;
                             }
                             else if (split0[b] == "Mobile")
                             {
-                                bb = b;
+                                mobile_index = b;
                             }
                         }
-                        User_mob = x11[bb];
-                        User_email = x11[aa];
-                        User_Oid = x11[zz];
-                        User_Id = x11[yy];
+                        User_mob = row[mobile_index];
+                        User_email = row[email_index];
+                        User_Oid = row[oid_index];
+                        User_Id = row[id_index];
                     }
                     // A stored order exists, so the order is posted with its Id and O_Id, and the
                     // local table is unchanged.
@@ -995,8 +989,8 @@ namespace Calvatro.Ivy
                         obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                         string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                        var var_dep_3 = DependencyService.Get<iMyInterface>();
-                        var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                        var db_order_table = DependencyService.Get<iMyInterface>();
+                        db_order_table.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
                         Query = "";
                         Query =
                         "CREATE TABLE [tb_local_OrderTable]( " +
@@ -1005,10 +999,10 @@ namespace Calvatro.Ivy
                         "[Mobile] [varchar](300) NULL," +
                         "[Email] [varchar](300) NULL)";
 
-                        var_dep_3.db_non_query("Polo.db3", Query);
+                        db_order_table.db_non_query("Polo.db3", Query);
                         string values = Data3;
                         Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                        var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                        db_local.db_insert_bulk("Polo.db3", Query, values);
                     }
                     // The Collection page starts with three empty strings, followed by the amounts and
                     // coupon code passed into this page.
@@ -1049,41 +1043,41 @@ namespace Calvatro.Ivy
                         };
                         Content = indicator;
                         Title = "Wait";
-                        var var_dep_1 = DependencyService.Get<iMyInterface>();
+                        var db_local = DependencyService.Get<iMyInterface>();
                         string Flag = "0";
-                        int yy = 0, zz = 0, aa = 0, bb = 0;
+                        int id_index = 0, oid_index = 0, email_index = 0, mobile_index = 0;
 
                         string qr = "Select * from tb_local_OrderTable";
-                        var SQL_data_output = var_dep_1.db_data_reader_with_column("Polo.db3", qr);
+                        var SQL_data_output = db_local.db_data_reader_with_column("Polo.db3", qr);
                         var _list = (SQL_data_output.Split(new string[] { "~R~" }, StringSplitOptions.None));
                         var split0 = _list[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
                         for (int i = 1; i < _list.Length - 1; i++)
                         {
-                            var x11 = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                            var row = _list[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                             for (int b = 0; b < (split0.Length - 1); ++b)
                             {
                                 if (split0[b] == "Id")
                                 {
-                                    yy = b;
+                                    id_index = b;
                                     Flag = "1";
                                 }
                                 else if (split0[b] == "O_Id")
                                 {
-                                    zz = b;
+                                    oid_index = b;
                                 }
                                 else if (split0[b] == "Email")
                                 {
-                                    aa = b;
+                                    email_index = b;
                                 }
                                 else if (split0[b] == "Mobile")
                                 {
-                                    bb = b;
+                                    mobile_index = b;
                                 }
                             }
-                            User_mob = x11[bb];
-                            User_email = x11[aa];
-                            User_Oid = x11[zz];
-                            User_Id = x11[yy];
+                            User_mob = row[mobile_index];
+                            User_email = row[email_index];
+                            User_Oid = row[oid_index];
+                            User_Id = row[id_index];
                         }
                         // Updates the stored order with the entered patient details.
                         if (Flag == "1")
@@ -1190,8 +1184,8 @@ namespace Calvatro.Ivy
                             obj_order = obj_order.Substring(1, obj_order.Length - 2);
 
                             string Data3 = "\"Id#C#O_Id#C#Mobile#C#Email#C#~R~" + obj_order.Split(',')[0] + "#C#" + obj_order.Split(',')[1].ToString() + "#C#" + str_mobile + "#C#" + str_email + " #C#~R~\"";
-                            var var_dep_3 = DependencyService.Get<iMyInterface>();
-                            var_dep_3.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
+                            var db_order_table = DependencyService.Get<iMyInterface>();
+                            db_order_table.db_non_query("Polo.db3", "DROP TABLE tb_local_OrderTable");
                             Query = "";
                             Query =
                             "CREATE TABLE [tb_local_OrderTable]( " +
@@ -1200,10 +1194,10 @@ namespace Calvatro.Ivy
                             "[Mobile] [varchar](300) NULL," +
                             "[Email] [varchar](300) NULL)";
 
-                            var_dep_3.db_non_query("Polo.db3", Query);
+                            db_order_table.db_non_query("Polo.db3", Query);
                             string values = Data3;
                             Query = "INSERT INTO [tb_local_OrderTable] VALUES (";
-                            var_dep_1.db_insert_bulk("Polo.db3", Query, values);
+                            db_local.db_insert_bulk("Polo.db3", Query, values);
                         }
                         // Opens sample collection in a new navigation stack once the order is posted.
                         Application.Current.MainPage = new NavigationPage(new Collection("", "", "", SubTotal, Discount, TotalAmount, CouponCode));
