@@ -230,8 +230,7 @@ namespace Calvatro.Ivy
                     string Main = "Tb_Coupon_Code_Check_App~" + entry_coupon.Text;
                     clWebService obj = new clWebService();
                     Task<string> t = obj.GetRest_Async_Main("GetData_singlevar", Main);
-                    string result = "";
-                    result = await t;
+                    string result = await t;
                     string sType = result.Substring(1, 2);
                     if (sType == "IE")
                     {
@@ -256,24 +255,24 @@ namespace Calvatro.Ivy
                         result = result.Replace("$$$$", "");
                         string[] lines = result.Split(new string[] { "~R~" }, StringSplitOptions.None);
                         string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                        int pk_partner = 0, location = 0;
+                        int pk_usage_type = 0, pk_coupon = 0;
                         for (int j = 0; j < split.Length - 1; j++)
                         {
                             if (split[j] == "Usage_Type")
                             {
-                                pk_partner = j;
+                                pk_usage_type = j;
                             }
                             else if (split[j] == "Coupon")
                             {
-                                location = j;
+                                pk_coupon = j;
                             }
                         }
                         for (int i = 1; i < lines.Length - 1; i++)
                         {
                             string[] field_data = lines[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
-                            usetype = field_data[pk_partner];
-                                couponcode = field_data[location];
+                            usetype = field_data[pk_usage_type];
+                                couponcode = field_data[pk_coupon];
                         }
                         CheckAppliedCouponCodeAsync();
                     }
@@ -298,8 +297,7 @@ namespace Calvatro.Ivy
             string Main = "Tb_User_Discount_Applied_Check_App~" + entry_coupon.Text + "~" + Usr_mob;
             clWebService obj = new clWebService();
             Task<string> t = obj.GetRest_Async_Main("GetData_twovar", Main);
-            string result = "";
-            result = await t;
+            string result = await t;
             string sType = result.Substring(1, 2);
             if (sType == "IE")
             {
@@ -355,9 +353,9 @@ namespace Calvatro.Ivy
         {
 
             int Pk_City = 0, location = 0;
-            iMyInterface ff = DependencyService.Get<iMyInterface>();
+            iMyInterface db_local = DependencyService.Get<iMyInterface>();
             string Main = "Select * from tb_local_CityTable";
-            string result = ff.db_data_reader_with_column("Polo.db3", Main);
+            string result = db_local.db_data_reader_with_column("Polo.db3", Main);
             string[] lines = result.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int i = 1; i < lines.Length - 1; i++)
@@ -394,8 +392,7 @@ namespace Calvatro.Ivy
             string Main = "Tb_Add_To_Cart_count_By_Mob_App~" + Usr_mob;
             clWebService obj = new clWebService();
             Task<string> t = obj.GetRest_Async_Main("GetData_singlevar", Main);
-            string result = "";
-            result = await t;
+            string result = await t;
             string sType = result.Substring(1, 2);
             if (sType == "IE")
             {
@@ -476,11 +473,11 @@ namespace Calvatro.Ivy
 
         private void GetUserData()
         {
-            iMyInterface ff = DependencyService.Get<iMyInterface>();
+            iMyInterface db_local = DependencyService.Get<iMyInterface>();
             string Main = "Select * from tb_local_user";
             int Pk_name = 0, pk_email = 0, pk_mob = 0;
 
-            string result = ff.db_data_reader_with_column("Polo.db3", Main);
+            string result = db_local.db_data_reader_with_column("Polo.db3", Main);
             string[] lines = result.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int i = 1; i < lines.Length - 1; i++)
@@ -514,13 +511,13 @@ namespace Calvatro.Ivy
         private bool check_O_Id()
         {
 
-            iMyInterface ff = DependencyService.Get<iMyInterface>();
+            iMyInterface db_local = DependencyService.Get<iMyInterface>();
 
             string flag = "0";
             int Pk_O_Id = 0, pk_email = 0, pk_mob = 0;
             string Main = "Select * from tb_local_OrderTable";
 
-            string result = ff.db_data_reader_with_column("Polo.db3", Main);
+            string result = db_local.db_data_reader_with_column("Polo.db3", Main);
             string[] lines = result.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             for (int i = 1; i < lines.Length - 1; i++)
@@ -569,8 +566,7 @@ namespace Calvatro.Ivy
             string Main = "Tb_Add_To_Cart_Select_By_Mob_App1_No_Discount~" + Usr_mob + "~" + City_ids;
             clWebService obj = new clWebService();
             Task<string> t = obj.GetRest_Async_Main("GetData_twovar", Main);
-            string result = "";
-            result = await t;
+            string result = await t;
             string sType = result.Substring(1, 2);
             if (sType == "IE")
             {
@@ -619,7 +615,7 @@ namespace Calvatro.Ivy
             List<list_data> list_data = new List<list_data>();
             string[] lines = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int Pk_Id = 0, Pk_prcId = 0, Pk_Images = 0, Pk_Rates = 0, Pk_sampleType = 0, pk_temp1 = 0;
+            int Pk_Id = 0, Pk_prcId = 0, Pk_Item_Name = 0, Pk_Rates = 0, Pk_Collection_Charge = 0, pk_temp1 = 0;
             for (int j = 0; j < split.Length - 1; j++)
             {
                 if (split[j] == "Id")
@@ -632,7 +628,7 @@ namespace Calvatro.Ivy
                 }
                 else if (split[j] == "Item_Name")
                 {
-                    Pk_Images = j;
+                    Pk_Item_Name = j;
                 }
                 else if (split[j] == "Price")
                 {
@@ -640,7 +636,7 @@ namespace Calvatro.Ivy
                 }
                 else if (split[j] == "Collection_Charge")
                 {
-                    Pk_sampleType = j;
+                    Pk_Collection_Charge = j;
                 }
                 else if (split[j] == "Temp1")
                 {
@@ -665,10 +661,10 @@ namespace Calvatro.Ivy
                 list_data.Add(new list_data()
                 {
                     Id = field_data[Pk_Id],
-                    Test = field_data[Pk_Images],
+                    Test = field_data[Pk_Item_Name],
                     Rate = "Rs " + field_data[Pk_Rates] + "/-",
                     Username = (field_data[pk_temp1] == "user") ? " " : field_data[pk_temp1].ToUpper(),
-                    Report = field_data[Pk_sampleType],
+                    Report = field_data[Pk_Collection_Charge],
                     delete = field_data[Pk_Id] + "~" + field_data[Pk_prcId] + "~" + field_data[pk_temp1] + "~" + Usr_mob + "~" + Usr_email + "~" + Usr_name + "~" + Usr_email
                 });
 
@@ -684,13 +680,13 @@ namespace Calvatro.Ivy
             if (check_O_Id() == true)
             {
                 var button = (Button)sender;
-                string dkr = button.CommandParameter.ToString();
+                string delete_values = button.CommandParameter.ToString();
                 HttpClient httpClient = new HttpClient();
                 var username = $"{"<API_USER>"}:{"<API_PASSWORD>"}";
                 var base64String = Convert.ToBase64String(Encoding.UTF8.GetBytes(username));
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(
                    "Basic", base64String);
-                string data = "Tb_Add_To_Cart_Item_Delete_By_Pk_App~" + dkr.Split('~')[0] + "~" + User_Oid + "~" + dkr.Split('~')[1] + "~" + dkr.Split('~')[2] + "~" + User_Oid + "~" + User_Oid + "~" + User_Oid;
+                string data = "Tb_Add_To_Cart_Item_Delete_By_Pk_App~" + delete_values.Split('~')[0] + "~" + User_Oid + "~" + delete_values.Split('~')[1] + "~" + delete_values.Split('~')[2] + "~" + User_Oid + "~" + User_Oid + "~" + User_Oid;
                 data = data.Replace(".", "dot");
                 var base64String1 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
 
@@ -722,13 +718,13 @@ namespace Calvatro.Ivy
             else
             {
                 var button = (Button)sender;
-                string dkr = button.CommandParameter.ToString();
+                string delete_values = button.CommandParameter.ToString();
                 HttpClient httpClient = new HttpClient();
                 var username = $"{"<API_USER>"}:{"<API_PASSWORD>"}";
                 var base64String = Convert.ToBase64String(Encoding.UTF8.GetBytes(username));
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(
                    "Basic", base64String);
-                string data = "Tb_Add_To_Cart_Delete_By_Pk_App~" + dkr;
+                string data = "Tb_Add_To_Cart_Delete_By_Pk_App~" + delete_values;
                 data = data.Replace(".", "dot");
                 var base64String1 = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(data));
 
@@ -770,8 +766,7 @@ namespace Calvatro.Ivy
             string Main = "Tb_Add_To_Cart_Select_By_Mob_App1_New_Coupon_Apply~" + Usr_mob + "~" + entry_coupon.Text;
             clWebService obj = new clWebService();
             Task<string> t = obj.GetRest_Async_Main("GetData_twovar", Main);
-            string result = "";
-            result = await t;
+            string result = await t;
             string sType = result.Substring(1, 2);
             if (sType == "IE")
             {
@@ -827,7 +822,7 @@ namespace Calvatro.Ivy
             List<list_data> list_data = new List<list_data>();
             string[] lines = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] split = lines[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int Pk_Id = 0, Pk_prcId = 0, Pk_Images = 0, Pk_Rates = 0, Pk_sampleType = 0, pk_temp1 = 0, pk_toatlDisc = 0, pk_total = 0;
+            int Pk_Id = 0, Pk_prcId = 0, Pk_Item_Name = 0, Pk_Rates = 0, Pk_Collection_Charge = 0, pk_temp1 = 0, pk_toatlDisc = 0, pk_total = 0;
             for (int j = 0; j < split.Length - 1; j++)
             {
                 if (split[j] == "Id")
@@ -840,7 +835,7 @@ namespace Calvatro.Ivy
                 }
                 else if (split[j] == "Item_Name")
                 {
-                    Pk_Images = j;
+                    Pk_Item_Name = j;
                 }
                 else if (split[j] == "Price")
                 {
@@ -848,7 +843,7 @@ namespace Calvatro.Ivy
                 }
                 else if (split[j] == "Collection_Charge")
                 {
-                    Pk_sampleType = j;
+                    Pk_Collection_Charge = j;
                 }
                 else if (split[j] == "Temp1")
                 {
@@ -881,10 +876,10 @@ namespace Calvatro.Ivy
                 list_data.Add(new list_data()
                 {
                     Id = field_data[Pk_Id],
-                    Test = field_data[Pk_Images],
+                    Test = field_data[Pk_Item_Name],
                     Rate = "Rs " + field_data[Pk_Rates] + "/-",
                     Username = (field_data[pk_temp1] == "user") ? " " : field_data[pk_temp1].ToUpper(),
-                    Report = field_data[Pk_sampleType],
+                    Report = field_data[Pk_Collection_Charge],
                     delete = field_data[Pk_Id] + "~" + field_data[Pk_prcId] + "~" + field_data[pk_temp1] + "~" + Usr_mob + "~" + Usr_email + "~" + Usr_name + "~" + Usr_email
                 });
 
@@ -900,8 +895,7 @@ namespace Calvatro.Ivy
             string Main = "Tb_Discount_Select_By_Loc_Id_App~" + City_ids;
             clWebService obj = new clWebService();
             Task<string> t = obj.GetRest_Async_Main("GetData_singlevar", Main);
-            string result = "";
-            result = await t;
+            string result = await t;
             string sType = result.Substring(1, 2);
             if (sType == "IE")
             {
