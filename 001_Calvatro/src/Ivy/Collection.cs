@@ -239,8 +239,8 @@ namespace Calvatro.Ivy
         {
             var _iMyInterface = DependencyService.Get<iMyInterface>();
             string chkrows = "0";
-            int UserOid_b6 = 0;
-            int TableOid_b7 = 0;
+            int UserOid_b = 0;
+            int TableOid_b = 0;
             int Mobile_b = 0;
             int Email_b = 0;
             string Tablename = "tb_local_OrderTable";
@@ -255,12 +255,12 @@ namespace Calvatro.Ivy
                 {
                     if (column[b] == "Id")
                     {
-                        TableOid_b7 = b;
+                        TableOid_b = b;
                         chkrows = "1";
                     }
                     else if (column[b] == "O_Id")
                     {
-                        UserOid_b6 = b;
+                        UserOid_b = b;
                     }
                     else if (column[b] == "Email")
                     {
@@ -273,8 +273,8 @@ namespace Calvatro.Ivy
                 }
                 User_mob = split[Mobile_b];
                 User_email = split[Email_b];
-                User_Oid = split[UserOid_b6];
-                User_TableOid = split[TableOid_b7];
+                User_Oid = split[UserOid_b];
+                User_TableOid = split[TableOid_b];
             }
             if (chkrows == "1")
             {
@@ -335,7 +335,7 @@ namespace Calvatro.Ivy
                     post.Total_Amount = TotalAmount;
                     post.Collection_Type = coll_type;
                     post.Collection_Address = Delivery_Address;
-                    post.Date = Convert.ToDateTime(cdate.Date).ToString("dd/MM/yyyy"); post.Time = Convert.ToDateTime(ctime.Time.ToString()).ToString("hh:mm tt");
+                    post.Date = cdate.Date.ToString("dd/MM/yyyy"); post.Time = Convert.ToDateTime(ctime.Time.ToString()).ToString("hh:mm tt");
                     post.Status = "";
                     post.Allocate_Status = "Pending";
                     post.Origin_Id = User_mob;
@@ -369,7 +369,7 @@ namespace Calvatro.Ivy
                     post.Center_Id = CentreId;
                     post.City_Id = CityId;
                     post.Date_Time = DateTime.Now.ToString();
-                    post.Date = Convert.ToDateTime(cdate.Date).ToString("dd/MM/yyyy"); post.Time = Convert.ToDateTime(ctime.Time.ToString()).ToString("hh:mm tt");
+                    post.Date = cdate.Date.ToString("dd/MM/yyyy"); post.Time = Convert.ToDateTime(ctime.Time.ToString()).ToString("hh:mm tt");
                     post.Status = "";
                     post.Allocate_Status = "Pending";
                     post.Origin_Id = User_mob;
@@ -397,9 +397,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Collection_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -416,9 +416,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Collection_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -434,9 +434,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Collection_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Insert_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -452,9 +452,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Collection_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Collection_Update_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -472,9 +472,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Address_Details_Order_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -491,9 +491,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Address_Details_Order_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "An Error Occured", "OK");
             }
@@ -511,9 +511,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Address_Details_Order_Insert_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Insert_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "Some Error Occured", "OK");
             }
@@ -531,9 +531,9 @@ namespace Calvatro.Ivy
             string opearteion1 = ("Tb_Address_Details_Order_Update_App" + "~" + opearteion);
             opearteion1 = opearteion1.Replace(".", "dot");
             string url = "https://cms.example/api/polo/Post_Multiple_Data_10/Tb_Address_Details_Order_Update_App";
-            StringContent sd = new StringContent(opearteion1);
-            var kj = await client.PostAsync(url, sd);
-            if (!kj.IsSuccessStatusCode)
+            StringContent content = new StringContent(opearteion1);
+            var response = await client.PostAsync(url, content);
+            if (!response.IsSuccessStatusCode)
             {
                 await DisplayAlert("Error", "Some Error Occured", "OK");
             }
