@@ -173,7 +173,7 @@ namespace Calvatro.Ivy
         {
             var dependencyService = DependencyService.Get<Calvatro.iMyInterface>();
             string sqlQuery = "Select * from tb_local_user";
-            int id = 0; int email = 0; int mobile = 0;
+            int name = 0; int email = 0; int mobile = 0;
             var Items1 = dependencyService.db_data_reader_with_column("Polo.db3", sqlQuery);
 
 
@@ -186,14 +186,14 @@ namespace Calvatro.Ivy
                 for (int j = 0; j < Items1_Splitx.Length - 1; j++)
                 {
                     if (Items1_Splitx[j] == "Id") { }
-                    else if (Items1_Splitx[j] == "Name") { id = j; }
+                    else if (Items1_Splitx[j] == "Name") { name = j; }
                     else if (Items1_Splitx[j] == "Email") { email = j; }
                     else if (Items1_Splitx[j] == "Mobile") { mobile = j; }
                 }
 
                 User_mob = Items1_Split1[mobile];
                 User_email = Items1_Split1[email];
-                User_name = Items1_Split1[id];
+                User_name = Items1_Split1[name];
 
             }
         }
@@ -202,8 +202,7 @@ namespace Calvatro.Ivy
         {
             if (Plugin.Connectivity.CrossConnectivity.IsSupported && Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
             {
-                string postData = "";
-                postData = User_name + "," + User_email + "," + User_mob + "," + lbl_payable_val.Text + "," + usr_oid;
+                string postData = User_name + "," + User_email + "," + User_mob + "," + lbl_payable_val.Text + "," + usr_oid;
                 if (!string.IsNullOrEmpty(CouponCode))
                 {
                     AddCouponToUserChildAsync();
@@ -241,13 +240,12 @@ namespace Calvatro.Ivy
             var authValue = string.Format("{0}:{1}", clLogin_constant.username, clLogin_constant.password);
             var data = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
 
-            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data);
             var ApiUrl = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_User_Discount_Insert_App";
 
             string postValues = User_email + "~" + User_mob + "~" + CouponCode + "~" + User_name + "~" + User_email + "~" + User_name + "~" + User_email;
-            string Banner_Company = "Tb_Add_To_User_Discount_Insert_App" + "~" + postValues;
-            Banner_Company = Banner_Company.Replace(".", "dot");
-            var myContent = Banner_Company;
+            string myContent = "Tb_Add_To_User_Discount_Insert_App" + "~" + postValues;
+            myContent = myContent.Replace(".", "dot");
             var contents = new System.Net.Http.StringContent(myContent);
 
             System.Net.Http.HttpResponseMessage response;
@@ -275,12 +273,11 @@ namespace Calvatro.Ivy
             string uri = "Tb_Add_To_Cart_Delete_By_Mob_App~" + usrmob;
             clWebService obj = new clWebService();
 
-            var Google_query_data = obj.GetRest_Async_Main("GetData_singlevar", uri);
-            var Google_Data = "";
-            Google_Data = await Google_query_data;
-            if (Google_Data.Substring(1, 2) == "IE")
+            var task = obj.GetRest_Async_Main("GetData_singlevar", uri);
+            var result = await task;
+            if (result.Substring(1, 2) == "IE")
             {
-                var error_mst = Google_Data.Split('~');
+                var error_mst = result.Split('~');
                 if (error_mst[1] == "A task was canceled.")
                 {
                     var title = "Internet Error";
@@ -298,10 +295,10 @@ namespace Calvatro.Ivy
                     return;
                 }
             }
-            else if (Google_Data.Substring(1, 2) == "Fa")
+            else if (result.Substring(1, 2) == "Fa")
             {
                 var title = "Error";
-                var message = "Please try after some time. Error Text:" + Google_Data;
+                var message = "Please try after some time. Error Text:" + result;
                 await DisplayAlert(title, message, "Ok");
                 await Navigation.PushAsync(new Calvatro.Ivy.Sign_In());
                 return;
@@ -321,8 +318,7 @@ namespace Calvatro.Ivy
             Content = new ActivityIndicator() { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.Black, IsVisible = true, IsRunning = true };
             Title = "Wait";
             string CategoryUrl = "api/Orders/" + id;
-            Calvatro.Model.Order MyItems = new Calvatro.Model.Order();
-            MyItems = await new RestClient<Calvatro.Model.Order>().GetAsyncDataNoList(CategoryUrl);
+            Calvatro.Model.Order MyItems = await new RestClient<Calvatro.Model.Order>().GetAsyncDataNoList(CategoryUrl);
             var lstOrderItm = MyItems.Items.Where(x => x.Item_Type == "P").ToList();
             scr = new ScrollView();
             listView.ItemsSource = MyItems.Items;
@@ -461,7 +457,7 @@ namespace Calvatro.Ivy
                 var authValue = string.Format("{0}:{1}", clLogin_constant.username, clLogin_constant.password);
                 var data = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authValue));
 
-                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data.ToString());
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", data);
 
                 string postValues = oid + "~" + User_mob;
                 var ApiUrl = "https://cms.example/api/lab/Send_Cnfrm_Msg_Only/" + postValues;
