@@ -76,12 +76,11 @@ namespace Calvatro.Ivy
                 Orientation = StackOrientation.Horizontal,
             };
             stk_age_gender.Children.Add(age);
-            StackLayout age_gender = stk_age_gender;
             
            
             customize = new StackLayout()
             {
-                Children = { name, age_gender, gender }
+                Children = { name, stk_age_gender, gender }
             };
             p1 = new Label()
             {
@@ -572,7 +571,7 @@ namespace Calvatro.Ivy
         private async void Add_Clicked1Async(object sender, EventArgs e)
         {
 
-            string te = all_test_id + "~Customized Package~" + finalrate + "~" + User_mob + "~" + User_email + "~" + User_name + "~" + Report.Text;
+            string cart_values = all_test_id + "~Customized Package~" + finalrate + "~" + User_mob + "~" + User_email + "~" + User_name + "~" + Report.Text;
 
 
             HttpClient client = new HttpClient();
@@ -583,15 +582,15 @@ namespace Calvatro.Ivy
             var credentials = Convert.ToBase64String(usernameandpassbytes1);
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", credentials);
 
-            string totals1 = "Tb_Add_To_Cart_Panel_Insert_App" + "~" + te;
+            string totals1 = "Tb_Add_To_Cart_Panel_Insert_App" + "~" + cart_values;
             totals1 = totals1.Replace(".", "dot");
 
-            string fff = "https://labcart-cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
+            string url = "https://labcart-cms.example/api/polo/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
             var content1 = new StringContent(totals1);
             HttpResponseMessage response;
             try
             {
-                response = await client.PostAsync(fff, content1);
+                response = await client.PostAsync(url, content1);
             }
             catch (Exception)
             {
@@ -616,10 +615,7 @@ namespace Calvatro.Ivy
 
             clWebService _Login_WebService_ = new clWebService();
             var service_data = _Login_WebService_.GetRest_Async_Main("GetData_singlevar", totals);
-            string result = "";
-
-
-            result = await service_data;
+            string result = await service_data;
 
             string Header;
             string message;
@@ -747,10 +743,7 @@ namespace Calvatro.Ivy
                
                 clWebService _Login_WebService_ = new clWebService();
                 var data = _Login_WebService_.GetRest_Async_Main("GetData_twovar", totals);
-                string result = "";
-
-
-                result = await data;
+                string result = await data;
 
                 string Header;
                 string message;
@@ -1066,11 +1059,8 @@ namespace Calvatro.Ivy
                 }
 
                 #endregion
-                string pp = Test_Ids;
-                List<string> b1 = new List<string>();
-                b1 = pp.Split(',').ToList().Distinct().ToList();
-                string test = string.Join(",", b1);
-                Test_Ids = test;
+                List<string> distinct_ids = Test_Ids.Split(',').ToList().Distinct().ToList();
+                Test_Ids = string.Join(",", distinct_ids);
                 testAsync(Test_Ids);
                 tes1Async(Test_Ids, Test_pack_lbl.Text);
                 scr = new ScrollView();
@@ -1100,10 +1090,7 @@ namespace Calvatro.Ivy
 
             clWebService _Login_WebService_ = new clWebService();
             var data =  _Login_WebService_.GetRest_Async_Main("GetData_twovar", totals);
-            string result = "";
-
-
-            result = await data;
+            string result = await data;
 
             string Header;
             string message;
@@ -1190,10 +1177,7 @@ namespace Calvatro.Ivy
 
             clWebService _Login_WebService_ = new clWebService();
             var data =  _Login_WebService_.GetRest_Async_Main("GetData_twovar", totals);
-            string result = "";
-
-
-            result = await data;
+            string result = await data;
 
             string Header;
             string message;
