@@ -26,7 +26,7 @@ namespace Calvatro.Ivy
         {
             iMyInterface i = DependencyService.Get<iMyInterface>();
             string d = i.db_create_file("Polo.db3");
-            string s_ = "";
+            string query = "";
 
             // The platform service reports its result in the first character; a leading "1" or "2"
             // makes the file be deleted and created again before the table is made.
@@ -37,13 +37,13 @@ namespace Calvatro.Ivy
             }
             // Prices and totals are stored as text, so callers must parse them before doing any
             // arithmetic.
-            s_ = "CREATE TABLE [Cart]( [Id] [bigint] PRIMARY KEY NOT NULL, [Item_Id] [varchar](200) NULL, " +
+            query = "CREATE TABLE [Cart]( [Id] [bigint] PRIMARY KEY NOT NULL, [Item_Id] [varchar](200) NULL, " +
                  "[Item_Name] [varchar](200) NULL, [Price] [varchar](2000) NULL, [Total_Price] [varchar](200) NULL, " +
                  "[Collection_Charge] [varchar](200) NULL, [User_Mob] [varchar](200) NULL,[City] [varchar](200) NULL," +
                  "[User_Email_Id] [varchar](200) NULL,[User_Name] [varchar](200) NULL, [Temp] [varchar](200) NULL, [Temp1] [varchar](200) NULL, " +
                  "[Temp2] [varchar](200) NULL)";
 
-            i.db_non_query("Polo.db3", s_);
+            i.db_non_query("Polo.db3", query);
         }
     }
 }
