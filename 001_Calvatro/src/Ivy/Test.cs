@@ -330,7 +330,7 @@ namespace Calvatro.Ivy
             string result_users = obj.db_data_reader_with_column("Polo.db3", query);
             string[] result_users_row = result_users.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] result_users_col = result_users_row[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int config_id3 = 0, config_id4 = 0 , config_id5 = 0;
+            int name_index = 0, email_index = 0 , mobile_index = 0;
             for (int i = 1; i < result_users_row.Length - 1; i++)
             {
                 string[] result_users_row1 = result_users_row[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
@@ -342,22 +342,22 @@ namespace Calvatro.Ivy
                     }
                     else if (result_users_col[j] == "Name")
                     {
-                        config_id3 = j;
+                        name_index = j;
                     }
                     else if (result_users_col[j] == "Email")
                     {
-                        config_id4 = j;
+                        email_index = j;
                     }
                     else if(result_users_col[j] == "Mobile")
                     {
-                        config_id5 = j;
+                        mobile_index = j;
                     }
 
                     
                 }
-                User_mob = result_users_row1[config_id5];
-                User_email = result_users_row1[config_id4];
-                User_name = result_users_row1[config_id3];
+                User_mob = result_users_row1[mobile_index];
+                User_email = result_users_row1[email_index];
+                User_name = result_users_row1[name_index];
 
             }
         }
@@ -453,19 +453,18 @@ namespace Calvatro.Ivy
                 this.Title = "Search Test";
                 scr = new ScrollView();
 
-                StackLayout schedule_layout = new StackLayout()
+                scr.Content = new StackLayout()
                 {
                     Children = { stks, lv_List, gtotal },
 
                 };
-                scr.Content = schedule_layout;
                 this.Content = scr;
             }
         }
         async void GetAllData()
         {
 
-            string doctor_name = "";
+            string panel_name = "";
 
             ActivityIndicator activityIndicator = new ActivityIndicator
             {
@@ -477,7 +476,7 @@ namespace Calvatro.Ivy
 
             Content = activityIndicator;
             Title = "Wait";
-            string value = "Tb_Tests_Select_By_PName_App~" + doctor_name + "~" + Str_City_Id;
+            string value = "Tb_Tests_Select_By_PName_App~" + panel_name + "~" + Str_City_Id;
 
             str_results_test = await new clWebService().GetRest_Async_Main("GetData_twovar", value);
             string head, body;
@@ -513,11 +512,10 @@ namespace Calvatro.Ivy
 
                 this.Title = "Search Test";
 
-                StackLayout schedule_layout = new StackLayout()
+                scr.Content = new StackLayout()
                 {
                     Children = { stks, lv_List, gtotal }
                 };
-                scr.Content = schedule_layout;
                 this.Content = scr;
             }
             else
@@ -531,22 +529,22 @@ namespace Calvatro.Ivy
         {
             iMyInterface obj = DependencyService.Get<iMyInterface>();
             string query = "Select * from tb_local_CityTable";
-            string results_doctor = obj.db_data_reader_with_column("Polo.db3", query);
-            string[] results_doctor_rows = results_doctor.Split(new string[] { "~R~" }, StringSplitOptions.None);
-            string[] results_doctor_col = results_doctor_rows[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
+            string result_city = obj.db_data_reader_with_column("Polo.db3", query);
+            string[] result_city_rows = result_city.Split(new string[] { "~R~" }, StringSplitOptions.None);
+            string[] result_city_col = result_city_rows[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
             int pk = 0;
-            for (int row = 1; row < results_doctor_rows.Length - 1; row++)
+            for (int row = 1; row < result_city_rows.Length - 1; row++)
             {
-                string[] txn_cols = results_doctor_rows[row].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                for (int col = 0; col < results_doctor_col.Length - 1; col++)
+                string[] txn_cols = result_city_rows[row].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                for (int col = 0; col < result_city_col.Length - 1; col++)
                 {
-                    if (results_doctor_col[col] == "Id")
+                    if (result_city_col[col] == "Id")
                     {
                     }
-                    else if (results_doctor_col[col] == "City_Name")
+                    else if (result_city_col[col] == "City_Name")
                     {
                     }
-                    else if (results_doctor_col[col] == "City_Id")
+                    else if (result_city_col[col] == "City_Id")
                     {
                         pk = col;
                     }
@@ -561,44 +559,44 @@ namespace Calvatro.Ivy
             List<list_data> lst = new List<list_data>();
             string[] num_arr = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] column_arr = num_arr[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int id_config = 0, config_name = 0,config_name2=0 , config_name3 = 0, config_name4 = 0, config_panel5 = 0, config_test_6 = 0;
+            int id_index = 0, test_index = 0,panel_index=0 , instruction_index = 0, sample_index = 0, report_index = 0, rate_index = 0;
             for (int row = 0; row < column_arr.Length - 1; row++)
             {
                 if (column_arr[row] == "Id")
                 {
-                    id_config = row;
+                    id_index = row;
                 }
                 else if (column_arr[row] == "Test_Panel")
                 {
-                    config_name = row;
+                    test_index = row;
                 }
                 else if (column_arr[row] == "Panel_Name")
                 {
 
-                    config_name2 = row;
+                    panel_index = row;
                 }
                 else if (column_arr[row] == "Instruction")
                 {
-                    config_name3 = row;
+                    instruction_index = row;
                 }
                 else if (column_arr[row] == "Report")
                 {
-                    config_panel5 = row;
+                    report_index = row;
                 }
                 else if (column_arr[row] == "Sample_Type")
                 {
-                    config_name4 = row;
+                    sample_index = row;
                 }
                 else if (column_arr[row] == "Rate_Test")
                 {
-                    config_test_6 = row;
+                    rate_index = row;
                 }
 
             }
             for (int i = 1; i < num_arr.Length - 1; i++)
             {
                 string[] txn_cols = num_arr[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                    lst.Add(new list_data { Id = txn_cols[id_config], Test = txn_cols[config_name].Replace(@"\n", "").Replace(@"\r", ""), Rate ="Rs " + txn_cols[config_test_6] +"/-" , Panel = txn_cols[config_name2], Report = txn_cols[config_panel5], Precaution = txn_cols[config_name3], Sample = txn_cols[config_name4].Replace(@"\n", "").Replace(@"\r", ""), Add = txn_cols[id_config] + "~" + txn_cols[config_name2] + "~" + txn_cols[config_test_6] + "~" + User_mob + "~" + User_email  + "~" + User_name + "~" + txn_cols[config_panel5] });
+                    lst.Add(new list_data { Id = txn_cols[id_index], Test = txn_cols[test_index].Replace(@"\n", "").Replace(@"\r", ""), Rate ="Rs " + txn_cols[rate_index] +"/-" , Panel = txn_cols[panel_index], Report = txn_cols[report_index], Precaution = txn_cols[instruction_index], Sample = txn_cols[sample_index].Replace(@"\n", "").Replace(@"\r", ""), Add = txn_cols[id_index] + "~" + txn_cols[panel_index] + "~" + txn_cols[rate_index] + "~" + User_mob + "~" + User_email  + "~" + User_name + "~" + txn_cols[report_index] });
                 }
             lst_data_main = lst;
             return lst;
@@ -608,17 +606,16 @@ namespace Calvatro.Ivy
         async void GetUserCart()
         {
 
-            string doctor_name = "Tb_Add_To_Cart_Select_By_Mob_App~" + User_mob;
+            string value = "Tb_Add_To_Cart_Select_By_Mob_App~" + User_mob;
 
             var obj = new clWebService();
-            Task<string> results_string = obj.GetRest_Async_Main("GetData_singlevar", doctor_name);
-            string results_doctor = "";
-            results_doctor = await results_string;
-            string substring = results_doctor.Substring(1, 2);
+            Task<string> results_string = obj.GetRest_Async_Main("GetData_singlevar", value);
+            string result_cart = await results_string;
+            string substring = result_cart.Substring(1, 2);
             string head, body;
             if (substring == "IE")
             {
-                if (results_doctor.Split('~')[1] == "An error occurred while sending the request" || results_doctor.Split('~')[1] == "A task was canceled.")
+                if (result_cart.Split('~')[1] == "An error occurred while sending the request" || result_cart.Split('~')[1] == "A task was canceled.")
                 {
                     head = "Internet Error";
                     body = "Please try after some time. Make sure that you have active internet";
@@ -634,15 +631,15 @@ namespace Calvatro.Ivy
             else if (substring == "Fa")
             {
                 head = "Error";
-                body = "Please try after some time. Error Text:" + results_doctor;
+                body = "Please try after some time. Error Text:" + result_cart;
                 await DisplayAlert(head, body, "Ok");
             }
-            else if (results_doctor.Contains("$$$$"))
+            else if (result_cart.Contains("$$$$"))
             {
-                results_doctor = results_doctor.Replace("$$$$", "");
+                result_cart = result_cart.Replace("$$$$", "");
 
                 scr = new ScrollView();
-                Get_Data1(results_doctor);
+                Get_Data1(result_cart);
 
 
             }
@@ -654,7 +651,7 @@ namespace Calvatro.Ivy
             string[] num_arr = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] column_arr = num_arr[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
            
-            int  config_name3 = 0;
+            int  price_index = 0;
             for (int row = 0; row < column_arr.Length - 1; row++)
             {
                 if (column_arr[row] == "Id")
@@ -668,7 +665,7 @@ namespace Calvatro.Ivy
                 }
                 else if (column_arr[row] == "Price")
                 {
-                    config_name3 = row;
+                    price_index = row;
                 }
 
             }
@@ -678,7 +675,7 @@ namespace Calvatro.Ivy
             {
                 string[] txn_cols = num_arr[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
                 
-                     lbl_cart_logo_rate.Text = (Convert.ToInt32(lbl_cart_logo_rate.Text) + Convert.ToInt32(txn_cols[config_name3])).ToString();
+                     lbl_cart_logo_rate.Text = (Convert.ToInt32(lbl_cart_logo_rate.Text) + Convert.ToInt32(txn_cols[price_index])).ToString();
             }
             return lst;
         }
