@@ -57,7 +57,7 @@ namespace Calvatro.Ivy
 		private ScrollView scr;
 		private string test_id;
 		private List<list_data> lst_data_main = new List<list_data>();
-		private List<string> countryNames = new List<string>();
+		private List<string> panelNames = new List<string>();
 
 		public TestCopy()
 		{
@@ -422,8 +422,7 @@ namespace Calvatro.Ivy
 			clWebService dm = new clWebService();
 			var datam = dm.GetRest_Async_Main("GetData_singlevar", st);
 
-			string datam1 = "";
-			datam1 = await datam;
+			string datam1 = await datam;
 
 			string S1;
 			string S2;
@@ -564,14 +563,14 @@ namespace Calvatro.Ivy
 			var o = ((Button)sender).CommandParameter;
 			string Str_Add = o.ToString();
 
-			var json_logs = new HttpClient();
+			var client = new HttpClient();
 
 			var clientId = "YOUR_CLIENT_ID";
 			var clientSecret = "YOUR_CLIENT_SECRET";
 			var authValue = string.Format("{0}:{1}", clientId, clientSecret);
 			var headerValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(authValue));
 
-			json_logs.DefaultRequestHeaders.Authorization =
+			client.DefaultRequestHeaders.Authorization =
 				new AuthenticationHeaderValue("Basic", headerValue);
 
 			var data = "Tb_Add_To_Cart_Test_Insert_App~" + Str_Add;
@@ -585,7 +584,7 @@ namespace Calvatro.Ivy
 			HttpResponseMessage response;
 			try
 			{
-				response = await json_logs.PostAsync(url1, jsonCtnt);
+				response = await client.PostAsync(url1, jsonCtnt);
 			}
 			catch (Exception)
 			{
@@ -606,14 +605,14 @@ namespace Calvatro.Ivy
 
 		private async void Add_Clicked2(object sender, EventArgs e)
 		{
-			var json_logs = new HttpClient();
+			var client = new HttpClient();
 
 			var clientId = "YOUR_CLIENT_ID";
 			var clientSecret = "YOUR_CLIENT_SECRET";
 			var authValue = string.Format("{0}:{1}", clientId, clientSecret);
 			var headerValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(authValue));
 
-			json_logs.DefaultRequestHeaders.Authorization =
+			client.DefaultRequestHeaders.Authorization =
 				new AuthenticationHeaderValue("Basic", headerValue);
 
 			var data = "Tb_App_Insert~" + test_id;
@@ -621,7 +620,7 @@ namespace Calvatro.Ivy
 			var url1 = "https://cms.example/api/lab/Insert_Data1/" + data;
 
 			var jsonCtnt = new StringContent(data);
-			var response = await json_logs.PostAsync(url1, jsonCtnt);
+			var response = await client.PostAsync(url1, jsonCtnt);
 
 			if (response.IsSuccessStatusCode)
 			{
@@ -686,12 +685,11 @@ namespace Calvatro.Ivy
 			clWebService dm = new clWebService();
 			var datam = dm.GetRest_Async_Main("GetData_twovar", st);
 
-			string datam1 = "";
-			datam1 = await datam;
+			string datam1 = await datam;
 
 			string S1;
 			string S2;
-			string CheckFirstLetter = @datam1.Substring(1, 2);
+			string CheckFirstLetter = datam1.Substring(1, 2);
 
 			if (CheckFirstLetter == "IE")
 			{
@@ -750,9 +748,9 @@ namespace Calvatro.Ivy
 		private void DefaultCitySelect()
 		{
 			iMyInterface mediaDependency = DependencyService.Get<iMyInterface>();
-			int StoreId_cln = 0;
-			string selectCopy1 = "Select * from tb_local_CityTable";
-			string data1 = mediaDependency.db_data_reader_with_column("Polo.db3", selectCopy1);
+			int CityId_cln = 0;
+			string select = "Select * from tb_local_CityTable";
+			string data1 = mediaDependency.db_data_reader_with_column("Polo.db3", select);
 			string[] words = data1.Split(new string[] { "~R~" }, StringSplitOptions.None);
 			string[] columns = words[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 			for (int i = 1; i < words.Length - 1; i++)
@@ -770,7 +768,7 @@ namespace Calvatro.Ivy
 					}
 					else if (columns[j] == "City_Id")
 					{
-						StoreId_cln = j;
+						CityId_cln = j;
 					}
 
 				}
@@ -779,7 +777,7 @@ namespace Calvatro.Ivy
 
 
 
-				Str_City_Id = val1[StoreId_cln];
+				Str_City_Id = val1[CityId_cln];
 
 			}
 		}
@@ -793,7 +791,7 @@ namespace Calvatro.Ivy
 			string[] columns = words[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
 			int Sid = 0;
 			int SName = 0;
-			int Scourse = 0;
+			int Stest = 0;
 			int Sinstruct = 0;
 			int Sreport = 0;
 			int Ssampletype = 0;
@@ -807,7 +805,7 @@ namespace Calvatro.Ivy
 				}
 				else if (columns[j] == "Test_Panel")
 				{
-					Scourse = j;
+					Stest = j;
 				}
 				else if (columns[j] == "Panel_Name")
 				{
@@ -837,7 +835,7 @@ namespace Calvatro.Ivy
 				dataa.Add(new list_data
 				{
 					Id = val1[Sid],
-					Test = val1[Scourse],
+					Test = val1[Stest],
 					Rate = "Rs "+val1[Srate]+"/-",
 					Panel = val1[SName],
 					Report = val1[Sreport],
@@ -848,7 +846,7 @@ namespace Calvatro.Ivy
 
 
 
-				countryNames.Add(val1[SName]);
+				panelNames.Add(val1[SName]);
 
 			}
 
@@ -863,12 +861,11 @@ namespace Calvatro.Ivy
 			clWebService dm = new clWebService();
 			var datam = dm.GetRest_Async_Main("GetData_singlevar", st);
 
-			string datam1 = "";
-			datam1 = await datam;
+			string datam1 = await datam;
 			
 			string S1;
 			string S2;
-			string CheckFirstLetter = @datam1.Substring(1, 2);
+			string CheckFirstLetter = datam1.Substring(1, 2);
 
 			if (CheckFirstLetter == "IE")
 			{
