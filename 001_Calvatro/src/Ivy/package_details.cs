@@ -189,9 +189,9 @@ namespace Calvatro.Ivy
 				Children = { stk5 }
 			};
 			// The whole footer, not just the arrow, opens the cart when tapped.
-			var oll = new TapGestureRecognizer();
-			oll.Tapped += Stck_cart_Click_Tapped;
-			gtotal.GestureRecognizers.Add(oll);
+			var cart_tap = new TapGestureRecognizer();
+			cart_tap.Tapped += Stck_cart_Click_Tapped;
+			gtotal.GestureRecognizers.Add(cart_tap);
 	}
        
 		void root()
@@ -278,7 +278,7 @@ namespace Calvatro.Ivy
 			var my_Data = "Tb_Add_To_Cart_Panel_Insert_App~" + myString;
 			// Every "." in the payload, including those in the email and rate, is sent as "dot".
 			my_Data = my_Data.Replace (".", "dot");
-			var decryt_string = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(my_Data));
+			var encoded_string = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(my_Data));
 
 			//Uri for the REST endpoint
 			var my_uri = "https://cms.example/api/lab/Post_Multiple_Data/Tb_Add_To_Cart_Panel_Insert_App";
@@ -331,36 +331,35 @@ namespace Calvatro.Ivy
             //calling up the GetRest_Async method with the required URL
             Task<String> json_data = obj.GetRest_Async_Main("GetData_twovar", Api_url);
             //Waiting up for response from the server
-            string jsondata = "";
-            jsondata = await json_data;
+            string jsondata = await json_data;
 			// Characters 1–2 of the reply carry the status, "IE" or "Fa". The reply must be at
 			// least 3 characters long, or Substring throws.
 			var display_error = jsondata.Substring(1, 2);
 			if (display_error == "IE")
 			{
-				string[] abcd = jsondata.Split('~');
+				string[] error_parts = jsondata.Split('~');
 				string text_header = "";
-				string hello = "";
+				string text_body = "";
 				// The wording "A task was canceled." after the first "~" is treated as a timeout
 				// or lost connection.
-				if (abcd.Length > 1 && abcd[1] == "A task was canceled.")
+				if (error_parts.Length > 1 && error_parts[1] == "A task was canceled.")
 				{
 					text_header = "Internet Error";
-					hello = "Please try after some time. Make sure that you have active internet";
-					await DisplayAlert(text_header, hello, "Ok");
+					text_body = "Please try after some time. Make sure that you have active internet";
+					await DisplayAlert(text_header, text_body, "Ok");
 				}
 				else
 				{
 					text_header = "Error";
-					hello = "Please try after some time";
-					await DisplayAlert(text_header, hello, "Ok");
+					text_body = "Please try after some time";
+					await DisplayAlert(text_header, text_body, "Ok");
 				}
 			}
 			else if (display_error == "Fa")
 			{
 				string text_header = "Error";
-				string hello = "Please try after some time. Error Text:" + jsondata;
-				await DisplayAlert(text_header, hello, "Ok");
+				string text_body = "Please try after some time. Error Text:" + jsondata;
+				await DisplayAlert(text_header, text_body, "Ok");
 			}
 			else
 			{
@@ -474,34 +473,33 @@ namespace Calvatro.Ivy
 			clWebService obj = new clWebService();
 			Task<String> json_data = obj.GetRest_Async_Main("GetData_singlevar", Api_url);
 
-			string jsondata = "";
-			jsondata = await json_data;
+			string jsondata = await json_data;
 			// This uses the same three-character status prefix as package_data, and the same rule
 			// applies.
 			var display_error = jsondata.Substring(1, 2);
 			if (display_error == "IE")
 			{
-				string[] abcd = jsondata.Split('~');
+				string[] error_parts = jsondata.Split('~');
 				string text_header = "";
-				string hello = "";
-				if (abcd.Length > 1 && abcd[1] == "A task was canceled.")
+				string text_body = "";
+				if (error_parts.Length > 1 && error_parts[1] == "A task was canceled.")
 				{
 					text_header = "Internet Error";
-					hello = "Please try after some time. Make sure that you have active internet";
-					await DisplayAlert(text_header, hello, "Ok");
+					text_body = "Please try after some time. Make sure that you have active internet";
+					await DisplayAlert(text_header, text_body, "Ok");
 				}
 				else
 				{
 					text_header = "Error";
-					hello = "Please try after some time";
-					await DisplayAlert(text_header, hello, "Ok");
+					text_body = "Please try after some time";
+					await DisplayAlert(text_header, text_body, "Ok");
 				}
 			}
 			else if (display_error == "Fa")
 			{
 				string text_header = "Error";
-				string hello = "Please try after some time. Error Text:" + jsondata;
-				await DisplayAlert(text_header, hello, "Ok");
+				string text_body = "Please try after some time. Error Text:" + jsondata;
+				await DisplayAlert(text_header, text_body, "Ok");
 			}
 			else
 			{
