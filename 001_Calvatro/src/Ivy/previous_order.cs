@@ -321,15 +321,15 @@ namespace Calvatro.Ivy
             if (answer)
             {
 
-                string abc = ((Button)sender).CommandParameter.ToString();
-                string[] split = abc.Split('~');
+                string remove_order = ((Button)sender).CommandParameter.ToString();
+                string[] split = remove_order.Split('~');
                 string oid = split[0];
                 HttpClient client = new HttpClient();
                 string PatientDetail_Url = "https://lab-orders.example/api/lab/Post_Multiple_Data/Tb_Order_Cancel_App";
                 var authenticationString_web = string.Format("{0}:{1}", "YOUR_API_USER", "YOUR_API_PASSWORD");
                 var base64EncodedAuthenticationString_Web = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authenticationString_web));
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", base64EncodedAuthenticationString_Web);
-                string text = "Tb_Order_Cancel_App" + "~" + abc;
+                string text = "Tb_Order_Cancel_App" + "~" + remove_order;
                 text = text.Replace(".", "dot");
                 var Url_Encode = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
                 StringContent web_content = new StringContent(text);
@@ -471,9 +471,7 @@ namespace Calvatro.Ivy
 
                     lv_List.ItemsSource = Get_Data(str_results_test.Replace("$$$$", ""));
                     this.Title = "View Orders";
-                    var stklayout = new StackLayout { Children = { lv_List, } };
-                    var scroll = stklayout;
-                    scr.Content = scroll;
+                    scr.Content = new StackLayout { Children = { lv_List, } };
                     Content = scr;
                 }
                 else
