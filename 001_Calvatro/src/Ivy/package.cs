@@ -295,8 +295,7 @@ namespace Calvatro.Ivy
             string search_data = "Tb_Package_Select_All_App~" + cityid;
             clWebService obji = new clWebService();
             var packagedata = obji.GetRest_Async_Main("GetData_singlevar", search_data);
-            var content = "";
-            content = await packagedata;
+            var content = await packagedata;
             string alerttitle, alertmessage;
             var temp_data = content.Substring(1, 2);
             if (temp_data == "IE")
@@ -332,9 +331,7 @@ namespace Calvatro.Ivy
                 if (content.Contains("$$$$"))
                 {
 
-                    var package_data1 = Get_Data(content.Replace("$$$$", ""));
-
-                    lv_List.ItemsSource = package_data1;
+                    lv_List.ItemsSource = Get_Data(content.Replace("$$$$", ""));
 
                     Content = lv_List;
                     scr = new ScrollView();
@@ -356,12 +353,12 @@ namespace Calvatro.Ivy
         }
         public List<list_data> Get_Data(string data)
         {
-            List<list_data> tle_data = new List<list_data>();
+            List<list_data> lst_data = new List<list_data>();
 
             string[] db_fulldata = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
 
             string[] headers = db_fulldata[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int Id = 0, Test = 0, Rate = 0, Panel = 0, Precaution = 0, Report = 0, Date = 0, Sample = 0;
+            int Id = 0, Test = 0, Rate = 0, Panel = 0, Precaution = 0, Report = 0, why = 0, Sample = 0;
 
             for (int j = 0; j < headers.Length - 1; j++)
             {
@@ -378,7 +375,7 @@ namespace Calvatro.Ivy
                 if (headers[j] == "Temp1")
                     Sample = j;
                 if (headers[j] == "Temp3")
-                    Date = j;
+                    why = j;
                 if (headers[j] == "Rate_Package")
                     Rate = j;
 
@@ -387,34 +384,33 @@ namespace Calvatro.Ivy
 
             for (int i = 1; i < db_fulldata.Length - 1; i++)
             {
-                string[] copa = db_fulldata[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                string[] row_data = db_fulldata[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
 
 
-                tle_data.Add(new list_data
+                lst_data.Add(new list_data
                 {
-                    Id = copa[Id],
-                    Test = copa[Test],
-                    Rate = "Rs " + copa[Rate] + "/-",
-                    Panel = copa[Panel],
-                    Report = copa[Report],
-                    Precaution = copa[Precaution],
-                    Sample = copa[Sample],
+                    Id = row_data[Id],
+                    Test = row_data[Test],
+                    Rate = "Rs " + row_data[Rate] + "/-",
+                    Panel = row_data[Panel],
+                    Report = row_data[Report],
+                    Precaution = row_data[Precaution],
+                    Sample = row_data[Sample],
 
-                    why = copa[Date],
-                    Add = copa[Id] + "~" + copa[Test] + "~" + copa[Rate] + "~" + User_mob + "~" + User_email + "~" + User_name + "~" + copa[Report]
+                    why = row_data[why],
+                    Add = row_data[Id] + "~" + row_data[Test] + "~" + row_data[Rate] + "~" + User_mob + "~" + User_email + "~" + User_name + "~" + row_data[Report]
 
                 });
 
             }
-            return tle_data;
+            return lst_data;
         }
         async void GetUserCart()
         {
             string post_data = "Tb_Add_To_Cart_Select_By_Mob_App~" + User_mob;
             clWebService obji = new clWebService();
-            var casedata = obji.GetRest_Async_Main("GetData_singlevar", post_data);
-            var content = "";
-            content = await casedata;
+            var cartdata = obji.GetRest_Async_Main("GetData_singlevar", post_data);
+            var content = await cartdata;
             string alerttitle, alertmessage;
             var temp_data = content.Substring(1, 2);
             if (temp_data == "IE")
@@ -458,21 +454,21 @@ namespace Calvatro.Ivy
         }
         public List<list_data> Get_Data1(string data)
         {
-            List<list_data> tle_data = new List<list_data>();
+            List<list_data> lst_data = new List<list_data>();
 
             string[] db_fulldata = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
 
             string[] headers = db_fulldata[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int Id = 0, Name = 0, Type = 0, Price = 0;
+            int Id = 0, Item_Id = 0, Item_Name = 0, Price = 0;
 
             for (int j = 0; j < headers.Length - 1; j++)
             {
                 if (headers[j] == "Id")
                     Id = j;
                 if (headers[j] == "Item_Id")
-                    Name = j;
+                    Item_Id = j;
                 if (headers[j] == "Item_Name")
-                    Type = j;
+                    Item_Name = j;
                 if (headers[j] == "Price")
                     Price = j;
 
@@ -480,12 +476,12 @@ namespace Calvatro.Ivy
             lbl_cart_logo_rate.Text = "0";
             for (int i = 1; i < db_fulldata.Length - 1; i++)
             {
-                string[] copa = db_fulldata[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                lbl_cart_logo_rate.Text = (Convert.ToInt32(lbl_cart_logo_rate.Text) + Convert.ToInt32(copa[Price])).ToString();
+                string[] row_data = db_fulldata[i].Split(new string[] { "#C#" }, StringSplitOptions.None);
+                lbl_cart_logo_rate.Text = (Convert.ToInt32(lbl_cart_logo_rate.Text) + Convert.ToInt32(row_data[Price])).ToString();
           
 
             }
-            return tle_data;
+            return lst_data;
         }
 
         
