@@ -274,8 +274,7 @@ namespace Calvatro.Ivy
                 img_Source = file.Path;
                 // Bytes are read from the saved file path. They are kept for the upload, and the
                 // same path is shown as the preview.
-                var img = DependencyService.Get<iMyInterface>().ToByteArray(file.Path);
-                byte_pic = img;
+                byte_pic = DependencyService.Get<iMyInterface>().ToByteArray(file.Path);
                 img_main_upld.Source = img_Source;
                 // Rebuilds the page around the same control instances so that text already typed
                 // stays. img_main_upld goes just above Submit, so the preview shows up after the
@@ -303,8 +302,7 @@ namespace Calvatro.Ivy
             try
             {
                 img_Source = file.Path;
-                var img = DependencyService.Get<iMyInterface>().ToByteArray(file.Path);
-                byte_pic = img;
+                byte_pic = DependencyService.Get<iMyInterface>().ToByteArray(file.Path);
                 img_main_upld.Source = img_Source;
                 scr = new ScrollView();
                 scr.Content = new StackLayout
@@ -325,7 +323,7 @@ namespace Calvatro.Ivy
         }
         private async void Submit_ClickedAsync(object sender, EventArgs e)
         {
-            ActivityIndicator indi; indi = new ActivityIndicator { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.DarkOrange, IsVisible = true, IsRunning = true, BackgroundColor = Color.Transparent, };
+            ActivityIndicator indi = new ActivityIndicator { HorizontalOptions = LayoutOptions.CenterAndExpand, Color = Color.DarkOrange, IsVisible = true, IsRunning = true, BackgroundColor = Color.Transparent, };
             // Fields are checked one at a time, and only the first empty one is reported.
             // img_Source is still "" until a photo has been chosen.
             if (name.Text == "" || name.Text == null)
@@ -393,7 +391,7 @@ namespace Calvatro.Ivy
             var jsoninsert = "~"+js;
                jsoninsert = jsoninsert.Replace(".", "dot");
 
-                 var por = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsoninsert));
+                 var encoded_insert = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsoninsert));
              // The details travel only in the URL path. The request body carries nothing but the
              // image bytes.
              var uri = "https://prescriptions-cms.example/api/polo/Post_UpdPicProfile/" + jsoninsert;
