@@ -108,11 +108,10 @@ namespace Calvatro.Ivy
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
-                var viewcell = new ViewCell
+                return new ViewCell
                 {
                     View = stk_main
                 };
-                return viewcell;
             });
 
             entSearch = new Entry
@@ -412,14 +411,12 @@ namespace Calvatro.Ivy
             BackgroundColor = Color.LightGray;
 
             Title = "Search Test";
-            var content = new StackLayout
+            scr.Content = new StackLayout
             {
                 Children = {
                 stks,
                 lv_List, btn_search }
             };
-
-            scr.Content = content;
             this.Content = scr;
         }        
     }
