@@ -108,20 +108,19 @@ namespace Calvatro.Ivy
         private async void CheckAlreadyExist()
         {
             
-            ActivityIndicator holdin = new ActivityIndicator
+            ActivityIndicator loader = new ActivityIndicator
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 Color = Color.Black,
                 IsVisible = true,
                 IsRunning = true,
             };
-            Content = holdin;
+            Content = loader;
             Title = "Wait";
             string In_Par = "Tb_User_Select_By_Pk_App~" + mobile.Text;
             clWebService obj = new clWebService();
-            Task<string> geje = obj.GetRest_Async_Main("GetData_singlevar", In_Par);
-            string data = "";
-            data = await geje;
+            Task<string> task = obj.GetRest_Async_Main("GetData_singlevar", In_Par);
+            string data = await task;
             if (data.Substring(1, 2) == "IE")
             {
                 if (data.Split('~')[1] == "A task was cancelled.")
