@@ -156,11 +156,9 @@ namespace Calvatro.Ivy
 
             clWebService objService = new clWebService();
 
-            var client = objService.GetRest_Async_Main("GetData_singlevar",query_string.ToString());
+            var client = objService.GetRest_Async_Main("GetData_singlevar",query_string);
 
-            string MyData = string.Empty;
-
-            MyData = await client;
+            string MyData = await client;
             // Characters 1 and 2 hold the status marker; a reply shorter than 3 characters throws
             // here.
             if (MyData.Substring(1, 2) == "IE")
