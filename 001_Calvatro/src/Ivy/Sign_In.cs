@@ -196,8 +196,7 @@ namespace Calvatro.Ivy
                 string url = "Tb_Users_ByCred_Select_App~" + name.Text + "~" + pass.Text;
                 clWebService ws = new clWebService();
                 Task<string> task = ws.GetRest_Async_Main("GetData_twovar", url);
-                string result = "";
-                result = await task;
+                string result = await task;
                 if (result.Substring(1, 2) == "IE")
                 {
                     if (result.Split('~')[1] == "A task was canceled.")
