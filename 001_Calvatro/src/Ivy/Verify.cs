@@ -202,12 +202,12 @@ namespace Calvatro.Ivy
             iMyInterface obj = DependencyService.Get<iMyInterface>();
 
             obj.db_non_query("Polo.db3", "DROP TABLE tb_local_user");
-            string aTABLE_TYPE = "";
-            aTABLE_TYPE = "CREATE TABLE [tb_local_user]( [Id] [bigint] PRIMARY KEY NOT NULL,[Name] [varchar](300) NULL,[Mobile] [varchar](300) NULL,[Email] [varchar](300) NULL,[City] [varchar](300) NULL)";
-            obj.db_non_query("Polo.db3", aTABLE_TYPE);
-            string query = data;
-            aTABLE_TYPE = "INSERT INTO [tb_local_user] VALUES (";
-            obj.db_insert_bulk("Polo.db3", aTABLE_TYPE, query);
+            string query = "";
+            query = "CREATE TABLE [tb_local_user]( [Id] [bigint] PRIMARY KEY NOT NULL,[Name] [varchar](300) NULL,[Mobile] [varchar](300) NULL,[Email] [varchar](300) NULL,[City] [varchar](300) NULL)";
+            obj.db_non_query("Polo.db3", query);
+            string reader = data;
+            query = "INSERT INTO [tb_local_user] VALUES (";
+            obj.db_insert_bulk("Polo.db3", query, reader);
 
         }
 
@@ -218,11 +218,10 @@ namespace Calvatro.Ivy
             string my_data1 = "Tb_User_Select_By_Pk_OTP_Chk_App~" + mob;
             var serv = new clWebService();
             var ans1 = serv.GetRest_Async_Main("GetData_singlevar", my_data1);
-            string data = "";
 
 
             
-                data = await ans1;
+                string data = await ans1;
                 if (data.Substring(1, 2) == "IE")
                 {
                     if (data.Split(new char[] { '~' })[1] == "A task was canceled.")
@@ -257,14 +256,14 @@ namespace Calvatro.Ivy
         {
             string[] recs = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] reccol = recs[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int img_no = 0;
+            int otp_index = 0;
 
             for (int idx = 0; idx < reccol.Length - 1; idx++)
             {
 
                 if (reccol[idx] == "OTP")
                 {
-                    img_no = idx;
+                    otp_index = idx;
                 }
 
             }
@@ -272,7 +271,7 @@ namespace Calvatro.Ivy
             for (int idx1 = 1; idx1 < recs.Length - 1; idx1++)
             {
                 string[] reccol2 = recs[idx1].Split(new string[] { "#C#" }, StringSplitOptions.None);
-                ret = reccol2[img_no];
+                ret = reccol2[otp_index];
 
             }
             return ret;
