@@ -271,9 +271,8 @@ namespace Calvatro.Ivy
             string strQry = "Tb_User_Select_By_Pk_OTP_Chk_Chngpwd_App" + "~" + mob;
             clWebService objUser1 = new clWebService();
             Task<string> getData = objUser1.GetRest_Async_Main("GetData_singlevar", strQry);
-            string strData = "", strMSG;
-            strData = "";
-            strData = await getData;
+            string strMSG;
+            string strData = await getData;
             if (strData.Substring(1, 2) == "IE")
             {
                 if (strData.Split('~')[1] == "A task was canceled.")
@@ -301,19 +300,19 @@ namespace Calvatro.Ivy
         {
             string[] record = data.Split(new string[] { "~R~" }, StringSplitOptions.None);
             string[] header = record[0].Split(new string[] { "#C#" }, StringSplitOptions.None);
-            int var = 0;
+            int otp_index = 0;
             for (int j = 0; j < header.Length - 1; j++)
             {
                 if (header[j] == "OTP")
                 {
-                    var = j;
+                    otp_index = j;
                 }
             }
 
             var readOut = "";
             for (int j = 1; j < record.Length - 1; j++)
             {
-                readOut = record[j].Split(new string[] { "#C#" }, StringSplitOptions.None)[var];
+                readOut = record[j].Split(new string[] { "#C#" }, StringSplitOptions.None)[otp_index];
             }
             return readOut;
         }
