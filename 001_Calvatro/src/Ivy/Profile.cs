@@ -41,7 +41,7 @@ namespace Calvatro.Ivy
         }
         public List<list_data> Get_Data(string data)
         {
-            List<list_data> Organo_Dat = new List<list_data>()
+            return new List<list_data>()
             {
                 new list_data(){Name="Visit Date", DateN="A. Sample"},
                 new list_data(){Name="Visit Date", DateN="House No. 1, Sample Street, Sample City - 000000"},
@@ -51,7 +51,6 @@ namespace Calvatro.Ivy
                 new list_data(){Name="Visit Date", DateN="22nd August 2017"},
                 new list_data(){Name="Visit Date", DateN="07:12 AM"},
             };
-            return Organo_Dat;
 
         }
         public class list_data

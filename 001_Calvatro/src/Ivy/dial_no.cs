@@ -58,8 +58,7 @@ namespace Calvatro.Ivy
                     BackgroundColor = Color.White,
                 };
                 
-                var viewcell_test = new ViewCell { View = stk_2 };
-                return viewcell_test;
+                return new ViewCell { View = stk_2 };
             });
             lv_List = new ListView
             {
@@ -125,14 +124,13 @@ namespace Calvatro.Ivy
         }
         public List<list_data> Get_Data()
         {
-            List<list_data> Organo_Dat = new List<list_data>()
+            return new List<list_data>()
             {
                 new list_data(){Id = "1", Icon="\uf041", Test = "Shop No. 1, Main Road, Sample Town"},
                 new list_data(){Id = "2", Icon="\uf095", Test = "18005550100"},
                 new list_data(){Id = "3", Icon="\uf003", Test = "info@northwind.example"},
 
             };
-            return Organo_Dat;
 
         }
         public class list_data
