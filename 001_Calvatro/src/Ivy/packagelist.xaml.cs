@@ -98,8 +98,7 @@ namespace Calvatro.Ivy
                         stk_left, stk_right
                     }
                 };
-                ViewCell vc = new ViewCell() { View = stk_main };
-                return vc;
+                return new ViewCell() { View = stk_main };
             });
             entSearch = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand, TextColor = Color.FromHex("#0076be"), BackgroundColor = Color.White, Placeholder = "Search Packages", HorizontalTextAlignment = TextAlignment.Center, PlaceholderColor = Color.Gray };
 			entSearch.TextChanged += EntSearch_TextChanged;
@@ -183,7 +182,7 @@ namespace Calvatro.Ivy
             string[] top = set1[0].Split(new[] { "#C#" }, StringSplitOptions.None);
             for (int j = 1; j < set1.Length - 1; j++)
             {
-                string[] developer = set1[j].Split(new[] { "#C#" }, StringSplitOptions.None);
+                string[] row = set1[j].Split(new[] { "#C#" }, StringSplitOptions.None);
                 for (int i = 0; i < top.Length - 1; i++)
                 {
                         if (top[i] == "Id")
@@ -206,10 +205,10 @@ namespace Calvatro.Ivy
 
                 }
                   
-                        User_mob = developer[User_mob_index];
-                        Centre_Id = developer[Centre_Id_index];
-                        User_Id = developer[User_Id_index];
-                        User_name = developer[User_name_index];
+                        User_mob = row[User_mob_index];
+                        Centre_Id = row[Centre_Id_index];
+                        User_Id = row[User_Id_index];
+                        User_name = row[User_name_index];
             }
 
         }
@@ -315,10 +314,10 @@ namespace Calvatro.Ivy
                     if (item.Item_Type == "P")
                     {
 
-                        var rates = lst_data_main.Where(x => x.Package_Name == item.Temp).FirstOrDefault();
-                        if (rates != null)
+                        var selected = lst_data_main.Where(x => x.Package_Name == item.Temp).FirstOrDefault();
+                        if (selected != null)
                         {
-                            rates.IsToggeled = true;
+                            selected.IsToggeled = true;
                         }
                     }
                     }
