@@ -229,9 +229,9 @@ namespace Calvatro.Ivy
         private void GetUserData()
         {
             iMyInterface service = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
-            int Id_Index = 0, user_name = 0, Centre_Id_index = 0, user_mob = 0;
-            string columns = "Select * from tb_local_user_Tech";
-            string[] Str_Array = service.db_data_reader_with_column("Polo.db3", columns).Split(new String[] { "~R~" }, StringSplitOptions.None);
+            int Id_Index = 0, User_name_index = 0, Centre_Id_index = 0, User_mob_index = 0;
+            string query = "Select * from tb_local_user_Tech";
+            string[] Str_Array = service.db_data_reader_with_column("Polo.db3", query).Split(new String[] { "~R~" }, StringSplitOptions.None);
             string[] str_values = Str_Array[0].Split(new String[] { "#C#" }, StringSplitOptions.None);
             for (int j = 1; j < Str_Array.Length - 1; j++)
             {
@@ -246,7 +246,7 @@ namespace Calvatro.Ivy
                     }
                     else if (str_values[i] == "Tech_Name")
                     {
-                        user_name = i;
+                        User_name_index = i;
                     }
                     else if (str_values[i] == "Centre_Id")
                     {
@@ -254,13 +254,13 @@ namespace Calvatro.Ivy
                     }
                     else if (str_values[i] == "Phone_no")
                     {
-                        user_mob = i;
+                        User_mob_index = i;
                     }
                 }
-                User_mob = vals[user_mob];
+                User_mob = vals[User_mob_index];
                 Centre_Id = vals[Centre_Id_index];
                 User_Id = vals[Id_Index];
-                User_name = vals[user_name];
+                User_name = vals[User_name_index];
             }
         }
 

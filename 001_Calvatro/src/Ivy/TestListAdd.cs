@@ -207,7 +207,7 @@ namespace Calvatro.Ivy
         void GetUserData()
         {
             iMyInterface myService = DependencyService.Get<iMyInterface>();
-            int Id_P = 0, Technician_Name = 0, Centre_Id_P = 0, Mob = 0;
+            int Id_P = 0, Tech_Name_P = 0, Centre_Id_P = 0, Mob_P = 0;
             string str1 = "Select * from tb_local_user_Tech";
 
             string[] data = myService.db_data_reader_with_column("Polo.db3", str1).Split(new string[] { "~R~" }, StringSplitOptions.None);
@@ -222,14 +222,14 @@ namespace Calvatro.Ivy
                 for (int i = 0; i < head.Length - 1; i++)
                 {
                     if (head[i] == "Id") { Id_P = i; }
-                    else if (head[i] == "Tech_Name") { Technician_Name = i; }
+                    else if (head[i] == "Tech_Name") { Tech_Name_P = i; }
                     else if (head[i] == "Centre_Id") { Centre_Id_P = i; }
-                    else if (head[i] == "Phone_no") { Mob = i; }
+                    else if (head[i] == "Phone_no") { Mob_P = i; }
                 }
-                User_mob = new_data[Mob];
+                User_mob = new_data[Mob_P];
                 Centre_Id = new_data[Centre_Id_P];
                 User_Id = new_data[Id_P];
-                User_name = new_data[Technician_Name];
+                User_name = new_data[Tech_Name_P];
             }
         }
 
