@@ -24,19 +24,18 @@ namespace Calvatro.Ivy
             };
             // The glyph only renders if a font with the family name FontAwesome is bundled on each
             // platform.
-            Label icon = new Label { Text = "\uF105", FontFamily = "FontAwesome" };
+            Label icon1 = new Label { Text = "\uF105", FontFamily = "FontAwesome" };
 
-            // Despite the name, this label carries the row's glyph, and title holds the store
-            // name.
-            Label title1 = new Label
+            // This label carries the row's glyph, and title holds the store name.
+            Label icon = new Label
             {
                 Text = "\uF105",
                 FontFamily = "FontAwesome"
             };
             
-            // Despite the name, this label carries the second store's name; the glyph for that row
-            // is icon, placed after it.
-            Label icon1 = new Label
+            // This label carries the second store's name; the glyph for that row is icon1, placed
+            // after it.
+            Label title1 = new Label
 
             {
                 Text = "Corner Mart - Eastside",
@@ -50,7 +49,7 @@ namespace Calvatro.Ivy
                 Orientation = StackOrientation.Horizontal,
                 Children = {
                                 title,
-                                title1,
+                                icon,
                            }
             };
             var stack1 = new StackLayout
@@ -59,8 +58,8 @@ namespace Calvatro.Ivy
                 Padding = new Thickness(25, 25, 25, 25),
                 Orientation = StackOrientation.Horizontal,
                 Children = {
+                                title1,
                                 icon1,
-                                icon,
 
                            }
             };
