@@ -16,7 +16,7 @@ namespace Calvatro
         public page_Login()
         {
             clFunctions obj_func = new clFunctions();
-             var var_dep_1 = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
+             var db_local = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
             
             if (!obj_func.phone_connected())
             {

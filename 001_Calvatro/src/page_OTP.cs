@@ -170,7 +170,7 @@ namespace Calvatro
 
 
                 
-                 iMyInterface var_dep_1 = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
+                 iMyInterface db_local = DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance);
 
                  clWebService obj_clWebService = new clWebService();
                Task<string> task_Detail= obj_clWebService.GetRest_Async_Main("GetData_novar", "Tb_Detail_All_Select");
@@ -194,80 +194,80 @@ namespace Calvatro
                   str_Update = str_Update.Replace("$$$$", "");
                   str_Notif = str_Notif.Replace("$$$$", "");
                   
-                  string bool_v1  = var_dep_1.db_create_file("Polo.db3");
+                  string bool_v1  = db_local.db_create_file("Polo.db3");
                    if (bool_v1.Substring(0,1) == "1" |bool_v1.Substring(0,1) == "2" )
                    {
-                    bool_v1 = var_dep_1.db_delete_file("Polo.db3");
-                    bool_v1 = var_dep_1.db_create_file("Polo.db3");
+                    bool_v1 = db_local.db_delete_file("Polo.db3");
+                    bool_v1 = db_local.db_create_file("Polo.db3");
 
                    }
 
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE Tb_Detail");
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE  Tb_OfficeB");
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE  Tb_Assoc");
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE  App_Update");
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE  App_Notifications");
-                       var_dep_1.db_non_query("Polo.db3", "DROP TABLE  Local_User");
-                        var_dep_1.db_non_query("Polo.db3", "DROP TABLE  Local_Interests");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE Tb_Detail");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE  Tb_OfficeB");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE  Tb_Assoc");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE  App_Update");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE  App_Notifications");
+                       db_local.db_non_query("Polo.db3", "DROP TABLE  Local_User");
+                        db_local.db_non_query("Polo.db3", "DROP TABLE  Local_Interests");
 
 
                    string query0 = "";
                     query0 = "CREATE TABLE [Tb_Detail]( [Detail_Id] [bigint] PRIMARY KEY NOT NULL, [Detail_Name] [varchar](200) NULL, [Detail_Data] [varchar](1000) NULL, [Detail_Photo] [varchar](200) NULL, [Detail_Audio] [varchar](200) NULL, [Detail_Video] [varchar](200) NULL, [Detail_Pdf] [varchar](200) NULL, [Detail_Mod_On] [varchar](200) NULL, [Detail_Mod_By] [varchar](200) NULL, [Detail_Indic] [varchar](200) NULL, [Rec_State] [varchar](200) NULL, [Rec_Operation] [varchar](200) NULL)";
-                    var_dep_1.db_non_query("Polo.db3", query0);
+                    db_local.db_non_query("Polo.db3", query0);
 
               query0 ="CREATE TABLE [Tb_OfficeB]([OfficeB_Id] [bigint] PRIMARY KEY NOT NULL, [OfficeB_Name] [varchar](200) NULL, [OfficeB_Position] [varchar](200) NULL, [OfficeB_Rank] [varchar](200) NULL, [OfficeB_MemDir_Id] [varchar](200) NULL, [OfficeB_Assoc_Id] [varchar](200) NULL, [OfficeB_Mod_On] [varchar](200) NULL, [OfficeB_Mod_By] [varchar](200) NULL, [OfficeB_Indic] [varchar](200) NULL, [Rec_State] [varchar](200) NULL, [Rec_Operation] [varchar](200) NULL)";
-              var_dep_1.db_non_query("Polo.db3", query0);
+              db_local.db_non_query("Polo.db3", query0);
 
                  query0= "CREATE TABLE [Tb_Assoc]( [Assoc_Id] [bigint] PRIMARY KEY NOT NULL, [Assoc_Year] [varchar](200) NULL, [Assoc_Data] [varchar](200) NULL, [Assoc_Achievements] [varchar](200) NULL, [Assoc_Mod_On] [varchar](200) NULL, [Assoc_Mod_By] [varchar](200) NULL, [Assoc_Indic] [varchar](200) NULL, [Rec_State] [varchar](200) NULL, [Rec_Operation] [varchar](200) NULL)";
-                       var_dep_1.db_non_query("Polo.db3", query0);
+                       db_local.db_non_query("Polo.db3", query0);
 
                        query0= "CREATE TABLE [App_Update]( [Id] [bigint] PRIMARY KEY NOT NULL, [Update_Date] [varchar](100) NULL)";
-                       var_dep_1.db_non_query("Polo.db3", query0);
+                       db_local.db_non_query("Polo.db3", query0);
 
                        query0= "CREATE TABLE [App_Notifications]( [Id] [bigint] PRIMARY KEY NOT NULL, [Type] [varchar](100) NULL, [Content] [varchar](100) NULL, [Detail] [varchar](1500) NULL, [Tag] [varchar](100) NULL, [DateN] [varchar](100) NULL, [Indic] [varchar](100) NULL, [Created_On] [varchar](100) NULL, [Created_By] [varchar](100) NULL, [Photo] [varchar](100) NULL, [ReadInd] [varchar](100) NULL, [Rec_State] [varchar](10) NULL, [Rec_Operation] [varchar](10) NULL)";
-                       var_dep_1.db_non_query("Polo.db3", query0);
+                       db_local.db_non_query("Polo.db3", query0);
 
                      query0= "CREATE TABLE [Local_User]( [Id] [bigint] PRIMARY KEY NOT NULL, [Mobile] [varchar](100) NULL)";
-                      var_dep_1.db_non_query("Polo.db3", query0);
+                      db_local.db_non_query("Polo.db3", query0);
 
                        query0= "CREATE TABLE [Local_Interests]( [Id] [bigint] PRIMARY KEY NOT NULL, [Local_Tags] [varchar](100) NULL)";
-                       var_dep_1.db_non_query("Polo.db3", query0);
+                       db_local.db_non_query("Polo.db3", query0);
 
                        str_Detail = str_Detail.Substring(1, str_Detail.Length - 2);
                        query0 = "INSERT INTO [Tb_Detail] VALUES (";
-                       var_dep_1.db_insert_bulk("Polo.db3",query0,str_Detail);
+                       db_local.db_insert_bulk("Polo.db3",query0,str_Detail);
 
 
                        if (!str_OfficeB.Contains("NoData"))
                        {
                        str_OfficeB = str_OfficeB.Substring(1, str_OfficeB.Length - 2);
                        query0 = "INSERT INTO [Tb_OfficeB] VALUES (";
-                       var_dep_1.db_insert_bulk("Polo.db3",query0,str_OfficeB);
+                       db_local.db_insert_bulk("Polo.db3",query0,str_OfficeB);
                        }
 
                        if (!str_Assoc.Contains("NoData"))
                        {
                        str_Assoc = str_Assoc.Substring(1, str_Assoc.Length - 2);
                        query0 = "INSERT INTO [Tb_Assoc] VALUES (";
-                       var_dep_1.db_insert_bulk("Polo.db3",query0,str_Assoc);
+                       db_local.db_insert_bulk("Polo.db3",query0,str_Assoc);
                        }
 
                        if (!str_Update.Contains("NoData"))
                        {
                        str_Update = str_Update.Substring(1, str_Update.Length - 2);
                        query0 = "INSERT INTO [App_Update] VALUES (";
-                       var_dep_1.db_insert_bulk("Polo.db3",query0,str_Update);
+                       db_local.db_insert_bulk("Polo.db3",query0,str_Update);
                        }
 
                        if (!str_Notif.Contains("NoData"))
                        {
                        str_Notif = str_Notif.Substring(1, str_Notif.Length - 2);
                        query0 = "INSERT INTO [App_Notifications] VALUES (";
-                       var_dep_1.db_insert_bulk("Polo.db3",query0,str_Notif);
+                       db_local.db_insert_bulk("Polo.db3",query0,str_Notif);
                        }
 
                     query0 = "INSERT INTO [Local_User] VALUES (1,'" + mobile.Replace("'", "''") + "')";
-                    var_dep_1.db_non_query("Polo.db3",query0);
+                    db_local.db_non_query("Polo.db3",query0);
 
                        DependencyService.Get<iMyInterface>(DependencyFetchTarget.GlobalInstance).db_copy_file_2("Garvevan.sqlite");
                        
@@ -305,7 +305,7 @@ namespace Calvatro
                  {
                   if (await DisplayAlert("Error", "There is some error in data loading. Try Later", "Try Later", "Try Again"))
                  {
-                     var_dep_1.close_Application();
+                     db_local.close_Application();
 
                  }
                  else
